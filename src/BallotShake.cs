@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Component with no behaviour yet.
+/// </summary>
+public class BallotShake : MonoBehaviour {
+    
+    public BallotShake()
+    {
+
+    }
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

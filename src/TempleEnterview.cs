@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// This has no members, so it only acts as a marker component.
+/// </summary>
+public class TempleEnterView : MonoBehaviour {
+
+}

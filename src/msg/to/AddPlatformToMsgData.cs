@@ -1,0 +1,13 @@
+namespace msg.to
+{
+	/// <summary>
+	/// Inner result code, separate from the ret in BaseToMsg.
+	/// </summary>
+	public class AddPlatformToMsgData
+	{
+		public int ret;
+		public AddPlatformToMsgData()
+		{
+		}
+	}
+}

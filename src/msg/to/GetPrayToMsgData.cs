@@ -1,0 +1,13 @@
+namespace msg.to
+{
+	/// <summary>
+	/// Holds only an inner ret, separate from the BaseToMsg ret.
+	/// </summary>
+	public class GetPrayToMsgData
+	{
+		public int ret;
+		public GetPrayToMsgData()
+		{
+		}
+	}
+}
