@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 
 
-public delegate void objectDelegate(object o);
 /// <summary>
 /// 沙箱界面读取INI文件
 /// </summary>

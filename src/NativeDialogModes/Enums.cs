@@ -268,14 +268,6 @@ public enum EffectType
 }
 
 
-public enum BallotViewStatus
-{
-    Normal,
-    WaitShake1,
-    WaitShake5,
-    ShowReward,
-}
-
 public enum FriendViewStatus
 {
     Normal,
