@@ -24,6 +24,26 @@ namespace UnityEngine
         }
 
         public static bool isEditor { get { return false; } }
+
+        // A desktop player.
+        public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+
+        public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
+
+        // What the machine has: a network interface up besides the loopback one.
+        public static NetworkReachability internetReachability
+        {
+            get
+            {
+                foreach (System.Net.NetworkInformation.NetworkInterface n in System.Net.NetworkInformation.NetworkInterface.GetAllNetworkInterfaces())
+                    if (n.OperationalStatus == System.Net.NetworkInformation.OperationalStatus.Up
+                        && n.NetworkInterfaceType != System.Net.NetworkInformation.NetworkInterfaceType.Loopback)
+                        return NetworkReachability.ReachableViaLocalAreaNetwork;
+                return NetworkReachability.NotReachable;
+            }
+        }
+
+        public static void OpenURL(string url) { Debug.Log("Application.OpenURL " + url); }
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; }
         public static bool runInBackground { get; set; }

@@ -12,6 +12,13 @@ namespace UnityEngine
 
         public string tag { get { return attachedTo.tag; } set { attachedTo.tag = value; } }
 
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
         public Component GetComponent(Type type) { return attachedTo.GetComponent(type); }
         public T GetComponent<T>() { return attachedTo.GetComponent<T>(); }
         public Component GetComponent(string type) { return attachedTo.GetComponent(type); }

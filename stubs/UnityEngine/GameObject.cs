@@ -37,6 +37,13 @@ namespace UnityEngine
         public Transform transform { get { return transformField; } }
         public GameObject gameObject { get { return this; } }
 
+        public Animation animation { get { return GetComponent<Animation>(); } }
+        public Renderer renderer { get { return GetComponent<Renderer>(); } }
+        public Camera camera { get { return GetComponent<Camera>(); } }
+        public ParticleSystem particleSystem { get { return GetComponent<ParticleSystem>(); } }
+        public Collider collider { get { return GetComponent<Collider>(); } }
+        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
+
         public bool activeSelf { get { return activeSelfField; } }
 
         public bool activeInHierarchy

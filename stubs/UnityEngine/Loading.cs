@@ -1,0 +1,199 @@
+// Stand-in for the Unity engine: WWW, AssetBundle and ScriptableObject. WWW reads file paths and file://
+// addresses, and http addresses on this machine (the game server stand-in); any other address fails with an
+// error, as offline. An AssetBundle comes from a file, and Load gives a placeholder of the asked type.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class WWW : IDisposable, IEngineWait
+    {
+        static readonly HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+
+        readonly string address;
+        byte[] data;
+        string errorText;
+        Task pending;
+        AssetBundle bundle;
+
+        public WWW(string url) : this(url, (byte[])null) { }
+
+        public WWW(string url, WWWForm form) : this(url, form == null ? null : form.data) { }
+
+        public WWW(string url, byte[] postData)
+        {
+            address = url ?? "";
+            Begin(postData);
+        }
+
+        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData) { }
+
+        void Begin(byte[] postData)
+        {
+            Uri uri;
+            bool isUri = Uri.TryCreate(address, UriKind.Absolute, out uri);
+            if (!isUri || uri.IsFile)
+            {
+                string path = isUri ? uri.LocalPath : address;
+                if (File.Exists(path)) data = File.ReadAllBytes(path);
+                else errorText = "Couldn't open file " + path;
+                return;
+            }
+            if ((uri.Scheme == "http" || uri.Scheme == "https") && uri.IsLoopback)
+            {
+                pending = Task.Run(async () =>
+                {
+                    try
+                    {
+                        HttpResponseMessage response = postData == null
+                            ? await http.GetAsync(uri)
+                            : await http.PostAsync(uri, new ByteArrayContent(postData));
+                        data = await response.Content.ReadAsByteArrayAsync();
+                        if (!response.IsSuccessStatusCode) errorText = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    }
+                    catch (Exception e)
+                    {
+                        errorText = e.InnerException != null ? e.InnerException.Message : e.Message;
+                    }
+                });
+                return;
+            }
+            errorText = "Could not resolve host: " + uri.Host;
+        }
+
+        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+
+        public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
+        public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
+
+        public string url { get { return address; } }
+        public bool isDone { get { return pending == null || pending.IsCompleted; } }
+        public float progress { get { return isDone ? 1f : 0.5f; } }
+
+        void Wait()
+        {
+            if (pending != null) pending.Wait();
+        }
+
+        public string error
+        {
+            get
+            {
+                Wait();
+                return errorText;
+            }
+        }
+
+        public byte[] bytes
+        {
+            get
+            {
+                Wait();
+                return data ?? new byte[0];
+            }
+        }
+
+        public string text
+        {
+            get { return System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
+        }
+
+        public Texture2D texture
+        {
+            get
+            {
+                Texture2D t = new Texture2D(2, 2);
+                t.LoadImage(bytes);
+                return t;
+            }
+        }
+
+        public AssetBundle assetBundle
+        {
+            get
+            {
+                if (bundle == null && error == null) bundle = new AssetBundle(Path.GetFileNameWithoutExtension(address));
+                return bundle;
+            }
+        }
+
+        public void Dispose() { }
+
+        bool IEngineWait.KeepWaiting { get { return !isDone; } }
+    }
+
+    public class WWWForm
+    {
+        readonly List<string> fields = new List<string>();
+
+        public void AddField(string fieldName, string value) { fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? "")); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+
+        public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", fields)); } }
+    }
+
+    public class AssetBundle : Object
+    {
+        readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        internal AssetBundle(string name) { this.name = name; }
+
+        public static AssetBundle CreateFromFile(string path)
+        {
+            return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path)) : null;
+        }
+
+        public Object mainAsset { get { return Load(name); } }
+
+        public Object Load(string name) { return Load(name, typeof(Object)); }
+
+        // Each asset of the bundle is a placeholder of the asked type named after it.
+        public Object Load(string name, Type type)
+        {
+            string key = type.FullName + ":" + name;
+            Object asset;
+            if (loaded.TryGetValue(key, out asset)) return asset;
+            if (type == typeof(Object) || type == typeof(GameObject)) asset = new GameObject(name, false);
+            else if (typeof(Component).IsAssignableFrom(type)) asset = new GameObject(name, false).AddComponent(type);
+            else if (type == typeof(TextAsset)) asset = new TextAsset { name = name };
+            else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+            {
+                asset = (Object)Activator.CreateInstance(type);
+                asset.name = name;
+            }
+            loaded[key] = asset;
+            return asset;
+        }
+
+        public T Load<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
+
+        public T LoadAsset<T>(string name) where T : Object { return Load<T>(name); }
+
+        public bool Contains(string name) { return true; }
+
+        public void Unload(bool unloadAllLoadedObjects)
+        {
+            if (unloadAllLoadedObjects) foreach (Object o in loaded.Values) if (o != null) o.destroyed = true;
+            loaded.Clear();
+            destroyed = true;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
+            EngineLoop.InvokeMessage(o, "Awake");
+            EngineLoop.InvokeMessage(o, "OnEnable");
+            return o;
+        }
+
+        public static ScriptableObject CreateInstance(string className) { return CreateInstance(EngineLoop.FindType(className)); }
+
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+    }
+}
