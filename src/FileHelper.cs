@@ -178,7 +178,7 @@ public class FileHelper
     private static bool IsInsideDir(string dir, string target)
     {
         string basePath = Path.GetFullPath(string.IsNullOrEmpty(dir) ? "." : dir);
-        if (dir.EndsWith(Path.DirectorySeparatorChar.ToString()) || dir.EndsWith(Path.AltDirectorySeparatorChar.ToString())
+        if ((dir.EndsWith(Path.DirectorySeparatorChar.ToString()) || dir.EndsWith(Path.AltDirectorySeparatorChar.ToString()))
             && !basePath.EndsWith(Path.DirectorySeparatorChar.ToString()))
         {
             basePath += Path.DirectorySeparatorChar;
