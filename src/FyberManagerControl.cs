@@ -3,14 +3,10 @@ using UnityEngine;
 
 /// <summary>
 /// The game's use of the Fyber (SponsorPay) SDK: interstitial ads between games and the state of
-/// the video offers that the world map's video-gems icon waits for. The SDK starts when the
-/// manager is first used, for the player's id, with the app id and security token from the
-/// game's config INI (TempleData.configINI, which also gives the Facebook id).
+/// the video offers that the world map's video-gems icon waits for.
 /// </summary>
 public class FyberManagerControl : MonoBehaviour
 {
-    const string ConfigSection = "Fyber";
-
     private static FyberManagerControl _instance;
 
     public static FyberManagerControl Instance
@@ -37,32 +33,19 @@ public class FyberManagerControl : MonoBehaviour
 
     void Awake()
     {
-        sponsorPayPlugin = SponsorPayPluginMonoBehaviour.PluginInstance;
+        sponsorPayPlugin = new SponsorPayPlugin();
         sponsorPayPlugin.OnBrandEngageRequestResponseReceived += OnBrandEngageResponseReceived;
-        sponsorPayPlugin.OnBrandEngageRequestErrorReceived += OnBrandEngageErrorReceived;
-
-        INIData ini = TempleData.Instance.configINI;
-        string appId = ini == null ? string.Empty : ini.GetStringByKey("AppID", ConfigSection);
-        string securityToken = ini == null ? string.Empty : ini.GetStringByKey("SecurityToken", ConfigSection);
-        sponsorPayPlugin.Start(appId, UUID.getUUID(), securityToken);
-        sponsorPayPlugin.RequestBrandEngageOffers(null, false);
+        sponsorPayPlugin.RequestBrandEngageOffers();
     }
 
     void OnDestroy()
     {
         sponsorPayPlugin.OnBrandEngageRequestResponseReceived -= OnBrandEngageResponseReceived;
-        sponsorPayPlugin.OnBrandEngageRequestErrorReceived -= OnBrandEngageErrorReceived;
     }
 
     void OnBrandEngageResponseReceived(bool offersAvailable)
     {
         mbeOffersStatus = offersAvailable;
-    }
-
-    void OnBrandEngageErrorReceived(string message)
-    {
-        mbeOffersStatus = false;
-        Debug.LogWarning("Fyber video offers request failed: " + message);
     }
 
     /// <summary>
