@@ -214,7 +214,7 @@ public class TestConnectServer : MonoBehaviour {
 		string info = "{\"user_id\":\"" + user_id + "\",\"user_type\":\"" + user_type + "\",\"coop\":\"appstore\",\"device_id\":\"" + UUID.getUUID() + "\"}";
 		NGUIDebug.Log("www request:" + info);
 		string info64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(info));
-		WWW www = new WWW("http://203.0.113.10/?act=interface.call&cmd=" + cmd + "&data=" + info64);
+		WWW www = new WWW(ServerManager.serverUrl + "?act=interface.call&cmd=" + cmd + "&data=" + info64);
 		yield return www;
 		NGUIDebug.Log("www responses:" + www.text);
 		JsonData jsonData = LitJson.JsonMapper.ToObject(www.text);
@@ -238,7 +238,7 @@ public class TestConnectServer : MonoBehaviour {
 	IEnumerator GetInfoFromServer(string cmd){
 		string info = "{\"coop\":\"appstore\",\"device_id\":\"" + UUID.getUUID() + "\"}";
 		string info64 = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(info));
-		WWW www = new WWW("http://203.0.113.10/?act=interface.call&cmd=" + cmd + "&data=" + info64);
+		WWW www = new WWW(ServerManager.serverUrl + "?act=interface.call&cmd=" + cmd + "&data=" + info64);
 		yield return www;
 			NGUIDebug.Log("www responses:" + www.text);
 		JsonData jsonData = LitJson.JsonMapper.ToObject(www.text);

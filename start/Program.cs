@@ -11,6 +11,7 @@ namespace Start
         {
             int limit = args.Length > 0 ? int.Parse(args[0]) : 900;
             Scenes.Boot(Path.Combine(Scenes.RepoRoot(), ".run"));
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start()); // the game's server: the stand-in on this machine
             Application.LoadLevel(Scenes.First);
             int frames = 0;
             while (frames < limit && !EngineLoop.QuitRequested)
