@@ -14,6 +14,7 @@ namespace Start
         public static readonly KeyValuePair<string, Type>[] Table =
         {
             new KeyValuePair<string, Type>("TableMD5ErrorScene", typeof(TableMD5ErrorControl)),
+            new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
         };
 
         public const string First = "TableMD5ErrorScene";

@@ -197,5 +197,7 @@ namespace UnityEngine
         public bool GetBool(string name) { object v; return parameters.TryGetValue(name, out v) && v is bool && (bool)v; }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public void SetInteger(string name, int value) { parameters[name] = value; }
+        // Leaves the recorder's playback mode; nothing is recorded here, so there is none to leave.
+        public void StopPlayback() { }
     }
 }
