@@ -1,7 +1,7 @@
 // Stand-in for NGUI: Localization, the table of texts by key, and UILocalize, which puts the text of its key on
-// the label it is on. The table is the text asset at Resources "Localization", one "key,value" line per text (the
-// value is all after the first comma). language is the one in use, kept in PlayerPrefs "Language" (English by
-// default); the table holds that language's texts.
+// the label it is on. The table is the project's localization table of the language in use, the text asset at
+// Resources "Localization/<language>", one "key<TAB>text" line per text ("//" lines are comments). language is
+// kept in PlayerPrefs "Language" (English by default).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -23,7 +23,7 @@ public static class Localization
 
     static Dictionary<string, string> Table()
     {
-        TextAsset asset = Resources.Load<TextAsset>("Localization");
+        TextAsset asset = Resources.Load<TextAsset>("Localization/" + language);
         if (ReferenceEquals(asset, mAsset)) return mTable;
         mAsset = asset;
         mTable = new Dictionary<string, string>();
@@ -31,10 +31,10 @@ public static class Localization
         foreach (string raw in asset.text.Split('\n'))
         {
             string line = raw.TrimEnd('\r');
-            int comma = line.IndexOf(',');
-            if (comma <= 0) continue;
-            string key = line.Substring(0, comma).Trim();
-            if (key.Length > 0) mTable[key] = line.Substring(comma + 1).Trim();
+            int tab = line.IndexOf('\t');
+            if (tab <= 0 || line.StartsWith("//")) continue;
+            string key = line.Substring(0, tab).Trim();
+            if (key.Length > 0 && !mTable.ContainsKey(key)) mTable[key] = line.Substring(tab + 1);
         }
         return mTable;
     }

@@ -8,6 +8,13 @@ namespace UnityEngine
         [NonSerialized] internal GameObject attachedTo;
 
         public GameObject gameObject { get { return attachedTo; } }
+
+        // A component's name is its GameObject's, as in the engine.
+        public override string name
+        {
+            get { return attachedTo == null ? base.name : attachedTo.name; }
+            set { if (attachedTo == null) base.name = value; else attachedTo.name = value; }
+        }
         public Transform transform { get { return attachedTo == null ? null : attachedTo.transform; } }
 
         public string tag { get { return attachedTo.tag; } set { attachedTo.tag = value; } }

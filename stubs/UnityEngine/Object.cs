@@ -15,7 +15,7 @@ namespace UnityEngine
         [NonSerialized] internal bool destroyed;
         [NonSerialized] internal bool keepOnLoad;
 
-        public string name
+        public virtual string name
         {
             get { return objectName; }
             set { objectName = value ?? ""; }
