@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Phoenix.Unity.Data;
-using GameTable;
 
 public partial class BuffsData
 {
