@@ -80,7 +80,15 @@ public abstract class TableBase
     }
 
     /// <summary>
-    /// "2/1/6/8" to {2, 1, 6, 8}, the coefficient form of HeroEquipmentTable.
+    /// A number in the tables' form, with '.' as the decimal point whatever the machine's culture.
+    /// </summary>
+    protected static float ParseFloat(string s)
+    {
+        return float.Parse(s, System.Globalization.CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// "1.5,2,0.5" to {1.5, 2, 0.5} with the given separator.
     /// </summary>
     protected static float[] ParseFloats(string s, char separator)
     {
@@ -88,7 +96,7 @@ public abstract class TableBase
         float[] values = new float[parts.Length];
         for (int i = 0; i < parts.Length; i++)
         {
-            values[i] = float.Parse(parts[i], System.Globalization.CultureInfo.InvariantCulture);
+            values[i] = ParseFloat(parts[i]);
         }
         return values;
     }
