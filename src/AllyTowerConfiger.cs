@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// The ally towers taken into the level: one tower id per ally slot, as the ally selection saved
+/// them in PlayerPrefs ("allytower0".., 0 for an empty slot). There are three slots, four once
+/// the fourth is bought.
+/// </summary>
+public static class AllyTowerConfiger
+{
+    const int DefaultSlots = 3;
+
+    public static List<int> AllyTowers = new List<int>();
+
+    public static void InitTowers()
+    {
+        AllyTowers.Clear();
+        int slots = DefaultSlots + PlayerPrefs.GetInt(Const.NewAllyTowerSlot);
+        for (int i = 0; i < slots; i++)
+        {
+            AllyTowers.Add(PlayerPrefs.GetInt("allytower" + i));
+        }
+    }
+}
