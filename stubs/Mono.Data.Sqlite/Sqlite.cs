@@ -62,10 +62,17 @@ namespace Mono.Data.Sqlite
     public class SqliteCommand : IDisposable
     {
         private readonly Ms.SqliteCommand inner;
+        private readonly SqliteParameterCollection parameters;
 
         internal SqliteCommand(Ms.SqliteCommand inner)
         {
             this.inner = inner;
+            parameters = new SqliteParameterCollection(inner.Parameters);
+        }
+
+        public SqliteParameterCollection Parameters
+        {
+            get { return parameters; }
         }
 
         public string CommandText
@@ -87,6 +94,22 @@ namespace Mono.Data.Sqlite
         public void Dispose()
         {
             inner.Dispose();
+        }
+    }
+
+    // The command's parameters: a value bound to a name such as "@p0" in the command text (null is bound as NULL).
+    public class SqliteParameterCollection
+    {
+        private readonly Ms.SqliteParameterCollection inner;
+
+        internal SqliteParameterCollection(Ms.SqliteParameterCollection inner)
+        {
+            this.inner = inner;
+        }
+
+        public void AddWithValue(string parameterName, object value)
+        {
+            inner.AddWithValue(parameterName, value ?? DBNull.Value);
         }
     }
 
