@@ -1,20 +1,27 @@
 using UnityEngine;
 
 /// <summary>
-/// The lotuses drawn on TangSeng's model, one for each lotus he still holds.
+/// The lotuses on Tang Seng's model: Show(n) shows the first n lotuses (his lotus count, his MP),
+/// Show(false) hides them all (the model as a picture on the hero screens).
 /// </summary>
-public class LutosController : MonoBehaviour {
+public class LutosController : MonoBehaviour
+{
+	public GameObject[] lotuses;
 
-    public Transform[] LutosList;
+	public void Show(int lotusNum)
+	{
+		for (int i = 0; i < lotuses.Length; i++)
+		{
+			bool show = i < lotusNum;
+			if (lotuses[i].activeSelf != show)
+			{
+				lotuses[i].SetActive(show);
+			}
+		}
+	}
 
-    /// <summary>
-    /// Shows the first count lotuses and hides the rest; 0 or less hides them all.
-    /// </summary>
-    public void Show(int count)
-    {
-        for (int i = 0; i < LutosList.Length; i++)
-        {
-            LutosList[i].gameObject.SetActive(i < count);
-        }
-    }
+	public void Show(bool show)
+	{
+		Show(show ? lotuses.Length : 0);
+	}
 }
