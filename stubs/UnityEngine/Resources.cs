@@ -1,8 +1,13 @@
 // Stand-in for the Unity engine: Resources, loading text assets from the project's Resources folder.
-// A prefab or other asset that isn't there comes back as a blank placeholder named after its path.
+// A ScriptableObject asset is a "<name>.asset" file there: a JSON object whose "m_Script" names the class and whose
+// other members are its serialized fields. A prefab or other asset that isn't there comes back as a blank
+// placeholder named after its path.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -44,6 +49,13 @@ namespace UnityEngine
             string name = path.Replace('\\', '/').TrimEnd('/');
             int slash = name.LastIndexOf('/');
             string shortName = slash >= 0 ? name.Substring(slash + 1) : name;
+            string asset = FindFile(name, ".asset");
+            if (asset != null && (type == typeof(Object) || typeof(ScriptableObject).IsAssignableFrom(type)))
+            {
+                Object loaded = AssetFile.Read(asset);
+                if (loaded != null) loaded.name = shortName;
+                return type.IsInstanceOfType(loaded) ? loaded : null;
+            }
             if (type == typeof(Object) || type == typeof(TextAsset))
             {
                 string file = FindFile(name);
@@ -62,8 +74,8 @@ namespace UnityEngine
             return placeholder;
         }
 
-        // A text asset is the file of that path under Resources with any extension.
-        static string FindFile(string path)
+        // A text asset is the file of that path under Resources with any extension but ".asset".
+        static string FindFile(string path, string extension = null)
         {
             string root = EngineLoop.ResourcesFolder;
             if (root == null) return null;
@@ -72,7 +84,8 @@ namespace UnityEngine
             if (!Directory.Exists(dir)) return null;
             string stem = Path.GetFileName(full);
             foreach (string f in Directory.GetFiles(dir))
-                if (Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta")) return f;
+                if (Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta")
+                    && (extension == null ? !f.EndsWith(".asset") : f.EndsWith(extension))) return f;
             return null;
         }
 
@@ -87,6 +100,68 @@ namespace UnityEngine
             AsyncOperation op = new AsyncOperation();
             op.Complete();
             return op;
+        }
+    }
+
+    // A ScriptableObject asset file: the class named by "m_Script", its serialized fields from the other members.
+    static class AssetFile
+    {
+        internal static Object Read(string file)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+            {
+                JsonElement root = doc.RootElement;
+                JsonElement script;
+                Type type = root.TryGetProperty("m_Script", out script) ? EngineLoop.FindType(script.GetString()) : null;
+                if (type == null || !typeof(ScriptableObject).IsAssignableFrom(type))
+                {
+                    Debug.LogError("The asset " + file + " names no ScriptableObject class.");
+                    return null;
+                }
+                ScriptableObject asset = (ScriptableObject)Activator.CreateInstance(type, true);
+                Fill(asset, root);
+                EngineLoop.InvokeMessage(asset, "Awake");
+                EngineLoop.InvokeMessage(asset, "OnEnable");
+                return asset;
+            }
+        }
+
+        static void Fill(object target, JsonElement json)
+        {
+            for (Type t = target.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    JsonElement value;
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null)) continue;
+                    if (json.TryGetProperty(f.Name, out value)) f.SetValue(target, Convert(value, f.FieldType));
+                }
+            }
+        }
+
+        static object Convert(JsonElement json, Type type)
+        {
+            if (json.ValueKind == JsonValueKind.Null || typeof(Object).IsAssignableFrom(type)) return null;
+            if (type == typeof(string)) return json.GetString();
+            if (type == typeof(bool)) return json.GetBoolean();
+            if (type.IsEnum) return json.ValueKind == JsonValueKind.String ? Enum.Parse(type, json.GetString()) : Enum.ToObject(type, json.GetInt64());
+            if (type.IsPrimitive) return System.Convert.ChangeType(json.GetDouble(), type);
+            if (type.IsArray)
+            {
+                Array array = Array.CreateInstance(type.GetElementType(), json.GetArrayLength());
+                int i = 0;
+                foreach (JsonElement item in json.EnumerateArray()) array.SetValue(Convert(item, type.GetElementType()), i++);
+                return array;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList list = (IList)Activator.CreateInstance(type);
+                foreach (JsonElement item in json.EnumerateArray()) list.Add(Convert(item, type.GetGenericArguments()[0]));
+                return list;
+            }
+            object made = type.IsValueType ? Activator.CreateInstance(type) : Activator.CreateInstance(type, true);
+            Fill(made, json);
+            return made;
         }
     }
 }
