@@ -523,6 +523,24 @@ public partial class DataBaseManager
 		WriteRow(energyTable, 1, new string[] { "id", "own", "timestamp" }, new object[] { id, own, timestamp ?? string.Empty });
 	}
 
+	/// <summary>
+	/// A new save's potions: none owned. A potion with no row is one the player has none of, so
+	/// the rows go.
+	/// </summary>
+	public void InitPotionData()
+	{
+		Db.ExecuteQuery("DELETE FROM " + potionTable);
+	}
+
+	/// <summary>
+	/// A new save's energy: not used yet. An energy with no row has not been used (LoadEnergyData
+	/// gives it an empty timestamp, which EnergyManager fills on the first use), so the rows go.
+	/// </summary>
+	public void InitEnergyData()
+	{
+		Db.ExecuteQuery("DELETE FROM " + energyTable);
+	}
+
 	private Dictionary<int, int> ReadOwnCounts(string table, string idColumn)
 	{
 		Dictionary<int, int> counts = new Dictionary<int, int>();

@@ -5,4 +5,8 @@
 public class IAPData
 {
     public int id;
+    /// <summary>
+    /// In the save data: how many times the pack was bought.
+    /// </summary>
+    public int count;
 }

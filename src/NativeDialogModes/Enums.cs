@@ -277,7 +277,7 @@ public enum FriendViewStatus
 }
 
 public enum DataAnalysisPlatformEnum {
-	TalkingData,
+	TALKINGDATA,
     NO,
 }
 
