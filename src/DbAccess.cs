@@ -12,8 +12,9 @@ public class DbAccess
 {
 	private SqliteConnection dbConnection;
 
-	// Readers handed out by ExecuteQuery stay readable until the connection closes.
+	// Readers handed out by ExecuteQuery, and their commands, stay until the connection closes.
 	private List<SqliteDataReader> readers = new List<SqliteDataReader>();
+	private List<SqliteCommand> commands = new List<SqliteCommand>();
 
 	public DbAccess()
 	{
@@ -41,6 +42,11 @@ public class DbAccess
 			reader.Dispose();
 		}
 		readers.Clear();
+		foreach (SqliteCommand command in commands)
+		{
+			command.Dispose();
+		}
+		commands.Clear();
 
 		if (dbConnection != null)
 		{
@@ -61,21 +67,21 @@ public class DbAccess
 			throw new InvalidOperationException("DbAccess: the connection is closed");
 		}
 
-		using (SqliteCommand command = dbConnection.CreateCommand())
+		// The command stays undisposed while its reader is in use: disposing it would close the reader.
+		SqliteCommand command = dbConnection.CreateCommand();
+		commands.Add(command);
+		command.CommandText = sqlQuery;
+		if (values != null)
 		{
-			command.CommandText = sqlQuery;
-			if (values != null)
+			for (int i = 0; i < values.Length; i++)
 			{
-				for (int i = 0; i < values.Length; i++)
-				{
-					command.Parameters.AddWithValue("@p" + i, values[i]);
-				}
+				command.Parameters.AddWithValue("@p" + i, values[i]);
 			}
-
-			SqliteDataReader reader = command.ExecuteReader();
-			readers.Add(reader);
-			return reader;
 		}
+
+		SqliteDataReader reader = command.ExecuteReader();
+		readers.Add(reader);
+		return reader;
 	}
 
 	/// <summary>
