@@ -83,6 +83,25 @@ namespace Game.Tests
             Assert.Equal(2, saved.star);
         }
 
+        // The callers pass how many more of a monster were collected (MonsterViewController, DailyRewardController),
+        // so each call adds to the saved number.
+        [Fact]
+        public void CollectedMonsterAddsToTheSavedNumber()
+        {
+            FirstInstall();
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.CollectedMonster(new Dictionary<int, int> { { 32000, 1 } });
+            DataBaseManager.instance.CollectedMonster(new Dictionary<int, int> { { 32000, 2 }, { 32100, 1 } });
+            DataBaseManager.instance.CloseDB();
+
+            DbAccess db = new DbAccess("URI=file:" + SaveFile, null);
+            SqliteDataReader reader = db.ExecuteQuery("SELECT collectNum FROM playerMonsterTable WHERE monsterID = @p0", 32000);
+            Assert.True(reader.Read());
+            int collected = reader.GetInt32(0);
+            db.CloseSqlConnection();
+            Assert.Equal(3, collected);
+        }
+
         // After an update the save is kept only if every row is signed with the device id: the rows the first
         // run writes (the starting hero, resources, a gem purchase, the tutorial checkpoint) must all pass.
         [Fact]
