@@ -3,11 +3,6 @@ using UnityEngine;
 namespace Assets.Scripts.Public
 {
     /// <summary>
-    /// Called once PreLoader has loaded everything.
-    /// </summary>
-    public delegate void CompleteCallback();
-
-    /// <summary>
     /// Parses one loaded asset; param is the LoadItem's parseParams.
     /// </summary>
     public delegate void ParseHandle(Object asset, System.Object param);

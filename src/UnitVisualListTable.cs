@@ -1,16 +1,7 @@
 using System.Collections.Generic;
-using UnityEngine;
 
 namespace Assets.Scripts.Public
 {
-    /// <summary>
-    /// A list asset of unit visual prefabs.
-    /// </summary>
-    public class UnitVisualList : ScriptableObject
-    {
-        public List<UnitVisual> content = new List<UnitVisual>();
-    }
-
     /// <summary>
     /// One unit model of the UnitVisuals bundle, by its name there.
     /// </summary>
