@@ -1,15 +1,3 @@
-<<<<<<< HEAD
-using System.Collections.Generic;
-
-/// <summary>
-/// Counts the game's events toward the achievements of AchievementTable: an event of an object
-/// type and action, with the conditions it meets (sub-type, id, camp, level, star), moves every
-/// open achievement of that type and action whose own conditions it all meets.
-/// </summary>
-public class AchievementManager
-{
-    private static AchievementManager instance;
-=======
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -25,48 +13,20 @@ using UnityEngine;
 public class AchievementManager : MonoBehaviour
 {
     static AchievementManager _instance;
->>>>>>> wt-ui
 
     public static AchievementManager Instance
     {
         get
         {
-<<<<<<< HEAD
-            if (instance == null)
-            {
-                instance = new AchievementManager();
-            }
-            return instance;
-=======
             if (_instance == null)
             {
                 _instance = SingletonParent.Instance.CreateSingleton(typeof(AchievementManager)) as AchievementManager;
             }
             return _instance;
->>>>>>> wt-ui
         }
     }
 
     /// <summary>
-<<<<<<< HEAD
-    /// Adds value to each matching achievement's count, or with accumulate false sets the count to
-    /// value. Completed achievements no longer count.
-    /// </summary>
-    public void SubmitAchievementAddEvent(AchievementObjectType objectType, AchievementActionType actionType,
-        float value, List<AchievementCondition> conditions, bool accumulate = true)
-    {
-        foreach (AchievementData achievement in AchievementTable.achievementList)
-        {
-            if (achievement.isCompleted || achievement.objectType != objectType || achievement.actionType != actionType)
-            {
-                continue;
-            }
-            if (!MeetsAll(achievement.conditions, conditions))
-            {
-                continue;
-            }
-            achievement.UpdateData(accumulate ? achievement.currentValue + value : value);
-=======
     /// saveNow writes PlayerPrefs out at once; the frequent events (kills in battle) leave it to
     /// the next save.
     /// </summary>
@@ -92,31 +52,20 @@ public class AchievementManager : MonoBehaviour
         if (saveNow)
         {
             PlayerPrefs.Save();
->>>>>>> wt-ui
         }
     }
 
     /// <summary>
-<<<<<<< HEAD
-    /// Starts over the achievements that reset at this time (a new game, a mission, the world map).
-=======
     /// Progress restarts at the default for the achievements that reset at this moment. A
     /// completed one keeps its state, so a reward not claimed yet is not lost.
->>>>>>> wt-ui
     /// </summary>
     public void ResetData(AchievementResetTime resetTime)
     {
         foreach (AchievementData achievement in AchievementTable.achievementList)
         {
-<<<<<<< HEAD
-            if (achievement.resetTime == resetTime)
-            {
-                achievement.Reset();
-=======
             if (achievement.resetTime == resetTime && !achievement.isCompleted)
             {
                 achievement.UpdateData(achievement.defaultValue);
->>>>>>> wt-ui
             }
         }
     }
@@ -127,32 +76,6 @@ public class AchievementManager : MonoBehaviour
     }
 
     /// <summary>
-<<<<<<< HEAD
-    /// Each required condition needs a submitted one of the same type and value; an Unspecified
-    /// condition asks for nothing.
-    /// </summary>
-    private static bool MeetsAll(List<AchievementCondition> required, List<AchievementCondition> submitted)
-    {
-        foreach (AchievementCondition need in required)
-        {
-            if (need.conditionType == AchievementConditionType.Unspecified)
-            {
-                continue;
-            }
-            bool met = false;
-            if (submitted != null)
-            {
-                foreach (AchievementCondition given in submitted)
-                {
-                    if (given.conditionType == need.conditionType && given.conditionValue == need.conditionValue)
-                    {
-                        met = true;
-                        break;
-                    }
-                }
-            }
-            if (!met)
-=======
     /// An achievement's conditions come in layers: every layer must be met, and a layer is met when
     /// one of its conditions is met by one of the event's conditions.
     /// </summary>
@@ -175,15 +98,12 @@ public class AchievementManager : MonoBehaviour
         foreach (bool layerMet in layers.Values)
         {
             if (!layerMet)
->>>>>>> wt-ui
             {
                 return false;
             }
         }
         return true;
     }
-<<<<<<< HEAD
-=======
 
     /// <summary>
     /// An unspecified condition is always met. A level or star condition is a least value (an ally
@@ -221,5 +141,4 @@ public class AchievementManager : MonoBehaviour
         }
         return false;
     }
->>>>>>> wt-ui
 }
