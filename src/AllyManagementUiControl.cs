@@ -509,7 +509,7 @@ public class AllyManagementUiControl : MonoBehaviour
                 curAtk.text = TextLocalization.GetText("UI_Evolve_Desc_Total_Atk_String", levelUpAlly.propertyList[i].value.ToString("#0"));
                 curAtkPerLevel.text = TextLocalization.GetText("UI_Evolve_Desc_Atk_Per_Lv_String", levelUpAlly.propertyList[i].grow.ToString("#0"));
             }
-            else if (levelUpAlly.propertyList[i].type == LevelUpProperty.PropertyType.HEALTH_POINT)
+            else if (levelUpAlly.propertyList[i].type == LevelUpProperty.PropertyType.HP)
             {
                 nowHp.text = maxHpLabel.text = levelUpAlly.propertyList[i].value.ToString("#0");
                 curHp.text = TextLocalization.GetText("UI_Evolve_Desc_Total_HP_String", levelUpAlly.propertyList[i].value.ToString("#0"));
@@ -549,7 +549,7 @@ public class AllyManagementUiControl : MonoBehaviour
             {
                 nextInfoAtk.text = levelUpAllyUpgradeInfoUp.propertyList[i].value.ToString("#0");
             }
-            else if (levelUpAllyUpgradeInfoUp.propertyList[i].type == LevelUpProperty.PropertyType.HEALTH_POINT)
+            else if (levelUpAllyUpgradeInfoUp.propertyList[i].type == LevelUpProperty.PropertyType.HP)
             {
                 nextInfoHp.text = levelUpAllyUpgradeInfoUp.propertyList[i].value.ToString("#0");
             }
@@ -568,7 +568,7 @@ public class AllyManagementUiControl : MonoBehaviour
                 nextAtk.text = TextLocalization.GetText("UI_Evolve_Desc_Total_Atk_String", levelUpAllyUpgradeInfoStarUp.propertyList[i].value.ToString("#0"));
                 nextAtkPerLevel.text = TextLocalization.GetText("UI_Evolve_Desc_Atk_Per_Lv_String", levelUpAllyUpgradeInfoStarUp.propertyList[i].grow.ToString("#0"));
             }
-            else if (levelUpAllyUpgradeInfoStarUp.propertyList[i].type == LevelUpProperty.PropertyType.HEALTH_POINT)
+            else if (levelUpAllyUpgradeInfoStarUp.propertyList[i].type == LevelUpProperty.PropertyType.HP)
             {
                 nextHp.text = TextLocalization.GetText("UI_Evolve_Desc_Total_HP_String", levelUpAllyUpgradeInfoStarUp.propertyList[i].value.ToString("#0"));
                 nextHpPerLevel.text = TextLocalization.GetText("UI_Evolve_Desc_HP_Per_Lv_String", levelUpAllyUpgradeInfoStarUp.propertyList[i].grow.ToString("#0"));
