@@ -6,7 +6,6 @@ using System.Security;
 using UnityEngine;
 using System.Security.Cryptography;
 using ICSharpCode.SharpZipLib.Zip;
-using Common.Module;
 using System.Collections.Generic;
 using DeJson;
 

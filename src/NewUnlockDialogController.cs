@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using U3D_Render.EffectSystem;
 
 /// <summary>
 /// Shows unlocked items one at a time in a single popup. Each OK click advances the queues, and

@@ -1,12 +1,9 @@
 using System;
-using Data.Server.message;
 using DeJson;
 using msg.from;
 using msg.to;
-using msg.to.comman;
 using Template;
 using UnityEngine;
-using Data;
 
 /// <summary>
 /// Drives the options menu through three page levels (first, second, third floor), with links,

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
 using Template;
-using Data;
-using Data.Server.message;
 
 /// <summary>
 /// Lists the items of a redeemed gift and, on OK, grants them and records the redeem code inside

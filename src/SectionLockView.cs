@@ -1,5 +1,4 @@
 using UnityEngine;
-using XKGlobalData;
 
 /// <summary>
 /// Drives the lock popup: each Show method picks which nodes are visible and recomputes the key

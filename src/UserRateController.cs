@@ -1,4 +1,3 @@
-using U3D_Render.EffectSystem;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using U3D_Render.EffectSystem;
 
 public class UserRateManager : MonoBehaviour
 {

@@ -1,5 +1,3 @@
-using Data;
-using Data.Server.message;
 using DeJson;
 using msg.from;
 using System.Collections;

@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using U3D_Render.EffectSystem;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// Shows unlock pop-ups in two steps: step 0 is the new-hero dialog, step 1 the other unlocks.
