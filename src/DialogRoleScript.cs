@@ -15,11 +15,11 @@ public class DialogRoleScript : MonoBehaviour {
 	}
 
     /// <summary>
-    /// DialogRole.None hides the whole slot. An empty face name hides only the face overlay.
+    /// DialogRole.Nobody hides the whole slot. An empty face name hides only the face overlay.
     /// </summary>
     public void showRole(RoleSpriteInfo info, DialogDirection direction)
     {
-        if (info.role == DialogRole.None)
+        if (info.role == DialogRole.Nobody)
         {
             gameObject.SetActive(false);
             return;

@@ -28,6 +28,7 @@ public class LevelConfig
     public float[] soulAndFragmentProbability;
     public string[] rewardCoinRanges;
     public int[] preOrbs;
+    public int nextLevelID;
 
     public Dictionary<LevelModelType, PlayerLevelData> levelDataDic = new Dictionary<LevelModelType, PlayerLevelData>();
     public bool hasWinHeroMode;
@@ -151,6 +152,7 @@ public class LevelConfigTable : TableBase
             config.rewardCoinRanges = columns[18].Split(';');
             config.preOrbs = ParseInts(columns[19]);
             int keys = int.Parse(columns[20]);
+            config.nextLevelID = int.Parse(columns[21]);
 
             // A repeated id throws here, so the first row keeps it.
             alltableDic.Add(config.levelID, config);

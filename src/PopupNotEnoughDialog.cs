@@ -94,7 +94,7 @@ public class PopupNotEnoughDialog : MonoBehaviour
 		this.type = resType;
 	}
 
-	public static void ShowDialog(ResourceType resType, boolDelegate closeCallBack)
+	public static void ShowDialog(ResourceType resType, boolDelegate closeCallBack = null)
 	{
 		string path = "Profabs/Generic_Not_Enough_Popup";
 		GameObject prefab = Resources.Load(path, typeof(GameObject)) as GameObject;

@@ -1,5 +1,6 @@
 using DeJson;
 using msg.from;
+using msg.to;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -88,6 +88,7 @@ public enum SymbolTypeEnum
     HP_Slot1,
     HP_Slot2,
     Orb,
+    Type,
     
 }
 
@@ -114,7 +115,9 @@ public enum LevelModelType
 	AllyMode,
 	NormalMode0,
 	NormalMode1,
-	NormalMode2
+	NormalMode2,
+	Casual,
+	ThunderStormMode
 	
 }
 
@@ -212,7 +215,8 @@ public enum MonsterType
     HeroMonster,
     TransformMonster,
     CannotBeSeen,
-    OnlySee
+    OnlySee,
+    Pig
 }
 
 public enum TowerDragViewModel

@@ -28,7 +28,7 @@ public static class NGUITools
     }
 
     // The script of that type on the object or the nearest of its parents.
-    public static T FindInParents<T>(GameObject go) where T : Component
+    public static T FindInParents<T>(this GameObject go) where T : Component
     {
         if (go == null) return null;
         for (Transform t = go.transform; t != null; t = t.parent)

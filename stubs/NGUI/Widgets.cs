@@ -118,4 +118,10 @@ public class UIPanel : MonoBehaviour
         get { return new Vector4(mClipRange.x + mClipOffset.x, mClipRange.y + mClipOffset.y, mClipRange.z, mClipRange.w); }
         set { mClipRange = new Vector4(value.x - mClipOffset.x, value.y - mClipOffset.y, value.z, value.w); }
     }
+
+    // The size of the visible region: the clipped region's size, or the screen's for a panel that doesn't clip.
+    public Vector2 GetViewSize()
+    {
+        return mClipRange.z > 0f ? new Vector2(mClipRange.z, mClipRange.w) : new Vector2(Screen.width, Screen.height);
+    }
 }

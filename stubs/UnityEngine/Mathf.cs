@@ -75,7 +75,7 @@ namespace UnityEngine
         public static bool IsPowerOfTwo(int value) { return value > 0 && (value & (value - 1)) == 0; }
     }
 
-    public static class Random
+    public sealed class Random
     {
         static System.Random generator = new System.Random();
 
