@@ -1,7 +1,6 @@
-using Data;
-using Data.Server.message;
 using DeJson;
 using msg.from;
+using msg.to;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
