@@ -29,16 +29,16 @@ public class ChestController : MonoBehaviour
     }
 
     /// <summary>
-    /// Leaves a chest at the dead chest monster's model.
+    /// Leaves a chest where the dead chest monster's model was drawn.
     /// </summary>
-    public void CreateChest(GameObject renderObj)
+    public void CreateChest(Transform renderObj)
     {
         chestNum++;
         GameObject chest = new GameObject("Chest" + chestNum);
         chest.transform.parent = transform;
         if (renderObj != null)
         {
-            chest.transform.position = renderObj.transform.position;
+            chest.transform.position = renderObj.position;
         }
     }
 }
