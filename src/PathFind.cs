@@ -182,27 +182,49 @@ public static class PathFind
     }
 
     /// <summary>
-    /// Whether the straight walk from a to b keeps to cells of the mask; the cell of a itself is
-    /// not looked at, so a unit can always leave where it stands.
+    /// Whether the straight walk from a to b keeps to cells of the mask: every cell the line
+    /// passes through is looked at, but for the cell of a itself, so a unit can always leave where
+    /// it stands.
     /// </summary>
     static bool Clear(Vector2 a, Vector2 b, int mask)
     {
-        Vector2 isoA = Iso(a);
-        Vector2 isoB = Iso(b);
-        int startCol, startRow;
-        CellAt(isoA, out startCol, out startRow);
-        float length = (isoB - isoA).magnitude;
-        int steps = Mathf.Max(1, Mathf.CeilToInt(length / (cellSize * 0.25f)));
-        for (int i = 1; i <= steps; i++)
+        Vector2 from = Iso(a);
+        Vector2 to = Iso(b);
+        // Positions in cells, then a walk from cell to cell along the line.
+        float fx = (from.x - left) / cellSize, fy = (from.y - bottom) / cellSize;
+        float tx = (to.x - left) / cellSize, ty = (to.y - bottom) / cellSize;
+        int col = Mathf.FloorToInt(fx), row = Mathf.FloorToInt(fy);
+        int startCol = col, startRow = row;
+        int endCol = Mathf.FloorToInt(tx), endRow = Mathf.FloorToInt(ty);
+        int stepCol = tx > fx ? 1 : -1, stepRow = ty > fy ? 1 : -1;
+        float dx = Mathf.Abs(tx - fx), dy = Mathf.Abs(ty - fy);
+        // How far along the line (0 to 1) the next column or row boundary is, and the length of
+        // a whole cell along it.
+        float nextCol = dx == 0f ? float.PositiveInfinity : (stepCol > 0 ? col + 1 - fx : fx - col) / dx;
+        float nextRow = dy == 0f ? float.PositiveInfinity : (stepRow > 0 ? row + 1 - fy : fy - row) / dy;
+        float colLength = dx == 0f ? float.PositiveInfinity : 1f / dx;
+        float rowLength = dy == 0f ? float.PositiveInfinity : 1f / dy;
+        int cellsLeft = Mathf.Abs(endCol - col) + Mathf.Abs(endRow - row);
+        for (; ; )
         {
-            int col, row;
-            bool inMap = CellAt(Vector2.Lerp(isoA, isoB, i / (float)steps), out col, out row);
-            if (col == startCol && row == startRow)
-                continue;
-            if (!inMap || !Open(col, row, mask))
-                return false;
+            if (col != startCol || row != startRow)
+            {
+                if (col < 0 || col >= columns || row < 0 || row >= rows || !Open(col, row, mask))
+                    return false;
+            }
+            if (cellsLeft-- <= 0)
+                return true;
+            if (nextCol < nextRow)
+            {
+                nextCol += colLength;
+                col += stepCol;
+            }
+            else
+            {
+                nextRow += rowLength;
+                row += stepRow;
+            }
         }
-        return true;
     }
 
     static bool Open(int col, int row, int mask)

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Reflection;
+using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -74,5 +76,374 @@ namespace Game.Tests
             EngineLoop.RunFrames(2);
             Assert.True(drawn == null);
         }
-    }
+    
+        // ---- A small level, laid out as its scene would lay it out ----
+
+        // The unit table of the level, in the form of the Units table (one record per unit type,
+        // keys are UnitProperty names). Camps: Monsters 1, Hero 2, TangSeng 4.
+        const string Units = @"[
+  {'TypeID':10001,'Script':'TangSeng','Name':'tangseng','VisualID':1,'HP':60.0,'MP':2.0,'Camp':4,'UnitBlock':0,'Speed':0.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':'','TargetID':-1},
+  {'TypeID':30100,'Script':'Creep','Name':'imp','VisualID':2,'HP':60.0,'Speed':1.5,'RotateSpeed':720.0,'Camp':1,'TargetCamp':6,'Range':1.2,'DefaultSkills':[30110],'KillValue':1,'LotusCapacity':2,'TakeLotusTime':1.0,'TakeLotusAnim':'take','AttackBonus':1.0,'ThreatLevel':1,'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':30110,'Script':'Skill','Name':'bite','Range':1.2,'SkillBuff':[153],'SkillPrepareTime':0.2,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.5},
+  {'TypeID':30200,'Script':'Creep','Name':'ogre','VisualID':2,'HP':400.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':32000,'Script':'Creep','Name':'archer','VisualID':2,'HP':90.0,'Speed':1.5,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':32100,'Script':'Creep','Name':'brute','VisualID':2,'HP':300.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':10100,'Script':'Hero','Name':'wukong','VisualID':3,'HP':300.0,'Speed':2.5,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':3.0,'NavMask':1,'UnitBlock':2,'ThreatLevel':2,'AttackBonus':1.0,'HeroRecoverTime':10.0,'DefaultSkills':[10110],'CommandSkills':[10000],'Animation':'idle','LogicState':'','TargetID':-1},
+  {'TypeID':10110,'Script':'Skill','Name':'attack','Range':3.0,'SkillBuff':[124],'SkillPrepareTime':0.1,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.4},
+  {'TypeID':10000,'Script':'Skill','Name':'move','NeedPoint':true,'WriteOwnerTarget':true,'SkillReleaseTime':0.0},
+  {'TypeID':20100,'Script':'Tower','Name':'archery','VisualID':4,'Level':0,'Camp':0,'TargetCamp':1,'SpecialSkills':[20101],'CommandSkills':[20102,20103,20104,20105],'Animation':'idle','LogicState':'','TargetID':-1},
+  {'TypeID':20101,'Script':'Skill','Name':'summon','SpawnUnit':20111,'SkillReleaseTime':0.2,'SkillApplyTime':0.1,'SkillCDTime':5.0},
+  {'TypeID':20102,'Script':'Skill','Name':'upgrade','SkillReleaseTime':0.0},
+  {'TypeID':20103,'Script':'Skill','Name':'rally','SkillReleaseTime':0.0},
+  {'TypeID':20104,'Script':'Skill','Name':'special','SkillReleaseTime':0.0},
+  {'TypeID':20105,'Script':'Skill','Name':'sell','SkillReleaseTime':0.0},
+  {'TypeID':20111,'Script':'AggresiveUnit','Name':'archer','VisualID':5,'HP':200.0,'Speed':1.0,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':4.0,'UnitBlock':2,'AttackBonus':1.5,'DefaultSkills':[20112],'Animation':'idle','LogicState':'','TargetID':-1},
+  {'TypeID':20112,'Script':'Skill','Name':'shoot','Range':4.0,'SpawnUnit':20191,'SkillReleaseTime':0.5,'SkillApplyTime':0.1,'SkillCDTime':0.5},
+  {'TypeID':20191,'Script':'FallingProj','Name':'stone','VisualID':6,'Speed':8.0,'TargetCamp':1,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':20193,'Script':'DirectionProj','Name':'arrow','VisualID':6,'Speed':8.0,'Range':6.0,'TargetCamp':2,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':20192,'Script':'Skill','Name':'hit','Range':1.5,'SkillBuff':[124],'SkillReleaseTime':0.1,'SkillApplyTime':0.05,'SkillCDTime':0.0},
+  {'TypeID':10541,'Script':'Lotus','Name':'lotus','VisualID':7,'Speed':4.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':''},
+  {'TypeID':11000,'Script':'AggresiveUnit','Name':'bombs','Camp':0,'CommandSkills':[11100,11200,11300,11400],'Animation':'idle','LogicState':'','TargetID':-1},
+  {'TypeID':11100,'Script':'Skill','Name':'fire','SkillReleaseTime':0.0},
+  {'TypeID':11200,'Script':'Skill','Name':'ice','SkillReleaseTime':0.0},
+  {'TypeID':11300,'Script':'Skill','Name':'thunder','SkillReleaseTime':0.0},
+  {'TypeID':11400,'Script':'Skill','Name':'wind','SkillReleaseTime':0.0}
+]";
+
+        // The tables a level reads, in the preloader's order (HeroTable reads Symbols).
+        static readonly KeyValuePair<ConfigType, System.Type>[] Tables =
+        {
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.Symbols, typeof(SymbolsTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.SkillAndResourceTable, typeof(SkillAndResourceTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.MonsterTable, typeof(MonsterTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.AllyTowerTable, typeof(AllyTowerTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroAbilityTable, typeof(HeroAbilityTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroTable, typeof(HeroTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelConfig, typeof(LevelConfigTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.BombTable, typeof(BombTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroEquipmentTable, typeof(HeroEquipmentTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelUpAllyTable, typeof(LevelUpAllyTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelUpMonsterTable, typeof(LevelUpMonsterTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelStrengthTable, typeof(LevelStrengthTable)),
+            new KeyValuePair<ConfigType, System.Type>(ConfigType.AchievementTable, typeof(AchievementTable)),
+        };
+
+        static void SetField(object target, string name, object value)
+        {
+            target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        // A script on its own object with its serialized fields filled as a scene gives them.
+        static T SceneObject<T>(string name) where T : MonoBehaviour
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            T script = go.AddComponent<T>();
+            Start.Scenes.FillSerializedFields(script, go.transform);
+            go.SetActive(true);
+            return script;
+        }
+
+        // A prefab asset: an object outside the scene.
+        static GameObject Prefab(string name)
+        {
+            return Resources.Load<GameObject>("Test/" + name);
+        }
+
+        static Transform Marker(Transform root, string name, Vector3 isoPosition)
+        {
+            Transform marker = new GameObject(name).transform;
+            marker.parent = root;
+            marker.position = isoPosition;
+            return marker;
+        }
+
+        // The game as the world map leaves it when a newly installed player enters level 1 in its
+        // first normal mode: the save made, the tables and units loaded by the preloader, which
+        // stays across scenes.
+        static PreLoader EnterLevelOne()
+        {
+            UID.UpChainID("device-1_0");
+            UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
+            InitLevelInfo.levelID = 1;
+            InitLevelInfo.levelModel = LevelModelType.NormalMode0;
+            PreLoader preLoader = new GameObject(PreLoader.preload_name).AddComponent<PreLoader>();
+            Object.DontDestroyOnLoad(preLoader.gameObject);
+            Configurations.Instance.allConfigs = preLoader.allConfigs;
+
+            foreach (KeyValuePair<ConfigType, System.Type> table in Tables)
+            {
+                object loaded = System.Activator.CreateInstance(table.Value);
+                table.Value.GetMethod("LoadTable").Invoke(loaded, null);
+                preLoader.allConfigs.Add(table.Key, loaded);
+            }
+            ((HeroEquipmentTable)preLoader.allConfigs[ConfigType.HeroEquipmentTable]).allTableDic[201].Upgrade(1, 1);
+            WorldMapController.selectLevelConfig = ((LevelConfigTable)preLoader.allConfigs[ConfigType.LevelConfig]).GetLevelConfigByLevelID(1);
+
+            JsonData records = JsonMapper.ToObject(Units.Replace('\'', '"'));
+            for (int i = 0; i < records.Count; i++)
+            {
+                Props props = Props.LoadFromJson(records[i]);
+                if (props.HaveProp(UnitProperty.VisualID))
+                {
+                    foreach (UnitProperty vector in new[] { UnitProperty.Position, UnitProperty.Rotation })
+                    {
+                        props.SetProp(vector, Vector3.zero, true);
+                        props.SetProp(vector, Vector3.zero);
+                    }
+                }
+                preLoader.m_PropsDict.Add(props.GetProp<int>(UnitProperty.TypeID), props);
+            }
+            for (int visual = 1; visual <= 7; visual++)
+            {
+                GameObject prefab = Prefab("Visual" + visual);
+                UnitVisual unitVisual = prefab.AddComponent<UnitVisual>();
+                unitVisual.moveModifiers = new List<MoveVisualInfo>();
+                prefab.AddComponent<IsoRenderer>().RenderPrefab = Prefab("Model" + visual).transform;
+                prefab.AddComponent<IsoAnimation>();
+                preLoader.m_UnitVisualPrebDict.Add(visual, prefab);
+            }
+            UnitManager.InitData(preLoader.m_PropsDict, preLoader.m_UnitVisualPrebDict, preLoader.unitSoundTable);
+            BuffResolver.InitBuffDatas(new BuffsData().GetBuffsDict());
+            // The shipped tables' checksums don't match these tables, so loading them sends the
+            // game to the error scene; the level is laid out after that load, as the next scene.
+            EngineLoop.Frame();
+            return preLoader;
+        }
+    
+        // Ground positions of the level's markers (the scene places them on the iso plane).
+        static readonly Vector3[] CreepPath = { new Vector3(-7f, 0f, 0f), new Vector3(-2f, 0f, 0f), new Vector3(4f, 0f, 0f) };
+        static readonly Vector3 TangSengSpot = new Vector3(4.8f, 0f, 0f);
+        static readonly Vector3 TowerSpot = new Vector3(-1f, 0f, 2f);
+        static readonly Vector3 HeroSpot = new Vector3(1f, 0f, -2f);
+
+        const string OneWave = "[{'Delay':1.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':3,'interval':1.0,'randomRange':0.0}]}]}]";
+
+        class Level
+        {
+            public GameManager game;
+            public LevelManager level;
+            public SpawnManager spawn;
+            public InGameUIManager ui;
+        }
+
+        // The level's scene: its camera, the level with its path, wave indicator and starting
+        // units as markers, its waves, the game and the in-level UI. The collision map is open to
+        // layer 1 everywhere but the closed cells given (row * 72 + column).
+        static Level LayOutLevel(string waves, bool withDefenders, params int[] closedCells)
+        {
+            CameraControl camera = SceneObject<CameraControl>("IsoCamera");
+            camera.tag = "MainCamera";
+            camera.ShakeDummy.gameObject.AddComponent<Animation>();
+            camera.transform.position = new Vector3(0f, 0f, -20f);
+
+            Level scene = new Level();
+            scene.level = SceneObject<LevelManager>("LevelManager");
+            byte[] map = new byte[72 * 60];
+            for (int i = 0; i < map.Length; i++) map[i] = 1;
+            foreach (int cell in closedCells) map[cell] = 0;
+            scene.level.CollisionMap = new TextAsset(map);
+            Transform path = new GameObject("path0").transform;
+            path.parent = scene.level.pathRoot;
+            for (int i = 0; i < CreepPath.Length; i++) Marker(path, "p" + i, IsoUtility.Vec3DToIso(CreepPath[i]));
+            Marker(scene.level.waveIndicatorRoot, "indicator0", IsoUtility.Vec3DToIso(CreepPath[0]));
+            StartingUnit(scene.level, InitUnitInfo.InitUnitType.Tangsen, 10001, TangSengSpot);
+            if (withDefenders)
+            {
+                StartingUnit(scene.level, InitUnitInfo.InitUnitType.Wukong, 10100, HeroSpot);
+                StartingUnit(scene.level, InitUnitInfo.InitUnitType.Common, 20100, TowerSpot);
+            }
+
+            scene.spawn = SceneObject<SpawnManager>("SpawnManager");
+            TextAsset waveFile = new TextAsset(System.Text.Encoding.UTF8.GetBytes(waves.Replace('\'', '"')));
+            SetField(scene.spawn, "waveJsonFiles", new TextAsset[] { waveFile, waveFile, waveFile, waveFile, waveFile });
+            scene.game = SceneObject<GameManager>("GameManager");
+            SceneObject<UnitCommander>("UnitCommander");
+            scene.ui = InGameUI();
+            return scene;
+        }
+
+        static void StartingUnit(LevelManager level, InitUnitInfo.InitUnitType type, int unitID, Vector3 ground)
+        {
+            Transform marker = Marker(level.initialUnitsRoot, type.ToString(), IsoUtility.Vec3DToIso(ground));
+            InitUnitInfo info = marker.gameObject.AddComponent<InitUnitInfo>();
+            info.modeDisplayInfo = new ModeInitInfo[0];
+            info.type = type;
+            info.UnitID = unitID;
+        }
+
+        // The in-level UI prefab's parts that its script works on.
+        static InGameUIManager InGameUI()
+        {
+            InGameUIManager ui = SceneObject<InGameUIManager>("InGameUI");
+            ui.HPbelow20.AddComponent<UISprite>();
+            ui.HPbelow20.AddComponent<TweenAlpha>();
+            ui.goldCountLable.gameObject.AddComponent<TweenScale>();
+            ui.goldCountLable.gameObject.AddComponent<TweenColor>();
+            ui.heroIconBtn.gameObject.AddComponent<UISprite>();
+            Start.Scenes.FillSerializedFields(ui.csTSLoseLotus, ui.csTSLoseLotus.transform);
+            ui.csTSLoseLotus.transform.Find("sprite_RedFrame").gameObject.AddComponent<TweenAlpha>();
+            Start.Scenes.FillSerializedFields(ui.winPanel, ui.winPanel.transform);
+            Start.Scenes.FillSerializedFields(ui.lostPanel, ui.lostPanel.transform);
+            return ui;
+        }
+
+        static int FramesUntil(System.Func<bool> condition, int limit)
+        {
+            for (int frame = 1; frame <= limit; frame++)
+            {
+                EngineLoop.Frame();
+                if (condition()) return frame;
+            }
+            return -1;
+        }
+
+        static Unit[] Creeps()
+        {
+            return UnitManager.SearchUnit(Vector3.zero, 0, u => u is Creep);
+        }
+
+        // A wave comes down the path; the tower's archer (throwing stones) and the hero kill it
+        // before it reaches Tang Seng, the lotuses it took fly back to him, and the game is won.
+        [Fact]
+        public void DefendedLevelClearsItsWaveAndIsWon()
+        {
+            GameRun.Boot();
+            EnterLevelOne();
+            Level scene = LayOutLevel(OneWave, true);
+            List<int> spawned = new List<int>();
+            UnitManager.SpawnEvent += u => spawned.Add(u.TypeID);
+
+            Assert.True(FramesUntil(() => Creeps().Length > 0, 90) > 0, "no creep spawned");
+            Creep first = (Creep)Creeps()[0];
+            Near(CreepPath[0], first.Position, 0.2f);
+            Assert.True(FramesUntil(() => first.Position.x > -5f, 60) > 0, "the creep did not walk its path");
+
+            Unit hero = scene.level.Wukong;
+            bool heroAttacked = false;
+            Assert.True(FramesUntil(() => { heroAttacked |= hero.LogicState == "skillCasting"; return scene.game.GameEnd; }, 30 * 40) > 0, "the game did not end");
+            Assert.True(scene.game.Won);
+            Assert.True(heroAttacked);
+            Assert.Contains(20191, spawned);
+            Assert.Equal(1, scene.spawn.waveIndex);
+            Assert.Equal(3, scene.game.totalKillCount);
+            Assert.Equal(60f, scene.level.TangShen.HP);
+            Assert.Equal(2f, scene.level.TangShen.MP);
+            Assert.Equal(5, scene.game.GamePoint);
+
+            // The win panel shows the score: all five lotuses kept (x3) and no wave waited for (x3).
+            EngineLoop.Frame();
+            Assert.True(scene.ui.winPanel.gameObject.activeSelf);
+            Assert.True(scene.game.totalScore > 0);
+            Assert.Equal(((int)(scene.game.totalScore * 9)).ToString(), scene.ui.winPanel.scoreLabel.text);
+        }
+
+        // With nobody defending, the first creep carries Tang Seng's lotuses off the end of the
+        // path and the others, free to attack him once he has none, kill him: the game is lost.
+        [Fact]
+        public void UndefendedLevelLosesItsLotusesAndIsLost()
+        {
+            GameRun.Boot();
+            EnterLevelOne();
+            Level scene = LayOutLevel(OneWave, false);
+            Unit tangSeng = null;
+
+            Assert.True(FramesUntil(() => (tangSeng = scene.level.TangShen) != null && tangSeng.MP == 0f, 30 * 10) > 0, "no lotus was taken");
+            Assert.True(FramesUntil(() => scene.game.GamePoint == 3, 30 * 15) > 0, "the lotuses were not carried off");
+            Assert.True(FramesUntil(() => scene.game.GameEnd, 30 * 40) > 0, "the game did not end");
+            Assert.False(scene.game.Won);
+            Assert.True(tangSeng.HP <= 0f);
+            Assert.Equal("death", tangSeng.Animation);
+        }
+
+        const string WaveLater = "[{'Delay':1000.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':1,'interval':1.0,'randomRange':0.0}]}]}]";
+
+        // The collision map's cells (row * 72 + column, a quarter unit of the iso plane each)
+        // under a ground segment, one cell wider on each side.
+        static int[] CellsAlong(Vector3 a, Vector3 b)
+        {
+            HashSet<int> cells = new HashSet<int>();
+            for (float t = 0f; t <= 1f; t += 0.01f)
+            {
+                Vector3 iso = IsoUtility.Vec3DToIso(Vector3.Lerp(a, b, t));
+                int col = Mathf.FloorToInt((iso.x + 9f) / 0.25f), row = Mathf.FloorToInt((iso.y + 7.5f) / 0.25f);
+                for (int dc = -1; dc <= 1; dc++)
+                    for (int dr = -1; dr <= 1; dr++)
+                        cells.Add((row + dr) * 72 + col + dc);
+            }
+            return new List<int>(cells).ToArray();
+        }
+
+        // The hero, ordered to a spot behind a wall of closed cells as a tap orders it, walks
+        // round the wall and never stands on a closed cell.
+        [Fact]
+        public void HeroOrderedBehindAWallWalksRoundIt()
+        {
+            GameRun.Boot();
+            EnterLevelOne();
+            Level scene = LayOutLevel(WaveLater, true, CellsAlong(new Vector3(-1f, 0f, -4f), new Vector3(3f, 0f, -4f)));
+            EngineLoop.RunFrames(2);
+            Unit hero = scene.level.Wukong;
+            Vector3 target = new Vector3(1f, 0f, -6f);
+            Assert.False(PathFind.IsPositionValide(new Vector2(1f, -4f), hero.NavMask));
+
+            // A spot on a closed cell gives no way there: the hero stays.
+            Vector3 start = hero.Position;
+            hero.skillCaster.UseCmd(hero.skillCaster.GetMoveCmd(), new Vector3(1f, 0f, -4f));
+            EngineLoop.RunFrames(15);
+            Near(start, hero.Position);
+
+            UnitCommander.Selection = hero;
+            hero.skillCaster.UseCmd(hero.skillCaster.GetMoveCmd(), target);
+            float walked = 0f;
+            Vector3 last = hero.Position;
+            int frames = FramesUntil(() =>
+            {
+                Assert.True(PathFind.IsPositionValide(new Vector2(hero.Position.x, hero.Position.z), hero.NavMask), "on a closed cell at " + hero.Position);
+                walked += IsoUtility.HoritalDistance(last, hero.Position);
+                last = hero.Position;
+                return IsoUtility.HoritalDistance(hero.Position, target) < 0.05f;
+            }, 30 * 10);
+
+            Assert.True(frames > 0, "the hero did not arrive, it is at " + hero.Position);
+            Assert.True(walked > 4.5f, "the hero went through the wall, walking " + walked);
+            EngineLoop.Frame();
+            Assert.Equal("idle", hero.Animation);
+        }
+
+        static Unit Spawn(int type, Vector3 position)
+        {
+            Unit unit = UnitManager.CreateUnit(type);
+            unit.Position = position;
+            return unit;
+        }
+
+        // A shot in a straight line hits the first unit of its target camp that comes within the
+        // reach of its hit, not one that stands beside its line; a shot that hits nothing goes
+        // once it has flown its range.
+        [Fact]
+        public void StraightShotHitsWhatIsInItsLine()
+        {
+            GameRun.Boot();
+            EnterLevelOne();
+            LayOutLevel(WaveLater, false);
+            EngineLoop.RunFrames(2);
+            Unit inLine = Spawn(20111, new Vector3(0f, 0f, -3f));
+            Unit beside = Spawn(20111, new Vector3(-1.5f, 0f, -1f));
+
+            Unit shot = Spawn(20193, new Vector3(-3f, 0f, -3f));
+            shot.props.SetProp(UnitProperty.TargetPos, new Vector3(3f, 0f, -3f));
+            Assert.True(FramesUntil(() => shot.NeedDestroy(), 60) > 0, "the shot did not end");
+            EngineLoop.Frame();
+            Assert.Equal(190f, inLine.HP);
+            Assert.Equal(200f, beside.HP);
+
+            Unit miss = Spawn(20193, new Vector3(-3f, 0f, 3f));
+            miss.props.SetProp(UnitProperty.TargetPos, new Vector3(-6f, 0f, 3f));
+            int frames = FramesUntil(() => miss.NeedDestroy(), 60);
+            Assert.InRange(frames, 20, 25);
+            Assert.Equal(190f, inLine.HP);
+            Assert.Equal(200f, beside.HP);
+        }
+}
 }
