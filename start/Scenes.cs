@@ -13,11 +13,14 @@ namespace Start
     {
         public static readonly KeyValuePair<string, Type>[] Table =
         {
+            new KeyValuePair<string, Type>("GameUpdate", typeof(GameUpdate_Main)),
+            new KeyValuePair<string, Type>("Welcome", typeof(WelcomeController)),
             new KeyValuePair<string, Type>("TableMD5ErrorScene", typeof(TableMD5ErrorControl)),
             new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
         };
 
-        public const string First = "TableMD5ErrorScene";
+        // The first scene: GameUpdate_Main's, which goes on to "Welcome".
+        public const string First = "GameUpdate";
 
         static Type ScriptOf(string scene)
         {
@@ -49,46 +52,15 @@ namespace Start
             GameObject root = new GameObject(script.Name);
             root.SetActive(false);
             Component c = root.AddComponent(script);
-            FillSerializedFields(c, root.transform);
+            Prefabs.FillSerializedFields(c);
             root.SetActive(true);
             return true;
         }
 
-        // What a scene gives a script's serialized fields: a fresh object for a GameObject or Component
-        // field, an empty string, array or list, and a new instance of a serializable class.
+        // What a scene gives a script's serialized fields (the engine's Prefabs does it as the scene load would).
         public static void FillSerializedFields(object script, Transform parent)
         {
-            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-            {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsInitOnly || f.IsDefined(typeof(NonSerializedAttribute))) continue;
-                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
-                    object value = f.GetValue(script);
-                    if (value != null && !(value is UnityEngine.Object && !(UnityEngine.Object)value)) continue;
-                    object made = Make(f.FieldType, f.Name, parent);
-                    if (made != null) f.SetValue(script, made);
-                }
-            }
-        }
-
-        static object Make(Type type, string name, Transform parent)
-        {
-            if (type == typeof(string)) return "";
-            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
-            if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
-            {
-                GameObject go = new GameObject(name);
-                go.transform.parent = parent;
-                if (type == typeof(GameObject)) return go;
-                if (type == typeof(Transform)) return go.transform;
-                return go.GetComponent(type) ?? go.AddComponent(type);
-            }
-            if (type.IsClass && !typeof(UnityEngine.Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
-                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
-            return null;
+            Prefabs.FillSerializedFields((Component)script);
         }
     }
 }

@@ -21,7 +21,7 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace);
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + Environment.NewLine + exception.StackTrace, exception.StackTrace);
         }
 
         public static void LogException(Exception exception, Object context) { LogException(exception); }

@@ -56,9 +56,15 @@ namespace UnityEngine
                 if (loaded != null) loaded.name = shortName;
                 return type.IsInstanceOfType(loaded) ? loaded : null;
             }
+            string file = FindFile(name);
+            if (file != null && file.EndsWith(".prefab"))
+            {
+                if (type == typeof(Object) || type == typeof(GameObject)) return Prefabs.Load(file, shortName);
+                if (typeof(Component).IsAssignableFrom(type)) return Prefabs.Load(file, shortName).GetComponent(type);
+                return null;
+            }
             if (type == typeof(Object) || type == typeof(TextAsset))
             {
-                string file = FindFile(name);
                 if (file != null) return new TextAsset(File.ReadAllBytes(file)) { name = shortName };
                 if (type == typeof(TextAsset)) return null;
             }

@@ -1,0 +1,140 @@
+// Stand-in for the Unity engine: what loading a scene or a prefab gives a script's serialized fields, and the
+// prefabs themselves. The project's prefabs ("views") ship in their plainest form: a JSON file
+// Resources/<path>.prefab naming the object's scripts, its children, and for its scripts' serialized fields
+// either a value or an object described the same way:
+//   { "components": ["LoadingAndMask"], "active": true,
+//     "children": { "Name": { ... } },
+//     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
+// A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
+// a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+    public static class Prefabs
+    {
+        static readonly JsonDocumentOptions options = new JsonDocumentOptions { CommentHandling = JsonCommentHandling.Skip, AllowTrailingCommas = true };
+
+        // Builds a prefab from its description file; the result is an asset, not in the scene.
+        internal static GameObject Load(string file, string name)
+        {
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
+                return Build(name, doc.RootElement, null);
+        }
+
+        static GameObject Build(string name, JsonElement desc, Transform parent)
+        {
+            GameObject go = new GameObject(name, false);
+            JsonElement value;
+            if (desc.TryGetProperty("active", out value) && value.ValueKind == JsonValueKind.False) go.activeSelfField = false;
+            if (parent != null)
+            {
+                go.transform.SetParentInternal(parent);
+                if (parent.gameObject.inScene) EngineLoop.RegisterHierarchy(go);
+            }
+            if (desc.TryGetProperty("components", out value))
+            {
+                foreach (JsonElement c in value.EnumerateArray())
+                {
+                    Type type = EngineLoop.FindType(c.GetString());
+                    if (type == null) throw new ArgumentException("Prefab " + name + ": no component type " + c.GetString());
+                    if (go.GetComponent(type) == null) go.AddComponent(type);
+                }
+            }
+            if (desc.TryGetProperty("children", out value))
+                foreach (JsonProperty child in value.EnumerateObject()) Build(child.Name, child.Value, go.transform);
+            JsonElement fields;
+            bool hasFields = desc.TryGetProperty("fields", out fields);
+            foreach (Component c in go.components.ToArray())
+                if (c is MonoBehaviour && c.GetType().Assembly != typeof(Object).Assembly)
+                    Fill(c, go.transform, hasFields ? fields : (JsonElement?)null);
+            return go;
+        }
+
+        // Gives a scene script's serialized fields what the engine's scene load would, under the script's object.
+        public static void FillSerializedFields(Component script)
+        {
+            Fill(script, script.transform, null);
+        }
+
+        static void Fill(Component script, Transform parent, JsonElement? described)
+        {
+            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized) continue;
+                    if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
+                    JsonElement desc;
+                    if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc))
+                    {
+                        f.SetValue(script, FromDescription(f.FieldType, f.Name, desc, parent));
+                        continue;
+                    }
+                    object current = f.GetValue(script);
+                    if (current != null && !(current is Object && !(Object)current)) continue;
+                    object made = Fresh(f.FieldType, f.Name, parent);
+                    if (made != null) f.SetValue(script, made);
+                }
+            }
+        }
+
+        static object FromDescription(Type type, string name, JsonElement desc, Transform parent)
+        {
+            if (desc.ValueKind == JsonValueKind.Object)
+            {
+                GameObject go = Build(name, desc, parent);
+                return AsFieldValue(type, go);
+            }
+            if (desc.ValueKind == JsonValueKind.Array)
+            {
+                Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
+                List<object> items = new List<object>();
+                int i = 0;
+                foreach (JsonElement item in desc.EnumerateArray()) items.Add(FromDescription(element, name + i++, item, parent));
+                if (type.IsArray)
+                {
+                    Array array = Array.CreateInstance(element, items.Count);
+                    for (int k = 0; k < items.Count; k++) array.SetValue(items[k], k);
+                    return array;
+                }
+                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
+                foreach (object item in items) list.Add(item);
+                return list;
+            }
+            if (type.IsEnum) return Enum.Parse(type, desc.ToString());
+            if (type == typeof(string)) return desc.GetString();
+            if (type == typeof(bool)) return desc.GetBoolean();
+            return Convert.ChangeType(desc.GetDouble(), type, System.Globalization.CultureInfo.InvariantCulture);
+        }
+
+        static object AsFieldValue(Type type, GameObject go)
+        {
+            if (type == typeof(GameObject)) return go;
+            if (type == typeof(Transform)) return go.transform;
+            return go.GetComponent(type) ?? go.AddComponent(type);
+        }
+
+        static object Fresh(Type type, string name, Transform parent)
+        {
+            if (type == typeof(string)) return "";
+            if (type.IsArray) return Array.CreateInstance(type.GetElementType(), 0);
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(type);
+            if (type == typeof(GameObject) || (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract))
+            {
+                GameObject go = new GameObject(name, false);
+                go.transform.SetParentInternal(parent);
+                if (parent.gameObject.inScene) EngineLoop.RegisterHierarchy(go);
+                return AsFieldValue(type, go);
+            }
+            if (type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
+                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
+                return Activator.CreateInstance(type);
+            return null;
+        }
+    }
+}
