@@ -1,45 +1,50 @@
 using UnityEngine;
 
 /// <summary>
-/// The level's bomb bar on the in-level UI: a checkbox that folds the list of bombs out (on) and
-/// in (off), and the count the player owns of each bomb of BombManager.BombIDList.
+/// The level's bomb bar on UIManager: the "Open Bombs Btn" toggle shows or folds the bomb
+/// buttons. The tutorial folds it at each step and opens it for the step that taps a bomb.
+/// (BombView1 is the temple's panel for one bomb, a different view.)
 /// </summary>
 public class BombView : MonoBehaviour
 {
-    public UIToggle bombListCheckbox;
-    public UILabel[] bombCountLabels;
+    public static BombView Instance;
 
-    private static BombView instance;
-    public static BombView Instance
+    /// <summary>
+    /// The toggle of the "Open Bombs Btn": on shows the bomb buttons.
+    /// </summary>
+    public UIToggle openBombsBtn;
+
+    void Awake()
     {
-        get
+        Instance = this;
+    }
+
+    void OnDestroy()
+    {
+        if (Instance == this)
         {
-            if (instance == null)
-            {
-                instance = (BombView)FindObjectOfType(typeof(BombView));
-            }
-            return instance;
+            Instance = null;
         }
     }
 
     /// <summary>
-    /// Folds the bomb list out (true) or in (false), as a tap on its checkbox does.
+    /// Sets the bomb list's toggle: true shows the bomb buttons, false folds them.
     /// </summary>
-    public void CloseBombListCheckbox(bool open)
+    public void CloseBombListCheckbox(bool isOpen)
     {
-        bombListCheckbox.value = open;
+        if (openBombsBtn == null)
+        {
+            OutLog.Instance.LogError("Reference of [OpenBombsBtn] lost !");
+            return;
+        }
+        openBombsBtn.value = isOpen;
     }
 
     /// <summary>
-    /// After the tutorial's bomb lesson the counts shown are read again from the bomb table,
-    /// which the tutorial filled.
+    /// After the tutorial's bomb step the bar goes back to how the other steps leave it: folded.
     /// </summary>
     public void InitTutorialBomb()
     {
-        int[] bombIDs = BombManager.BombIDList;
-        for (int i = 0; i < bombCountLabels.Length && i < bombIDs.Length; i++)
-        {
-            bombCountLabels[i].text = BombManager.getCount(bombIDs[i]).ToString();
-        }
+        CloseBombListCheckbox(false);
     }
 }
