@@ -102,6 +102,7 @@ namespace Game.Tests
   {'TypeID':20191,'Script':'FallingProj','Name':'stone','VisualID':6,'Speed':8.0,'TargetCamp':1,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
   {'TypeID':20193,'Script':'DirectionProj','Name':'arrow','VisualID':6,'Speed':8.0,'Range':6.0,'TargetCamp':2,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
   {'TypeID':20192,'Script':'Skill','Name':'hit','Range':1.5,'SkillBuff':[124],'SkillReleaseTime':0.1,'SkillApplyTime':0.05,'SkillCDTime':0.0},
+  {'TypeID':34200,'Script':'AggresiveUnit','Name':'gravestone','VisualID':6,'Camp':0,'Animation':'idle','LogicState':'','TargetID':-1},
   {'TypeID':10541,'Script':'Lotus','Name':'lotus','VisualID':7,'Speed':4.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':''},
   {'TypeID':11000,'Script':'AggresiveUnit','Name':'bombs','Camp':0,'CommandSkills':[11100,11200,11300,11400],'Animation':'idle','LogicState':'','TargetID':-1},
   {'TypeID':11100,'Script':'Skill','Name':'fire','SkillReleaseTime':0.0},
@@ -224,11 +225,12 @@ namespace Game.Tests
             public GameManager game;
             public LevelManager level;
             public SpawnManager spawn;
-            public InGameUIManager ui;
+            // The in-level UI, made from its prefab when the game starts.
+            public InGameUIManager ui { get { return InGameUIManager.Instance; } }
         }
 
         // The level's scene: its camera, the level with its path, wave indicator and starting
-        // units as markers, its waves, the game and the in-level UI. The collision map is open to
+        // units as markers, its waves and the game. The collision map is open to
         // layer 1 everywhere but the closed cells given (row * 72 + column).
         static Level LayOutLevel(string waves, bool withDefenders, params int[] closedCells)
         {
@@ -259,7 +261,6 @@ namespace Game.Tests
             SetField(scene.spawn, "waveJsonFiles", new TextAsset[] { waveFile, waveFile, waveFile, waveFile, waveFile });
             scene.game = SceneObject<GameManager>("GameManager");
             SceneObject<UnitCommander>("UnitCommander");
-            scene.ui = InGameUI();
             return scene;
         }
 
@@ -270,22 +271,6 @@ namespace Game.Tests
             info.modeDisplayInfo = new ModeInitInfo[0];
             info.type = type;
             info.UnitID = unitID;
-        }
-
-        // The in-level UI prefab's parts that its script works on.
-        static InGameUIManager InGameUI()
-        {
-            InGameUIManager ui = SceneObject<InGameUIManager>("InGameUI");
-            ui.HPbelow20.AddComponent<UISprite>();
-            ui.HPbelow20.AddComponent<TweenAlpha>();
-            ui.goldCountLable.gameObject.AddComponent<TweenScale>();
-            ui.goldCountLable.gameObject.AddComponent<TweenColor>();
-            ui.heroIconBtn.gameObject.AddComponent<UISprite>();
-            Start.Scenes.FillSerializedFields(ui.csTSLoseLotus, ui.csTSLoseLotus.transform);
-            ui.csTSLoseLotus.transform.Find("sprite_RedFrame").gameObject.AddComponent<TweenAlpha>();
-            Start.Scenes.FillSerializedFields(ui.winPanel, ui.winPanel.transform);
-            Start.Scenes.FillSerializedFields(ui.lostPanel, ui.lostPanel.transform);
-            return ui;
         }
 
         static int FramesUntil(System.Func<bool> condition, int limit)
@@ -356,7 +341,9 @@ namespace Game.Tests
             Assert.Equal("death", tangSeng.Animation);
         }
 
-        const string WaveLater = "[{'Delay':1000.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':1,'interval':1.0,'randomRange':0.0}]}]}]";
+        // A wave whose creep comes only after a long while (a wave starts at once on an empty
+        // field, its sub-waves wait their own delay).
+        const string WaveLater = "[{'Delay':0.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':1000.0,'CreepType':30100,'Count':1,'interval':1.0,'randomRange':0.0}]}]}]";
 
         // The collision map's cells (row * 72 + column, a quarter unit of the iso plane each)
         // under a ground segment, one cell wider on each side.
@@ -444,6 +431,54 @@ namespace Game.Tests
             Assert.InRange(frames, 20, 25);
             Assert.Equal(190f, inLine.HP);
             Assert.Equal(200f, beside.HP);
+        }
+
+        // A fallen hero lies with a bar filling over him for his recover time, then stands again
+        // with his full HP.
+        [Fact]
+        public void FallenHeroComesBackAfterItsRecoverTime()
+        {
+            GameRun.Boot();
+            EnterLevelOne();
+            Level scene = LayOutLevel(WaveLater, true);
+            EngineLoop.RunFrames(2);
+            Unit hero = scene.level.Wukong;
+            Transform anchor = GameObject.Find("Anchor_BL").transform;
+
+            hero.HP = 0f;
+            EngineLoop.RunFrames(30 * 5);
+            Assert.Equal("dying", hero.LogicState);
+            Assert.Equal(1, anchor.childCount);
+            Assert.InRange(anchor.GetChild(0).GetComponent<UISlider>().value, 0.45f, 0.55f);
+
+            Assert.True(FramesUntil(() => hero.LogicState == "idle", 30 * 6) > 0, "the hero did not come back");
+            EngineLoop.Frame();
+            Assert.Equal(300f, hero.HP);
+            Assert.Equal(0, anchor.childCount);
+        }
+
+        // When the tower's archer falls, a gravestone with a filling bar stands in its place until
+        // the tower's summon comes round again (its cooldown, 5 s), and a new archer comes.
+        [Fact]
+        public void TowerSummonsAgainAfterItsArcherFalls()
+        {
+            GameRun.Boot();
+            EnterLevelOne();
+            LayOutLevel(WaveLater, true);
+            Unit archer = null;
+            Assert.True(FramesUntil(() => (archer = UnitManager.GetUnitByTypeID(20111)) != null, 30) > 0, "the tower summoned no archer");
+            Transform anchor = GameObject.Find("Anchor_BL").transform;
+
+            archer.HP = 0f;
+            Assert.True(FramesUntil(() => UnitManager.GetUnitByTypeID(34200) != null, 30) > 0, "no gravestone");
+            Assert.Null(UnitManager.GetUnitByTypeID(20111));
+            Assert.Equal(1, anchor.childCount);
+
+            int frames = FramesUntil(() => UnitManager.GetUnitByTypeID(20111) != null, 30 * 8);
+            Assert.InRange(frames, 30 * 4, 30 * 6);
+            EngineLoop.Frame();
+            Assert.Null(UnitManager.GetUnitByTypeID(34200));
+            Assert.Equal(0, anchor.childCount);
         }
 }
 }

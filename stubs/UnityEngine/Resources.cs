@@ -80,17 +80,25 @@ namespace UnityEngine
             return placeholder;
         }
 
-        // A text asset is the file of that path under Resources with any extension but ".asset".
+        // A text asset is the file of that path under Resources with any extension but ".asset". Paths are not
+        // case-sensitive, as the engine's aren't.
         static string FindFile(string path, string extension = null)
         {
-            string root = EngineLoop.ResourcesFolder;
-            if (root == null) return null;
-            string full = Path.Combine(root, path);
-            string dir = Path.GetDirectoryName(full);
-            if (!Directory.Exists(dir)) return null;
-            string stem = Path.GetFileName(full);
+            string dir = EngineLoop.ResourcesFolder;
+            if (dir == null) return null;
+            string[] parts = path.Split('/');
+            for (int i = 0; i < parts.Length - 1 && dir != null; i++)
+            {
+                string next = null;
+                if (Directory.Exists(dir))
+                    foreach (string d in Directory.GetDirectories(dir))
+                        if (string.Equals(Path.GetFileName(d), parts[i], StringComparison.OrdinalIgnoreCase)) { next = d; break; }
+                dir = next;
+            }
+            if (dir == null || !Directory.Exists(dir)) return null;
+            string stem = parts[parts.Length - 1];
             foreach (string f in Directory.GetFiles(dir))
-                if (Path.GetFileNameWithoutExtension(f) == stem && !f.EndsWith(".meta")
+                if (string.Equals(Path.GetFileNameWithoutExtension(f), stem, StringComparison.OrdinalIgnoreCase) && !f.EndsWith(".meta")
                     && (extension == null ? !f.EndsWith(".asset") : f.EndsWith(extension))) return f;
             return null;
         }
