@@ -155,7 +155,7 @@ public class GameUpdate_Main : MonoBehaviour
 			    {
 				    TempleData.Instance.appVersion = ReadConfigVersion();
 				    OutLog.Instance.Log("Local version = " + TempleData.Instance.appVersion);
-				    step = 10;
+				    step++;
                     Debug.Log("step=2");
 			    }
 		    }

@@ -2,13 +2,15 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Reflection;
 using UnityEngine;
 
 namespace Start
 {
     // The scenes that the code loads by name, each with the script it starts with (only scenes whose scripts are built).
-    // Loading one puts its script on a new GameObject and gives each serialized field what the engine's scene load would.
+    // Loading one puts its script on a new GameObject under the scene's UI camera (each scene is an NGUI screen) and
+    // gives each serialized field what the engine's scene load would.
     public static class Scenes
     {
         public static readonly KeyValuePair<string, Type>[] Table =
@@ -29,13 +31,29 @@ namespace Start
             return null;
         }
 
-        // Sets the engine up for a run under runFolder, with the project's Resources folder.
+        // Sets the engine up for a run under runFolder, with the project's Resources folder and streaming assets.
         public static void Boot(string runFolder)
         {
             EngineLoop.Reset(runFolder, Path.Combine(RepoRoot(), "src", "Resources"));
+            PackStreamingAssets(Path.Combine(RepoRoot(), "src", "StreamingAssets"), Application.streamingAssetsPath);
             EngineLoop.SceneLoader = Load;
             EngineLoop.SceneNames.Clear();
             foreach (KeyValuePair<string, Type> entry in Table) EngineLoop.SceneNames.Add(entry.Key);
+        }
+
+        // The streaming assets as a build packs them into the player (whose package holds them under assets/):
+        // each file of src/StreamingAssets, and each of its folders as a zip named after it, entries under <folder>/.
+        static void PackStreamingAssets(string from, string to)
+        {
+            if (!Directory.Exists(from)) return;
+            foreach (string file in Directory.GetFiles(from))
+                File.Copy(file, Path.Combine(to, Path.GetFileName(file)), true);
+            foreach (string folder in Directory.GetDirectories(from))
+            {
+                string zip = Path.Combine(to, Path.GetFileName(folder) + ".zip");
+                File.Delete(zip);
+                ZipFile.CreateFromDirectory(folder, zip, CompressionLevel.Optimal, true);
+            }
         }
 
         public static string RepoRoot()
@@ -49,12 +67,24 @@ namespace Start
         {
             Type script = ScriptOf(scene);
             if (script == null) return false;
+            GameObject camera = new GameObject("Camera");
+            camera.AddComponent<Camera>();
+            camera.AddComponent<UICamera>();
             GameObject root = new GameObject(script.Name);
             root.SetActive(false);
+            root.transform.parent = camera.transform;
             Component c = root.AddComponent(script);
             Prefabs.FillSerializedFields(c);
+            Wire(c);
             root.SetActive(true);
             return true;
+        }
+
+        // What a scene sets up besides its script's fields: the buttons that call the script's handlers.
+        static void Wire(Component script)
+        {
+            WelcomeController welcome = script as WelcomeController;
+            if (welcome != null) EventDelegate.Add(welcome.startButton.AddComponent<UIButton>().onClick, welcome.StartButtonOnClick);
         }
 
         // What a scene gives a script's serialized fields (the engine's Prefabs does it as the scene load would).

@@ -3,10 +3,13 @@
 // at a free port. Each reply is the msg.to class its caller reads, worked out from the request and the state kept per
 // device: daily reward days, the coin well, prayer friends with their cooldowns and the bombs they charge, level wins
 // and entries, the limited gift bag, the first-IAP clock and the active-reward gift. A receipt is always refused.
-// Anything else (version check, IAP and update config, friend lists) is not served: 404.
+// Started with an update package (a zip holding <name>/app.conf, whose first line is the package's version), it
+// publishes it: the update config (?act=update.config, the XML that GameUpdate_Main reads) names its version, file,
+// address (/download/<file>, served) and MD5. Anything else (version check, IAP config, friend lists) is not served: 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -63,6 +66,7 @@ namespace GameServer
 
         readonly TcpListener listener;
         readonly string url;
+        readonly string updatePackage;
         readonly object gate = new object();
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
@@ -71,11 +75,18 @@ namespace GameServer
         // Starts a server with fresh state and returns its address, e.g. "http://127.0.0.1:41234/".
         public static string Start()
         {
-            return new GameServerStub().url;
+            return new GameServerStub(null).url;
         }
 
-        GameServerStub()
+        // The same, publishing the update package at the path updatePackage.
+        public static string Start(string updatePackage)
         {
+            return new GameServerStub(updatePackage).url;
+        }
+
+        GameServerStub(string updatePackage)
+        {
+            this.updatePackage = updatePackage;
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
@@ -101,9 +112,16 @@ namespace GameServer
                 if (!ReadRequest(stream, out method, out target, out body)) return;
                 int code = 200;
                 string reply;
+                string type = "application/json";
+                if (updatePackage != null && target == "/download/" + Path.GetFileName(updatePackage))
+                {
+                    Send(stream, 200, "application/zip", File.ReadAllBytes(updatePackage));
+                    return;
+                }
                 try
                 {
                     reply = Answer(target, body);
+                    if (reply != null && reply.StartsWith("<")) type = "text/xml";
                     if (reply == null)
                     {
                         code = 404;
@@ -115,14 +133,34 @@ namespace GameServer
                     code = 400;
                     reply = JsonSerializer.Serialize(new Dictionary<string, string> { { "message", e.Message } });
                 }
-                byte[] content = Encoding.UTF8.GetBytes(reply);
-                string head = "HTTP/1.1 " + code + (code == 200 ? " OK" : code == 404 ? " Not Found" : " Bad Request")
-                    + "\r\nContent-Type: application/json; charset=utf-8\r\nContent-Length: " + content.Length
-                    + "\r\nConnection: close\r\n\r\n";
-                byte[] headBytes = Encoding.ASCII.GetBytes(head);
-                stream.Write(headBytes, 0, headBytes.Length);
-                stream.Write(content, 0, content.Length);
+                Send(stream, code, type + "; charset=utf-8", Encoding.UTF8.GetBytes(reply));
             }
+        }
+
+        static void Send(Stream stream, int code, string type, byte[] content)
+        {
+            string head = "HTTP/1.1 " + code + (code == 200 ? " OK" : code == 404 ? " Not Found" : " Bad Request")
+                + "\r\nContent-Type: " + type + "\r\nContent-Length: " + content.Length
+                + "\r\nConnection: close\r\n\r\n";
+            byte[] headBytes = Encoding.ASCII.GetBytes(head);
+            stream.Write(headBytes, 0, headBytes.Length);
+            stream.Write(content, 0, content.Length);
+        }
+
+        // The update config: the published package's version (the first line of its app.conf), file, address and MD5.
+        string UpdateConfig()
+        {
+            if (updatePackage == null) return null;
+            string name = Path.GetFileName(updatePackage);
+            string version;
+            using (ZipArchive zip = ZipFile.OpenRead(updatePackage))
+            using (StreamReader conf = new StreamReader(zip.GetEntry(Path.GetFileNameWithoutExtension(name) + "/app.conf").Open()))
+                version = conf.ReadLine().Trim();
+            string md5;
+            using (System.Security.Cryptography.MD5 hash = System.Security.Cryptography.MD5.Create())
+                md5 = Convert.ToHexString(hash.ComputeHash(File.ReadAllBytes(updatePackage))).ToLowerInvariant();
+            return "<update><package ver=\"" + version + "\" desc=\"\"><download name=\"" + name + "\" url=\"" + url + "download/" + name
+                + "\" md5=\"" + md5 + "\"/></package></update>";
         }
 
         static bool ReadRequest(Stream stream, out string method, out string target, out byte[] body)
@@ -190,6 +228,7 @@ namespace GameServer
                     using (JsonDocument request = JsonDocument.Parse(json))
                         return Command(cmd, request.RootElement, now);
                 }
+                if (path == "/" && Field(fields, "act") == "update.config") return UpdateConfig();
                 if (path == "/center/init")
                     return Reply(new InitCenterServerToMsg
                     {

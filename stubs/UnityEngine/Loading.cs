@@ -1,6 +1,10 @@
 // Stand-in for the Unity engine: WWW, AssetBundle and ScriptableObject. WWW reads file paths and file://
-// addresses, and http addresses on this machine (the game server stand-in); any other address fails with an
-// error, as offline. An AssetBundle comes from a file, and Load gives a placeholder of the asked type.
+// addresses, and http addresses on this machine (the game server stand-in), whose answer is there by the next
+// frame (isDone waits for it); any other address fails with an error, as offline. jar:file://<package>!/<entry>
+// is an entry of the player's package, as on Android; this player has one package, whose entries under assets/
+// are the streaming assets (Application.streamingAssetsPath), as a build packs them. LoadFromCacheOrDownload
+// keeps what it loads in the engine's cache (the run's UnityCache folder), known by file name and version. An
+// AssetBundle comes from a file, and Load gives a placeholder of the asked type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -33,13 +37,17 @@ namespace UnityEngine
 
         void Begin(byte[] postData)
         {
-            Uri uri;
-            bool isUri = Uri.TryCreate(address, UriKind.Absolute, out uri);
-            if (!isUri || uri.IsFile)
+            string path = LocalPath(address);
+            if (path != null)
             {
-                string path = isUri ? uri.LocalPath : address;
                 if (File.Exists(path)) data = File.ReadAllBytes(path);
                 else errorText = "Couldn't open file " + path;
+                return;
+            }
+            Uri uri;
+            if (!Uri.TryCreate(address, UriKind.Absolute, out uri))
+            {
+                errorText = "Malformed URL: " + address;
                 return;
             }
             if ((uri.Scheme == "http" || uri.Scheme == "https") && uri.IsLoopback)
@@ -64,14 +72,65 @@ namespace UnityEngine
             errorText = "Could not resolve host: " + uri.Host;
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
+        // The file a file path, file:// or jar:file:// address stands for; null for any other address.
+        static string LocalPath(string url)
+        {
+            if (url.StartsWith("jar:file:", StringComparison.Ordinal))
+            {
+                int bang = url.IndexOf("!/", StringComparison.Ordinal);
+                string entry = bang < 0 ? "" : url.Substring(bang + 2);
+                if (!entry.StartsWith("assets/", StringComparison.Ordinal)) return url;
+                return Path.Combine(Application.streamingAssetsPath, Uri.UnescapeDataString(entry.Substring("assets/".Length)));
+            }
+            if (url.StartsWith("file:", StringComparison.Ordinal))
+            {
+                string path = Uri.UnescapeDataString(url.Substring("file:".Length));
+                while (path.StartsWith("//", StringComparison.Ordinal)) path = path.Substring(1);
+                return path;
+            }
+            return url.Contains("://") ? null : url;
+        }
+
+        // From the engine's cache when it holds this file name at this version, else from url, kept in the cache.
+        public static WWW LoadFromCacheOrDownload(string url, int version)
+        {
+            string name = url;
+            int q = name.IndexOfAny(new[] { '?', '#' });
+            if (q >= 0) name = name.Substring(0, q);
+            name = Uri.UnescapeDataString(name.Substring(name.LastIndexOf('/') + 1));
+            string cached = Path.Combine(EngineLoop.RunFolder ?? Path.GetTempPath(), "UnityCache", version.ToString(), name);
+            if (File.Exists(cached)) return new WWW(cached);
+            WWW www = new WWW(url);
+            if (www.error == null)
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(cached));
+                File.WriteAllBytes(cached, www.bytes);
+            }
+            return www;
+        }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
         public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 
         public string url { get { return address; } }
-        public bool isDone { get { return pending == null || pending.IsCompleted; } }
-        public float progress { get { return isDone ? 1f : 0.5f; } }
+        // A request on this machine is answered by the frame after it was made: asked whether it is done, WWW waits for it.
+        public bool isDone
+        {
+            get
+            {
+                Wait();
+                return true;
+            }
+        }
+
+        public float progress
+        {
+            get
+            {
+                Wait();
+                return 1f;
+            }
+        }
 
         void Wait()
         {
