@@ -4,34 +4,20 @@ using UnityEngine;
 /// A projectile shot in a straight line. It flies over the ground at its Speed toward where its
 /// target was when the skill fired (its TargetPos, or the way it faces when it has none) and keeps
 /// going past that point; it does not follow the target. The first live unit of its TargetCamp
-/// that comes within reach of its default skill is hit with that skill. It goes once the skill is
-/// done, or with no hit once it has flown its Range or its LifeTime runs out.
+/// that comes within reach of its default skill is hit with that skill, and like every projectile
+/// it goes once that cast is done; with no hit it goes once it has flown its Range or its LifeTime
+/// runs out.
 /// </summary>
-public class DirectionProj : Unit
+public class DirectionProj : Projectile
 {
     Vector3 direction;
     float flownDistance;
 
-    public DirectionProj()
-    {
-    }
-
     public override void Init()
     {
         base.Init();
-        logic = new Logic();
-        logic.AddLogic("fly", new LogicUpdate(OnFlying));
-        logic.AddLogicStart("fly", new LogicCallback(OnStartFlying));
-        logic.AddLogic("explode", new LogicUpdate(OnExplode));
-        LogicState = "fly";
-
-        skillCaster = new SkillCaster();
-        skillCaster.owner = this;
-        if (props.HaveProp(UnitProperty.DefaultSkills, false))
-        {
-            foreach (int skill in props.GetProp<int[]>(UnitProperty.DefaultSkills, false))
-                skillCaster.AddDefSkill(skill);
-        }
+        logic.AddLogic("track", OnFlying);
+        logic.AddLogicStart("track", OnStartFlying);
     }
 
     /// <summary>
@@ -58,12 +44,6 @@ public class DirectionProj : Unit
 
     string OnFlying(string state)
     {
-        if (state != "fly")
-        {
-            OutLog.Instance.LogError("Cannot run " + state + " in OnFlying");
-            return state;
-        }
-
         if (props.HaveProp(UnitProperty.LifeTime, false))
         {
             float lifeTime = props.GetProp<float>(UnitProperty.LifeTime, false) - Time.deltaTime;
@@ -78,7 +58,6 @@ public class DirectionProj : Unit
         float step = Speed * Time.deltaTime;
         Position += direction * step;
         flownDistance += step;
-        Animation = "walk";
 
         Unit hit = null;
         float nearest = float.MaxValue;
@@ -99,7 +78,7 @@ public class DirectionProj : Unit
         if (hit != null)
         {
             skillCaster.Attack(hit.ID);
-            return "explode";
+            return "skillCasting";
         }
 
         if (props.HaveProp(UnitProperty.Range, false) && flownDistance >= props.GetProp<float>(UnitProperty.Range, false))
@@ -107,24 +86,6 @@ public class DirectionProj : Unit
             Destroy();
             return string.Empty;
         }
-        return state;
-    }
-
-    string OnExplode(string state)
-    {
-        if (state != "explode")
-        {
-            OutLog.Instance.LogError("Cannot run " + state + " in OnExplode");
-            return state;
-        }
-        Skill hit = skillCaster.CurrentUsing();
-        if (hit == null || hit.LogicState == string.Empty || hit.LogicState == "skillColdDown")
-        {
-            Destroy();
-            return string.Empty;
-        }
-        if (hit.LogicState == "skillRelease")
-            Animation = "explode";
         return state;
     }
 }

@@ -76,7 +76,7 @@ namespace Game.Tests
             EngineLoop.RunFrames(2);
             Assert.True(drawn == null);
         }
-    
+
         // ---- A small level, laid out as its scene would lay it out ----
 
         // The unit table of the level, in the form of the Units table (one record per unit type,
@@ -90,7 +90,7 @@ namespace Game.Tests
   {'TypeID':32100,'Script':'Creep','Name':'brute','VisualID':2,'HP':300.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
   {'TypeID':10100,'Script':'Hero','Name':'wukong','VisualID':3,'HP':300.0,'Speed':2.5,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':3.0,'NavMask':1,'UnitBlock':2,'ThreatLevel':2,'AttackBonus':1.0,'HeroRecoverTime':10.0,'DefaultSkills':[10110],'CommandSkills':[10000],'Animation':'idle','LogicState':'','TargetID':-1},
   {'TypeID':10110,'Script':'Skill','Name':'attack','Range':3.0,'SkillBuff':[124],'SkillPrepareTime':0.1,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.4},
-  {'TypeID':10000,'Script':'Skill','Name':'move','NeedPoint':true,'WriteOwnerTarget':true,'SkillReleaseTime':0.0},
+  {'TypeID':10000,'Script':'Skill','Name':'move','NeedPoint':true,'WriteOwnerTarget':true,'SkillReleaseTime':0.0,'SkillApplyTime':0.0},
   {'TypeID':20100,'Script':'Tower','Name':'archery','VisualID':4,'Level':0,'Camp':0,'TargetCamp':1,'SpecialSkills':[20101],'CommandSkills':[20102,20103,20104,20105],'Animation':'idle','LogicState':'','TargetID':-1},
   {'TypeID':20101,'Script':'Skill','Name':'summon','SpawnUnit':20111,'SkillReleaseTime':0.2,'SkillApplyTime':0.1,'SkillCDTime':5.0},
   {'TypeID':20102,'Script':'Skill','Name':'upgrade','SkillReleaseTime':0.0},
@@ -99,8 +99,8 @@ namespace Game.Tests
   {'TypeID':20105,'Script':'Skill','Name':'sell','SkillReleaseTime':0.0},
   {'TypeID':20111,'Script':'AggresiveUnit','Name':'archer','VisualID':5,'HP':200.0,'Speed':1.0,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':4.0,'UnitBlock':2,'AttackBonus':1.5,'DefaultSkills':[20112],'Animation':'idle','LogicState':'','TargetID':-1},
   {'TypeID':20112,'Script':'Skill','Name':'shoot','Range':4.0,'SpawnUnit':20191,'SkillReleaseTime':0.5,'SkillApplyTime':0.1,'SkillCDTime':0.5},
-  {'TypeID':20191,'Script':'FallingProj','Name':'stone','VisualID':6,'Speed':8.0,'TargetCamp':1,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':20193,'Script':'DirectionProj','Name':'arrow','VisualID':6,'Speed':8.0,'Range':6.0,'TargetCamp':2,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':20191,'Script':'FallingProj','Name':'stone','VisualID':6,'Speed':8.0,'RotateSpeed':720.0,'Range':1.5,'TargetCamp':1,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
+  {'TypeID':20193,'Script':'DirectionProj','Name':'arrow','VisualID':6,'Speed':8.0,'RotateSpeed':720.0,'Range':6.0,'TargetCamp':2,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
   {'TypeID':20192,'Script':'Skill','Name':'hit','Range':1.5,'SkillBuff':[124],'SkillReleaseTime':0.1,'SkillApplyTime':0.05,'SkillCDTime':0.0},
   {'TypeID':34200,'Script':'AggresiveUnit','Name':'gravestone','VisualID':6,'Camp':0,'Animation':'idle','LogicState':'','TargetID':-1},
   {'TypeID':10541,'Script':'Lotus','Name':'lotus','VisualID':7,'Speed':4.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':''},
@@ -162,7 +162,7 @@ namespace Game.Tests
         // The game as the world map leaves it when a newly installed player enters level 1 in its
         // first normal mode: the save made, the tables and units loaded by the preloader, which
         // stays across scenes.
-        static PreLoader EnterLevelOne()
+        static void EnterLevelOne()
         {
             UID.UpChainID("device-1_0");
             UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
@@ -209,9 +209,8 @@ namespace Game.Tests
             // The shipped tables' checksums don't match these tables, so loading them sends the
             // game to the error scene; the level is laid out after that load, as the next scene.
             EngineLoop.Frame();
-            return preLoader;
         }
-    
+
         // Ground positions of the level's markers (the scene places them on the iso plane).
         static readonly Vector3[] CreepPath = { new Vector3(-7f, 0f, 0f), new Vector3(-2f, 0f, 0f), new Vector3(4f, 0f, 0f) };
         static readonly Vector3 TangSengSpot = new Vector3(4.8f, 0f, 0f);
