@@ -19,6 +19,7 @@ namespace Start
             new KeyValuePair<string, Type>("Welcome", typeof(WelcomeController)),
             new KeyValuePair<string, Type>("TableMD5ErrorScene", typeof(TableMD5ErrorControl)),
             new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
+            new KeyValuePair<string, Type>("Temple", typeof(NewTempleViewController)),
         };
 
         // The first scene: GameUpdate_Main's, which goes on to "Welcome".
@@ -85,6 +86,9 @@ namespace Start
         {
             WelcomeController welcome = script as WelcomeController;
             if (welcome != null) EventDelegate.Add(welcome.startButton.AddComponent<UIButton>().onClick, welcome.StartButtonOnClick);
+            // The temple's menu with its grid and the parents of its buttons and of the chosen item's content.
+            NewTempleViewController temple = script as NewTempleViewController;
+            if (temple != null) Prefabs.FillSerializedFields(temple.templeMenu);
         }
 
         // What a scene gives a script's serialized fields (the engine's Prefabs does it as the scene load would).

@@ -5,7 +5,10 @@
 // and entries, the limited gift bag, the first-IAP clock and the active-reward gift. A receipt is always refused.
 // Started with an update package (a zip holding <name>/app.conf, whose first line is the package's version), it
 // publishes it: the update config (?act=update.config, the XML that GameUpdate_Main reads) names its version, file,
-// address (/download/<file>, served) and MD5. Anything else (version check, IAP config, friend lists) is not served: 404.
+// address (/download/<file>, served) and MD5. The IAP config (?act=iap.conf) lists the products this server sells
+// through the store, in the order the client reads them (the limited gift bag, the gem packs, then the double-coins
+// and remove-ads upgrades, which this server doesn't sell: their ids are empty). Anything else (version check,
+// friend lists) is not served: 404.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +65,14 @@ namespace GameServer
             public readonly List<int>[] wins = { new List<int>(), new List<int>() }; // modes 1 (hero) and 2 (ally)
             public readonly HashSet<string> entered = new HashSet<string>();
             public string giftTaken = "";
+        }
+
+        // The store products: the limited gift bag, the gem packs, double coins and remove ads (not sold: empty).
+        static readonly string[] Products = { "limited_gift_bag", "gems_50", "gems_300", "", "" };
+
+        class IapConf
+        {
+            public string[] product_id;
         }
 
         readonly TcpListener listener;
@@ -229,6 +240,7 @@ namespace GameServer
                         return Command(cmd, request.RootElement, now);
                 }
                 if (path == "/" && Field(fields, "act") == "update.config") return UpdateConfig();
+                if (path == "/" && Field(fields, "act") == "iap.conf") return Reply(new IapConf { product_id = Products });
                 if (path == "/center/init")
                     return Reply(new InitCenterServerToMsg
                     {

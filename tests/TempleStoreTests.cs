@@ -1,0 +1,194 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The temple screens and the store: the store opened from its button, items bought with the player's coins and
+    // gems, and gems bought through the billing stand-in.
+    public class TempleStoreTests
+    {
+        static GameObject Part(Component screen, string field)
+        {
+            return screen.transform.Find(field).gameObject;
+        }
+
+        static Dictionary<string, int> SavedResources()
+        {
+            DataBaseManager.instance.OpenDB();
+            Dictionary<string, int> resources = DataBaseManager.instance.GetAllResource();
+            DataBaseManager.instance.CloseDB();
+            return resources;
+        }
+
+        // The store button of a screen, tapped: the store dialog opens in the popup layer over the screen.
+        static StoreDialogMgr OpenStore(UICamera camera)
+        {
+            GameObject screen = new GameObject("StoreButton");
+            screen.transform.parent = camera.transform;
+            StoreButton button = screen.AddComponent<StoreButton>();
+            Start.Scenes.FillSerializedFields(button, screen.transform);
+            typeof(StoreButton).GetField("uiCamera", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(button, camera);
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(button, "obj_Button")));
+            StoreDialogMgr store = Object.FindObjectOfType<StoreDialogMgr>();
+            EngineLoop.Frame();
+            return store;
+        }
+
+        static StoreItemMgr Slot(StoreDialogMgr store, StoreDialogMgr.StoreTabEnum tab, int positionID)
+        {
+            foreach (StoreTabMgr content in (StoreTabMgr[])NewPlayerRun.Field(store, "csTabMgrs"))
+                if (content.tabID == (int)tab) return content.GetStoreItem(positionID);
+            return null;
+        }
+
+        static StoreTabButton TabButton(StoreDialogMgr store, StoreDialogMgr.StoreTabEnum tab)
+        {
+            foreach (StoreTabButton button in (StoreTabButton[])NewPlayerRun.Field(store, "csTabBtns"))
+                if (button.tab == tab) return button;
+            return null;
+        }
+
+        [Fact]
+        public void CoinsBoughtWithGemsAreSaved()
+        {
+            NewPlayerRun.Start(true);
+            UICamera camera = NewPlayerRun.Camera();
+            StoreDialogMgr store = OpenStore(camera);
+            Assert.False(camera.enabled);
+            Assert.Equal(StoreDialogMgr.StoreTabEnum.Potion, store.currentTab);
+
+            Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Coin).obj_Button));
+            Assert.Equal(StoreDialogMgr.StoreTabEnum.Coin, store.currentTab);
+            StoreItemMgr coins = Slot(store, StoreDialogMgr.StoreTabEnum.Coin, 1);
+            Assert.True(coins.gameObject.activeInHierarchy);
+            Assert.Equal("x 500", coins.label_ItemNum.text);
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(coins.obj_ItemBtn));
+            Popup_UseGemConfirmDlg confirm = Object.FindObjectOfType<Popup_UseGemConfirmDlg>();
+            Assert.NotNull(confirm);
+            EngineLoop.Frame();
+            Assert.Equal(20, SavedResources()[PlayerResource.GemName]);
+            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(confirm, "gobj_BtnOK")));
+
+            Dictionary<string, int> saved = SavedResources();
+            Assert.Equal(15, saved[PlayerResource.GemName]);
+            Assert.Equal(700, saved[PlayerResource.coinName]);
+            Assert.True(((Store_BuySuccessDlg)NewPlayerRun.Field(store, "csBuySuccDlg")).gameObject.activeSelf);
+        }
+
+        // Too few gems: the failed dialog shows what is needed and what the player has, nothing is taken, and its OK
+        // goes to the tab where gems are sold.
+        [Fact]
+        public void TooFewGemsShowTheFailedDialogWhoseOkOpensTheGemTab()
+        {
+            NewPlayerRun.Start(true);
+            StoreDialogMgr store = OpenStore(NewPlayerRun.Camera());
+            Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Coin).obj_Button));
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(Slot(store, StoreDialogMgr.StoreTabEnum.Coin, 2).obj_ItemBtn));
+            Store_BuyFailedDlg failed = (Store_BuyFailedDlg)NewPlayerRun.Field(store, "csBuyFailDlg");
+            Assert.True(failed.gameObject.activeSelf);
+            Assert.Null(Object.FindObjectOfType<Popup_UseGemConfirmDlg>());
+            Assert.Equal("25", ((UILabel)NewPlayerRun.Field(failed, "label_NeedNum")).text);
+            Assert.Equal("20", ((UILabel)NewPlayerRun.Field(failed, "label_HaveNum")).text);
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(failed, "obj_OKButton")));
+            Assert.False(failed.gameObject.activeSelf);
+            Assert.Equal(StoreDialogMgr.StoreTabEnum.Gem, store.currentTab);
+            Dictionary<string, int> saved = SavedResources();
+            Assert.Equal(20, saved[PlayerResource.GemName]);
+            Assert.Equal(200, saved[PlayerResource.coinName]);
+        }
+
+        // A gem pack bought through Google Play: the server makes the order, the store row waits for its receipt, the
+        // billing stand-in ends the purchase unpaid. No gems come, the loading mark goes and another purchase may start.
+        [Fact]
+        public void GemPackPurchaseEndsUnpaidWithItsOrderPending()
+        {
+            NewPlayerRun.Start(true);
+            UICamera camera = NewPlayerRun.Camera();
+            StoreDialogMgr store = OpenStore(camera);
+            StoreBuyGems buyGems = store.csBuyGems;
+            NewPlayerRun.RunFramesUntil(() => buyGems.gemItemGrid.activeSelf && ServerManager.Instance.initCenterServerToMsg != null);
+            Assert.False(buyGems.priceLoading.activeSelf);
+
+            Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Gem).obj_Button));
+            StoreItemMgr gems = Slot(store, StoreDialogMgr.StoreTabEnum.Gem, 4);
+            Assert.True(gems.gameObject.activeInHierarchy);
+            Assert.Equal("x 50", gems.label_ItemNum.text);
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap(gems.obj_ItemBtn));
+            Assert.True(buyGems.buyLoading.activeSelf);
+            Assert.Equal("gems_50", StoreBuyGems.currIAPID);
+
+            NewPlayerRun.RunFramesUntil(() => !buyGems.buyLoading.activeSelf);
+            EngineLoop.RunFrames(5);
+            DataBaseManager.instance.OpenDB();
+            string[][] orders = DataBaseManager.instance.SelectAllOrders();
+            DataBaseManager.instance.CloseDB();
+            string[] order = Assert.Single(orders);
+            Assert.EndsWith("_1", order[0]);
+            Assert.Equal(string.Empty, order[1]);
+            Assert.Equal("1", order[2]);
+            Assert.Equal(20, SavedResources()[PlayerResource.GemName]);
+            Assert.False(buyGems.failSimpleDlg.activeSelf);
+            Assert.Null(ServerManager.Instance.validateOrderToMsg);
+
+            // The purchase is over: the 60-second wait shows no failure later, and the pack can be tried again.
+            EngineLoop.RunFrames(60 * 30 + 10);
+            Assert.False(buyGems.failSimpleDlg.activeSelf);
+            Assert.True(buyGems.BuyGems(4));
+        }
+
+        // The world map's temple button opens the temple of its id: the temple screen lists that temple's items, the
+        // first chosen with its content sliding in; choosing it again brings no second content.
+        [Fact]
+        public void TempleButtonOpensTheTempleWithItsFirstItemChosen()
+        {
+            NewPlayerRun.Start();
+            UICamera camera = NewPlayerRun.Camera("World Map Camera");
+            GameObject temples = new GameObject("TempleEnters");
+            temples.transform.parent = camera.transform;
+            TempleEnterController enters = temples.AddComponent<TempleEnterController>();
+            Start.Scenes.FillSerializedFields(enters, temples.transform);
+            GameObject heroesTemple = new GameObject("HeroesTemple");
+            heroesTemple.transform.parent = temples.transform;
+            heroesTemple.AddComponent<TemptableID>().buttomId = 1;
+            UIButtonMessage message = heroesTemple.AddComponent<UIButtonMessage>();
+            message.target = temples;
+            message.functionName = "OnButtonClick";
+            enters.csScrollBar.value = 0.25f;
+
+            Assert.True(UICamera.Tap(heroesTemple));
+            Assert.Equal(0.25f, PlayerPrefs.GetFloat("LastWorldMapPosition"));
+            EngineLoop.Frame();
+            Assert.Equal("Temple", Application.loadedLevelName);
+            NewTempleViewController temple = Object.FindObjectOfType<NewTempleViewController>();
+            EngineLoop.Frame();
+
+            TempleMenu menu = temple.templeMenu;
+            Assert.Equal(0, menu.CurrentInex);
+            TempleItem item = Assert.Single(menu.itemParent.GetComponentsInChildren<TempleItem>());
+            Assert.Equal("Temple_Item_Heroes", item.label.text);
+            Assert.Equal("temple-img22s", item.bgSprite.spriteName);
+            Transform content = Assert.Single(menu.contentParent.GetComponentsInChildren<Transform>(), t => t != menu.contentParent);
+            Assert.StartsWith("NewHeroContentPanel", content.name);
+            Assert.True(content.GetComponent<TweenPosition>().enabled);
+
+            Assert.True(UICamera.Tap(item.gameObject));
+            Assert.Equal(1, menu.contentParent.childCount);
+            EngineLoop.RunFrames(20);
+            Assert.Equal(Vector3.zero, content.localPosition);
+
+            // Leaving the temple forgets which one was entered.
+            Application.LoadLevel("SigCheckError");
+            EngineLoop.Frame();
+            Assert.Equal(-1, TempleData.Instance.templeEnterID);
+        }
+    }
+}
