@@ -179,7 +179,7 @@ namespace Game.Tests
             CoopTable coop = new CoopTable();
             coop.LoadTable();
 
-            DrawKey gold = keys.GetDrawKeyByID(2012);
+            DrawKey gold = keys.GetDrawKeyByID(2002);
             Assert.Equal("Gem", gold.costType);
             Assert.Equal(20, gold.costNum);
             Assert.Null(keys.GetDrawKeyByID(1));
@@ -196,12 +196,12 @@ namespace Game.Tests
             LuckyDrawTable draws = new LuckyDrawTable();
             draws.LoadTable();
 
-            LuckyDrawCost ten = costs.GetCostInfo(2011, 20012);
+            LuckyDrawCost ten = costs.GetCostInfo(2001, 20012);
             Assert.Equal(10, ten.costNum);
             Assert.Equal(10, ten.rewardNum);
-            Assert.Null(costs.GetCostInfo(2012, 20012));
+            Assert.Null(costs.GetCostInfo(2002, 20012));
 
-            int sure = draws.GetFixedID(2011);
+            int sure = draws.GetFixedID(2001);
             Assert.Equal("Ally", draws.GetLuckyDrawInfo(sure).itemType);
             Assert.Equal(23600, draws.GetLuckyDrawInfo(sure).itemID);
         }
