@@ -13,9 +13,10 @@ namespace Game.Tests
         // PreLoader completes, and the new player's defaults set as WelcomeController sets them. PreLoader's last step
         // (the unit models) can't finish on the placeholder models, so its completion is fired here. With a server,
         // the server stand-in is started and the device id stored, as the boot does.
-        public static void Start(bool withServer = false)
+        public static void Start(bool withServer = false, Action beforeTables = null)
         {
             GameRun.Boot();
+            if (beforeTables != null) beforeTables();
             Configurations.ToNULL();
             TempleData.ToNULL();
             if (withServer) PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
@@ -34,6 +35,21 @@ namespace Game.Tests
             Configurations.Instance.InitPrefsData();
             UserDataUpdater.instance.initDBComplete = true;
             EngineLoop.Frame();
+        }
+
+        // A copy of the game's resources for this run, with some text tables given in place of the shipped ones.
+        public static void UseTables(params string[] nameAndText)
+        {
+            string folder = System.IO.Path.Combine(EngineLoop.RunFolder, "resources");
+            foreach (string file in System.IO.Directory.GetFiles(EngineLoop.ResourcesFolder, "*", System.IO.SearchOption.AllDirectories))
+            {
+                string copy = System.IO.Path.Combine(folder, System.IO.Path.GetRelativePath(EngineLoop.ResourcesFolder, file));
+                System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(copy));
+                System.IO.File.Copy(file, copy, true);
+            }
+            for (int i = 0; i < nameAndText.Length; i += 2)
+                System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "Tables", "TextTable", nameAndText[i] + ".txt"), nameAndText[i + 1]);
+            EngineLoop.Reset(EngineLoop.RunFolder, folder);
         }
 
         // The screen's UI camera, as each NGUI screen has.
