@@ -13,6 +13,8 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
     }
 
+    // Serializable so that a copied Animation (Instantiate) gets its own states of the same clips.
+    [Serializable]
     public class AnimationState
     {
         internal float startedAt = float.NegativeInfinity;
@@ -61,7 +63,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        List<AnimationState> states = new List<AnimationState>(); // copied with the object, as its clips are
         readonly Queue<string> queued = new Queue<string>();
 
         public AnimationClip clip;

@@ -5,6 +5,9 @@
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
+// A field holding a serializable class (not a Unity object) is described by its own "fields" the same way.
+// A field (or array item) referring to another object of the same prefab gives its path: "@" for the root,
+// "@Child/Grandchild" for an object under it (a described field's object is a child named after the field).
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
 using System;
@@ -23,7 +26,32 @@ namespace UnityEngine
         internal static GameObject Load(string file, string name)
         {
             using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
-                return Build(name, doc.RootElement, null);
+            {
+                references = new List<Action<GameObject>>();
+                try
+                {
+                    GameObject root = Build(name, doc.RootElement, null);
+                    foreach (Action<GameObject> resolve in references) resolve(root);
+                    return root;
+                }
+                finally { references = null; }
+            }
+        }
+
+        // The references to objects of the prefab being built ("@path"), set once the whole prefab is there.
+        [ThreadStatic] static List<Action<GameObject>> references;
+
+        static bool IsReference(Type type, JsonElement desc)
+        {
+            return desc.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(type) && desc.GetString().StartsWith("@");
+        }
+
+        // "@" is the prefab's root, "@a/b" the object at that path under it.
+        static object Resolve(GameObject root, Type type, string path)
+        {
+            Transform t = path == "@" ? root.transform : root.transform.Find(path.Substring(1));
+            if (t == null) throw new ArgumentException("Prefab " + root.name + ": nothing at " + path);
+            return AsFieldValue(type, t.gameObject);
         }
 
         static GameObject Build(string name, JsonElement desc, Transform parent)
@@ -61,7 +89,7 @@ namespace UnityEngine
             Fill(script, script.transform, null);
         }
 
-        static void Fill(Component script, Transform parent, JsonElement? described)
+        static void Fill(object script, Transform parent, JsonElement? described)
         {
             for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
             {
@@ -70,6 +98,14 @@ namespace UnityEngine
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                     JsonElement desc;
+                    if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc) && IsReference(f.FieldType, desc) && references != null)
+                    {
+                        FieldInfo field = f;
+                        object owner = script;
+                        string path = desc.GetString();
+                        references.Add(root => field.SetValue(owner, Resolve(root, field.FieldType, path)));
+                        continue;
+                    }
                     if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc))
                     {
                         f.SetValue(script, FromDescription(f.FieldType, f.Name, desc, parent));
@@ -85,6 +121,13 @@ namespace UnityEngine
 
         static object FromDescription(Type type, string name, JsonElement desc, Transform parent)
         {
+            if (desc.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(type))
+            {
+                // A serializable class's fields, described as a script's are, their objects under the same parent.
+                object plain = Activator.CreateInstance(type);
+                Fill(plain, parent, desc.TryGetProperty("fields", out JsonElement fields) ? fields : (JsonElement?)null);
+                return plain;
+            }
             if (desc.ValueKind == JsonValueKind.Object)
             {
                 GameObject go = Build(name, desc, parent);
@@ -95,11 +138,30 @@ namespace UnityEngine
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 List<object> items = new List<object>();
                 int i = 0;
-                foreach (JsonElement item in desc.EnumerateArray()) items.Add(FromDescription(element, name + i++, item, parent));
+                List<int> referenced = new List<int>();
+                List<string> paths = new List<string>();
+                foreach (JsonElement item in desc.EnumerateArray())
+                {
+                    if (IsReference(element, item) && references != null)
+                    {
+                        referenced.Add(items.Count);
+                        paths.Add(item.GetString());
+                        items.Add(null);
+                        i++;
+                        continue;
+                    }
+                    items.Add(FromDescription(element, name + i++, item, parent));
+                }
                 if (type.IsArray)
                 {
                     Array array = Array.CreateInstance(element, items.Count);
                     for (int k = 0; k < items.Count; k++) array.SetValue(items[k], k);
+                    for (int k = 0; k < referenced.Count; k++)
+                    {
+                        int index = referenced[k];
+                        string path = paths[k];
+                        references.Add(root => array.SetValue(Resolve(root, element, path), index));
+                    }
                     return array;
                 }
                 System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);

@@ -1,0 +1,113 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The world map: a level picked on the map, its entry panel, the mode and the allies chosen, and the level
+    // started through the loading view with the energy it costs.
+    public class WorldMapTests
+    {
+        // Level 0 won in its first mode with three stars, signed as the game signs its rows.
+        static void WonLevelZero()
+        {
+            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
+            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
+            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", 0), UUID.getUUID());
+            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, 0);
+            DataBaseManager.instance.CloseDB();
+        }
+
+        // The world map scene as it is laid out: its UI camera, a button for each level of the table, and its script.
+        static WorldMapController WorldMap()
+        {
+            GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
+            GameObject root = new GameObject("WorldMap");
+            root.SetActive(false);
+            root.transform.parent = camera.transform;
+            WorldMapController map = root.AddComponent<WorldMapController>();
+            for (int levelID = 0; levelID < 4; levelID++)
+            {
+                GameObject button = new GameObject("Level" + levelID, typeof(BoxCollider));
+                button.transform.parent = root.transform;
+                button.AddComponent<LevelButtonView>().levelID = levelID;
+            }
+            map.sectionLockViews = new SectionLockView[] { new GameObject("Section0").AddComponent<SectionLockView>() };
+            map.sectionLockViews[0].transform.parent = root.transform;
+            GameRun.FillParts(root);
+            root.SetActive(true);
+            EngineLoop.Frame();
+            return map;
+        }
+
+        static T Find<T>() where T : UnityEngine.Object
+        {
+            return UnityEngine.Object.FindObjectOfType<T>();
+        }
+
+        static object Field(object script, string name)
+        {
+            return script.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(script);
+        }
+
+        [Fact]
+        public void ALevelPickedOnTheMapStartsWithTheModeAndAlliesChosenForOneEnergy()
+        {
+            GameRun.NewPlayer(WonLevelZero);
+            GameRun.GiveUnitsModels(20100, 23500);
+            WorldMapController map = WorldMap();
+
+            // Level 2 is still locked: its button takes no touch.
+            Assert.False(UICamera.Tap(map.levelsDic[2].gameObject));
+            Assert.Null(Find<LevelEntryPanelController>());
+
+            Assert.True(UICamera.Tap(map.levelsDic[1].gameObject));
+            LevelEntryPanelController panel = Find<LevelEntryPanelController>();
+            Assert.Equal(1, WorldMapController.selectLevelConfig.levelID);
+            Assert.Equal("Level1", LevelEntryPanelController.selectLevel);
+            Assert.Equal("20-40", panel.rewardCoinNumLabel.text);
+            Assert.True(panel.normalModeCommonParts[1].lockNode.activeSelf);
+            Assert.True(panel.nextButton.activeSelf);
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(panel.nextButton));
+            EngineLoop.Frame();
+            AllySelect_MainCtrl allies = Find<AllySelect_MainCtrl>();
+            Assert.NotNull(allies);
+            Assert.Equal(LevelModelType.NormalMode0, InitLevelInfo.levelModel);
+            Assert.True(WorldMapManager.Instance.IsWuKongSelect && WorldMapManager.Instance.IsZhuSelect && WorldMapManager.Instance.IsShaSelect);
+
+            // The new player's two allies are in the first two slots; the second is taken out (selected, then
+            // clicked again: its card flies back down).
+            AllySelect_AllySlotsMgr slots = (AllySelect_AllySlotsMgr)Field(allies, "csSlotsMgr");
+            Assert.Equal(20100, slots.GetAllyInSlot(0).towerID);
+            Assert.Equal(23500, slots.GetAllyInSlot(1).towerID);
+            AllySelect_AllyCard[] cards = Array.FindAll(allies.GetComponentsInChildren<AllySelect_AllyCard>(), c => c.allyTower != null && c.transform.parent.name == "gridCards");
+            Assert.Equal(new[] { 20100, 23500 }, Array.ConvertAll(cards, c => c.towerID));
+            AllySelect_AllyCard second = Array.Find(cards, c => c.towerID == 23500);
+            Assert.True(UICamera.Tap(second.gameObject));
+            Assert.True(second.allyTower.selected);
+            Assert.True(UICamera.Tap(second.gameObject));
+            AllySelect_CardFly fly = (AllySelect_CardFly)Field(allies, "csCardFly");
+            Assert.True(fly.isFlying);
+            Assert.Null(slots.GetAllyInSlot(1));
+            GameRun.RunFramesUntil(() => !fly.isFlying, 60);
+            Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
+            Assert.False(second.allyTower.inUse);
+
+            Assert.True(UICamera.Tap((GameObject)Field(allies, "gobj_Button_Play")));
+            Assert.Equal(29, EnergyManager.Instance.GetEnergyOwn());
+            Assert.Equal(new[] { 20100, 0, 0 }, AllyTowerConfiger.AllyTowers.ToArray());
+            GameRun.RunFramesUntil(() => Find<LoadingView>() != null, 60);
+            GameRun.RunFramesUntil(() => Application.loadedLevelName == "Level1", 10);
+
+            // The energy spent is in the save.
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.LoadEnergyData();
+            DataBaseManager.instance.CloseDB();
+            EnergyTable energy = (EnergyTable)Configurations.Instance.GetTabelByTabelType(ConfigType.EnergyTable);
+            Assert.Equal(29, energy.GetEnergyByID(EnergyManager.id).own);
+        }
+    }
+}
