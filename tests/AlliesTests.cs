@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The temple's allies panel: the collected allies shown, one chosen and upgraded with coins.
+    public class AlliesTests
+    {
+        // The temple's allies entrance as the temple opens it: the entrance's id, the resource bar, and the panel
+        // from its prefab (the one TempleItemTable names for the entrance) under the temple's content.
+        static AllyManagementUiControl AlliesPanel()
+        {
+            TempleData.Instance.templeEnterID = 4;
+            GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
+            GameObject bar = new GameObject("ResourcesView");
+            bar.SetActive(false);
+            bar.transform.parent = camera.transform;
+            ResourcesView resources = bar.AddComponent<ResourcesView>();
+            GameRun.FillParts(bar);
+            resources.soulLabel.text = "0";
+            foreach (UILabel label in new[] { resources.soulLabel, resources.coinLabel, resources.gemsLabel }) label.gameObject.AddComponent<NumberAnimator>();
+            bar.SetActive(true);
+            Transform content = new GameObject("Content").transform;
+            content.parent = camera.transform;
+            TempleItemTable items = (TempleItemTable)Configurations.Instance.GetTabelByTabelType(ConfigType.TempleItemTable);
+            string prefab = items.GetItemsByEnter(TempleData.Instance.templeEnterID)[0].ProfabName;
+            GameObject panel = UnityEngine.Object.Instantiate(Resources.Load(Const.TempleContantsProfabPath + prefab)) as GameObject;
+            panel.transform.parent = content;
+            EngineLoop.Frame();
+            return panel.GetComponent<AllyManagementUiControl>();
+        }
+
+        static int SavedLevel(int allyID)
+        {
+            DataBaseManager.instance.OpenDB();
+            DBCollectedAllyData ally = DataBaseManager.instance.GetCollectedAllyDic()[allyID];
+            DataBaseManager.instance.CloseDB();
+            return ally.level;
+        }
+
+        [Fact]
+        public void AnAllyChosenOnThePanelIsUpgradedWithCoinsAndItsLevelSaved()
+        {
+            GameRun.NewPlayer();
+            AllyManagementUiControl panel = AlliesPanel();
+            MonsterView[] cells = panel.GetComponentsInChildren<MonsterView>();
+
+            // The collected allies show first and the first is chosen; the one not collected is hidden.
+            Assert.Equal(new[] { "ally_20100", "ally_23500", Const.UnidentifiyMonsterName }, Array.ConvertAll(cells, c => c.iconSprite.spriteName));
+            Assert.False(cells[2].GetComponent<BoxCollider>().enabled);
+            Assert.Equal(20100, panel.curMonsterDefault.monsterID);
+
+            Assert.True(UICamera.Tap(cells[1].gameObject));
+            Assert.Equal(23500, panel.curMonsterDefault.monsterID);
+            Assert.Equal("120", panel.nowUpdateCoin.text);
+            int coins = TempleData.Instance.GetCoins();
+
+            Assert.True(UICamera.Tap(panel.levelUpbyCoinBt));
+            Assert.Equal(coins - 120, TempleData.Instance.GetCoins());
+            Assert.Equal(2, SavedLevel(23500));
+            Assert.Equal(1, SavedLevel(20100));
+            Assert.Equal("180", panel.nowUpdateCoin.text);
+            // The button waits before it takes another touch.
+            Assert.False(UICamera.Tap(panel.levelUpbyCoinBt));
+            EngineLoop.RunFrames(45);
+            Assert.True(panel.levelUpbyCoinBt.GetComponent<BoxCollider>().enabled);
+
+            // The level is what the table reads again with the collected allies.
+            LevelUpAllyTable table = new LevelUpAllyTable();
+            table.LoadTable();
+            CollectedAllyManager.InitAllyData();
+            table.UpdateAlliesLevelData(CollectedAllyManager.GetCollectedAllyDic());
+            Assert.Equal(2, table.allTableDic[23500].level);
+        }
+    }
+}
