@@ -7,7 +7,8 @@
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
 // A field holding a serializable class (not a Unity object) is described by its own "fields" the same way.
 // A field (or array item) referring to another object of the same prefab gives its path: "@" for the root,
-// "@Child/Grandchild" for an object under it (a described field's object is a child named after the field).
+// "@Child/Grandchild" for an object under it (a described field's object is a child named after the field);
+// null leaves a reference unset.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
 using System;
@@ -98,6 +99,11 @@ namespace UnityEngine
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                     JsonElement desc;
+                    if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc) && desc.ValueKind == JsonValueKind.Null)
+                    {
+                        f.SetValue(script, null);
+                        continue;
+                    }
                     if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc) && IsReference(f.FieldType, desc) && references != null)
                     {
                         FieldInfo field = f;

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The temple's monster book: the monsters the player has seen listed first, a seen one's details shown.
+    public class MonsterBookTests
+    {
+        // The temple's monster book entrance as the temple opens it: the entrance's id and the panel from the prefab
+        // TempleItemTable names for it.
+        static MonsterViewController MonsterBook()
+        {
+            TempleData.Instance.templeEnterID = 2;
+            GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
+            TempleItemTable items = (TempleItemTable)Configurations.Instance.GetTabelByTabelType(ConfigType.TempleItemTable);
+            string prefab = items.GetItemsByEnter(TempleData.Instance.templeEnterID)[0].ProfabName;
+            GameObject panel = UnityEngine.Object.Instantiate(Resources.Load(Const.TempleContantsProfabPath + prefab)) as GameObject;
+            panel.transform.parent = camera.transform;
+            EngineLoop.Frame();
+            return panel.GetComponent<MonsterViewController>();
+        }
+
+        static int ViewState(int monsterID)
+        {
+            DataBaseManager.instance.OpenDB();
+            MonsterSeenInfo seen = DataBaseManager.instance.GetMonsterSeenData(monsterID);
+            DataBaseManager.instance.CloseDB();
+            return seen.viewState;
+        }
+
+        [Fact]
+        public void TheBookListsTheMonstersSeenFirstAndShowsAMonstersDetails()
+        {
+            // The player has met monster 30200 in a level.
+            GameRun.NewPlayer(() =>
+            {
+                DataBaseManager.instance.OpenDB();
+                DataBaseManager.instance.InsertNewIdentifyMonster(30200);
+                DataBaseManager.instance.CloseDB();
+            });
+            GameRun.GiveUnitsModels(30200);
+            MonsterViewController book = MonsterBook();
+            MonsterView[] cells = book.GetComponentsInChildren<MonsterView>();
+
+            Assert.Equal(10, cells.Length);
+            MonsterView seen = cells[0];
+            Assert.Equal(30200, seen.GetMonster().monsterID);
+            Assert.Equal("enemy_30200", seen.iconSprite.spriteName);
+            Assert.True(seen.newicon.activeSelf);
+            for (int i = 1; i < cells.Length; i++)
+            {
+                Assert.Equal(Const.UnidentifiyMonsterName, cells[i].iconSprite.spriteName);
+                Assert.False(UICamera.Tap(cells[i].gameObject));
+            }
+
+            Assert.True(UICamera.Tap(seen.gameObject));
+            Assert.Same(seen, book.selectedMonsterView);
+            Assert.Equal("UI_Rim_Selected", seen.selectSprite.spriteName);
+            Assert.Equal("400", book.hpValueLabel.text);
+            Assert.Equal("30", book.dmgValueLabel.text);
+            Assert.False(book.symbo_ally.activeSelf);
+            Assert.Equal(1, book.modelParent.childCount);
+            // Viewed: its "new" mark goes, and stays gone in the save.
+            Assert.False(seen.newicon.activeSelf);
+            DataBaseManager.instance.CloseDB();
+            Assert.Equal(1, ViewState(30200));
+        }
+    }
+}
