@@ -351,8 +351,8 @@ public class DailyRewardController : MonoBehaviour
     /// <param name="text"></param>
     private void GetDailyRewardCallback(string status, string text)
     {
-        // Any status other than "0" hides Get and shows the connection tip.
-        if (status == "0")
+        // A null status is ServerManager's success; any other status hides Get and shows the connection tip.
+        if (status == null)
         {
             Deserializer des = new Deserializer();
             msg.to.GetDailyRewardToMsg to = des.Deserialize<msg.to.GetDailyRewardToMsg>(text);

@@ -27,11 +27,12 @@ namespace GameServer
         const int DailyWait = 86400;        // one daily reward a day
         const int GiftBagDuration = 259200; // the limited gift bag is open three days from the device's first request
 
-        // Daily rewards, one row a day: day, DailyRewardType (1 coin, 2 gem), item id, amount.
+        // Daily rewards, one row a day as the game's DailyRewardTable has them: day, DailyRewardType (1 coin, 2 gem,
+        // 3 ally card, 4 bomb, 5 potion), item id (coins 123061, gems 123062), amount.
         static readonly int[][] DailyRewards =
         {
-            new[] { 1, 1, 1, 500 }, new[] { 2, 1, 1, 1000 }, new[] { 3, 2, 2, 5 }, new[] { 4, 1, 1, 1500 },
-            new[] { 5, 1, 1, 2000 }, new[] { 6, 2, 2, 10 }, new[] { 7, 2, 2, 20 },
+            new[] { 1, 1, 123061, 100 }, new[] { 2, 2, 123062, 5 }, new[] { 3, 5, 1001, 2 }, new[] { 4, 1, 123061, 300 },
+            new[] { 5, 3, 23500, 1 }, new[] { 6, 4, 501, 1 }, new[] { 7, 2, 123062, 20 },
         };
 
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions

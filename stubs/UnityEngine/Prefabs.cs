@@ -5,6 +5,8 @@
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
+// A GameObject or Component field may instead name an object of the same prefab by its path from the prefab's root
+// ("." is the root), as a prefab's references to its own parts: "fields": { "target": ".", "okButton": "Panel/OK" }.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
 using System;
@@ -22,8 +24,35 @@ namespace UnityEngine
         // Builds a prefab from its description file; the result is an asset, not in the scene.
         internal static GameObject Load(string file, string name)
         {
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
-                return Build(name, doc.RootElement, null);
+            List<Action<Transform>> outer = references;
+            references = new List<Action<Transform>>();
+            try
+            {
+                GameObject go;
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
+                    go = Build(name, doc.RootElement, null);
+                foreach (Action<Transform> set in references) set(go.transform);
+                return go;
+            }
+            finally
+            {
+                references = outer;
+            }
+        }
+
+        // The references to the prefab's own parts met while building it, set once it is all built.
+        [ThreadStatic] static List<Action<Transform>> references;
+
+        static bool IsObjectType(Type type)
+        {
+            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+        }
+
+        static GameObject Part(Transform root, string path)
+        {
+            Transform part = path == "." ? root : root.Find(path);
+            if (part == null) throw new ArgumentException("Prefab " + root.name + ": no part " + path);
+            return part.gameObject;
         }
 
         static GameObject Build(string name, JsonElement desc, Transform parent)
@@ -72,6 +101,13 @@ namespace UnityEngine
                     JsonElement desc;
                     if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc))
                     {
+                        if (desc.ValueKind == JsonValueKind.String && IsObjectType(f.FieldType) && references != null)
+                        {
+                            FieldInfo field = f;
+                            string path = desc.GetString();
+                            references.Add(root => field.SetValue(script, AsFieldValue(field.FieldType, Part(root, path))));
+                            continue;
+                        }
                         f.SetValue(script, FromDescription(f.FieldType, f.Name, desc, parent));
                         continue;
                     }
