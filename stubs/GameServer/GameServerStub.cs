@@ -6,6 +6,8 @@
 // Started with an update package (a zip holding <name>/app.conf, whose first line is the package's version), it
 // publishes it: the update config (?act=update.config, the XML that GameUpdate_Main reads) names its version, file,
 // address (/download/<file>, served) and MD5. Anything else (version check, IAP config, friend lists) is not served: 404.
+// The server keeps the time of its machine; PassTime(address, seconds) moves a server's clock on, as the hours a player
+// waits between two visits.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -72,6 +74,8 @@ namespace GameServer
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
         int nextRecord = 1, nextFriendRow = 1, nextOrder = 1;
+        long clockShift;
+        static readonly Dictionary<string, GameServerStub> started = new Dictionary<string, GameServerStub>();
 
         // Starts a server with fresh state and returns its address, e.g. "http://127.0.0.1:41234/".
         public static string Start()
@@ -85,12 +89,21 @@ namespace GameServer
             return new GameServerStub(updatePackage).url;
         }
 
+        // Moves the clock of the server started at the address on by the seconds given.
+        public static void PassTime(string url, int seconds)
+        {
+            GameServerStub server;
+            lock (started) server = started[url];
+            Interlocked.Add(ref server.clockShift, seconds);
+        }
+
         GameServerStub(string updatePackage)
         {
             this.updatePackage = updatePackage;
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            lock (started) started[url] = this;
             new Thread(Accept) { IsBackground = true, Name = "GameServerStub" }.Start();
         }
 
@@ -219,7 +232,7 @@ namespace GameServer
             int q = target.IndexOf('?');
             string path = q < 0 ? target : target.Substring(0, q);
             Dictionary<string, string> fields = Fields(q < 0 ? "" : target.Substring(q + 1), body);
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Interlocked.Read(ref clockShift);
             lock (gate)
             {
                 if (path == "/" && Field(fields, "act") == "interface.call")
