@@ -1,0 +1,374 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The player's state that the screens share: training, achievements, prayer friends, the world
+    // map's choices, chests and ally towers, reached through the screens and scripts that call them.
+    public class PlayerStateTests
+    {
+        // A first install: the save made as WelcomeController starts it, the coins and gems read from it.
+        static void NewPlayer()
+        {
+            GameRun.Boot();
+            Configurations.ToNULL();
+            TempleData.ToNULL();
+            UID.UpChainID("device-1_0");
+            UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
+            DataBaseManager.instance.OpenDB();
+            TempleData.Instance.LoadPlayerResources();
+            DataBaseManager.instance.CloseDB();
+        }
+
+        // A table loaded as PreLoader loads it (a new table, then LoadTable) and kept where Configurations finds it.
+        static T Table<T>(ConfigType type) where T : new()
+        {
+            T table = new T();
+            typeof(T).GetMethod("LoadTable").Invoke(table, null);
+            Configurations.Instance.allConfigs[type] = table;
+            return table;
+        }
+
+        // A copy of the game's resources, with some text tables given in place of the shipped ones.
+        static void UseTables(params string[] nameAndText)
+        {
+            string folder = Path.Combine(EngineLoop.RunFolder, "resources");
+            foreach (string file in Directory.GetFiles(EngineLoop.ResourcesFolder, "*", SearchOption.AllDirectories))
+            {
+                string copy = Path.Combine(folder, Path.GetRelativePath(EngineLoop.ResourcesFolder, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(copy));
+                File.Copy(file, copy, true);
+            }
+            for (int i = 0; i < nameAndText.Length; i += 2)
+                File.WriteAllText(Path.Combine(folder, "Tables", "TextTable", nameAndText[i] + ".txt"), nameAndText[i + 1]);
+            EngineLoop.Reset(EngineLoop.RunFolder, folder);
+        }
+
+        // A script added to an object, its serialized fields filled as a scene or prefab load fills them.
+        static T AddTo<T>(GameObject go) where T : MonoBehaviour
+        {
+            T script = go.AddComponent<T>();
+            Start.Scenes.FillSerializedFields(script, go.transform);
+            return script;
+        }
+
+        static GameObject Part(Component screen, string field)
+        {
+            return screen.transform.Find(field).gameObject;
+        }
+
+        static object Field(object script, string field)
+        {
+            return script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
+        }
+
+        static List<AchievementCondition> Conditions(params object[] typeAndValue)
+        {
+            List<AchievementCondition> conditions = new List<AchievementCondition>();
+            for (int i = 0; i < typeAndValue.Length; i += 2)
+                conditions.Add(new AchievementCondition((AchievementConditionType)typeAndValue[i], (string)typeAndValue[i + 1]));
+            return conditions;
+        }
+
+        static AchievementData Achievement(int id)
+        {
+            return AchievementTable.achievementList.Find(a => a.id == id);
+        }
+
+        [Fact]
+        public void CoinsGotCountTowardsTheAchievementWhichIsThenClaimedOnThePanel()
+        {
+            NewPlayer();
+            AchievementTable table = Table<AchievementTable>(ConfigType.AchievementTable);
+            EngineLoop.Frame();
+            new GameObject("UI Camera", typeof(UICamera));
+
+            TempleData.Instance.AddResource(StoreType.Coin, 600);
+            Assert.Equal(600f, Achievement(2).currentValue);
+            Assert.False(Achievement(2).isCompleted);
+            Assert.Equal(0f, Achievement(3).currentValue);
+            TempleData.Instance.AddResource(StoreType.Coin, 600);
+            Assert.True(Achievement(2).isCompleted);
+
+            GameObject root = new GameObject("AchievementUI");
+            root.SetActive(false);
+            AchievementUI_Main panel = AddTo<AchievementUI_Main>(root);
+            AddTo<AchievementUI_Item>((GameObject)Field(panel, "gobj_ItemTemplate"));
+            root.SetActive(true);
+            EngineLoop.RunFrames(2);
+
+            AchievementUI_Item item = Array.Find(root.GetComponentsInChildren<AchievementUI_Item>(), i => i.achievementData == Achievement(2));
+            Assert.True(((GameObject)Field(item, "gobj_Completed")).activeSelf);
+            int gems = TempleData.Instance.GetGems();
+            Assert.True(UICamera.Tap((GameObject)Field(item, "gobj_BtnReward")));
+
+            Assert.Equal(gems + 10, TempleData.Instance.GetGems());
+            Assert.True(Achievement(2).isReceived);
+            item = Array.Find(root.GetComponentsInChildren<AchievementUI_Item>(), i => i.achievementData == Achievement(2));
+            Assert.True(((GameObject)Field(item, "gobj_Received")).activeSelf);
+
+            // The claim is kept: the table read again finds it received.
+            new AchievementTable().LoadTable();
+            Assert.True(Achievement(2).isReceived);
+            Assert.False(Achievement(1).isReceived);
+        }
+
+        // Upgrading an ally of either id to level 5 or more counts; another ally or a lower level doesn't.
+        const string AllyUpgradeAchievements =
+            "10\t1\tA\tA\tNever\t0\t2\tUnit\tUpgrade\tCoin\t100\t0\tID\t20100\t0\tID\t23500\t1\tLevel\t5\n" +
+            "11\t2\tB\tB\tMissionStart\t0\t3\tUnit\tDeath\tCoin\t100\n" +
+            "12\t3\tC\tC\tMissionStart\t1\t50\tUnit\tDeath\tCoin\t100\n" +
+            "13\t4\tD\tD\tNever\t0\t50\tUnit\tDeath\tCoin\t100\t0\tCamp\tEnemy\n";
+
+        [Fact]
+        public void AnEventCountsOnlyWhenEveryLayerOfConditionsIsMet()
+        {
+            NewPlayer();
+            UseTables("AchievementTable", AllyUpgradeAchievements);
+            Table<AchievementTable>(ConfigType.AchievementTable);
+
+            AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Unit, AchievementActionType.Upgrade, 1, Conditions(AchievementConditionType.ID, "20100", AchievementConditionType.Level, "4"), true);
+            AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Unit, AchievementActionType.Upgrade, 1, Conditions(AchievementConditionType.ID, "30000", AchievementConditionType.Level, "9"), true);
+            AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Equipment, AchievementActionType.Upgrade, 1, Conditions(AchievementConditionType.ID, "20100", AchievementConditionType.Level, "9"), true);
+            AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Unit, AchievementActionType.Upgrade, 1, Conditions(AchievementConditionType.ID, "20100"), true);
+            Assert.Equal(0f, Achievement(10).currentValue);
+
+            AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Unit, AchievementActionType.Upgrade, 1, Conditions(AchievementConditionType.ID, "23500", AchievementConditionType.Level, "7"), true);
+            AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Unit, AchievementActionType.Upgrade, 1, Conditions(AchievementConditionType.ID, "20100", AchievementConditionType.Level, "5"), true);
+            Assert.Equal(2f, Achievement(10).currentValue);
+            Assert.True(Achievement(10).isCompleted);
+        }
+
+        [Fact]
+        public void ACompletedAchievementStopsCountingAndKeepsItsProgressOverAMissionStart()
+        {
+            NewPlayer();
+            UseTables("AchievementTable", AllyUpgradeAchievements);
+            Table<AchievementTable>(ConfigType.AchievementTable);
+            List<AchievementCondition> enemyKilled = Conditions(AchievementConditionType.Camp, "Enemy");
+
+            for (int i = 0; i < 4; i++)
+                AchievementManager.Instance.SubmitAchievementAddEvent(AchievementObjectType.Unit, AchievementActionType.Death, 1, enemyKilled);
+            Assert.True(Achievement(11).isCompleted);
+            Assert.Equal(3f, Achievement(11).currentValue);
+            Assert.Equal(5f, Achievement(12).currentValue);
+            Assert.Equal(4f, Achievement(13).currentValue);
+
+            AchievementManager.Instance.ResetData(AchievementResetTime.MissionStart);
+            Assert.True(Achievement(11).isCompleted);
+            Assert.Equal(3f, Achievement(11).currentValue);
+            Assert.Equal(1f, Achievement(12).currentValue);
+            Assert.Equal(4f, Achievement(13).currentValue);
+
+            // The progress is what the table finds when it is read again.
+            new AchievementTable().LoadTable();
+            Assert.True(Achievement(11).isCompleted);
+            Assert.Equal(1f, Achievement(12).currentValue);
+            Assert.Equal(4f, Achievement(13).currentValue);
+        }
+
+        // Fills the serialized fields of every script under the object, as the prefab's own parts would be.
+        static void FillParts(GameObject root)
+        {
+            int filled = -1;
+            while (true)
+            {
+                MonoBehaviour[] scripts = root.GetComponentsInChildren<MonoBehaviour>(true);
+                if (scripts.Length == filled) return;
+                filled = scripts.Length;
+                foreach (MonoBehaviour script in scripts)
+                    if (script.GetType().Assembly != typeof(MonoBehaviour).Assembly) Prefabs.FillSerializedFields(script);
+            }
+        }
+
+        // The hero screen's ability panel with one tab and four ability slots, under the resource bar, for hero 1 as
+        // HeroTable reads him from the save.
+        static HeroAbilityController AbilityPanel()
+        {
+            Table<SymbolsTable>(ConfigType.Symbols);
+            Table<HeroAbilityTable>(ConfigType.HeroAbilityTable);
+            HeroTable heroTable = Table<HeroTable>(ConfigType.HeroTable);
+            Table<TransformTable>(ConfigType.TransformTable);
+            Table<PotionTable>(ConfigType.PotionTable);
+            Table<LevelConfigTable>(ConfigType.LevelConfig);
+            Table<FinishTimeCostTable>(ConfigType.FinishTimeCostTable);
+            EngineLoop.Frame();
+
+            new GameObject("UI Camera", typeof(UICamera));
+            ResourcesView bar = AddTo<ResourcesView>(new GameObject("ResourcesView"));
+            FillParts(bar.gameObject);
+            bar.coinLabel.gameObject.AddComponent<NumberAnimator>();
+            bar.gemsLabel.gameObject.AddComponent<NumberAnimator>();
+
+            GameObject root = new GameObject("HeroAbility");
+            root.SetActive(false);
+            HeroAbilityController panel = AddTo<HeroAbilityController>(root);
+            new GameObject("Tab0").transform.parent = panel.AbilityTabContainer;
+            panel.AbilityTabContainer.GetChild(0).gameObject.AddComponent<AbilityTabCell>();
+            panel.subAbilityContainer.gameObject.AddComponent<UIScrollView>();
+            for (int i = 0; i < 4; i++)
+            {
+                new GameObject("Item" + i).transform.parent = panel.subAbilityContainer;
+                panel.subAbilityContainer.GetChild(i).gameObject.AddComponent<AbilityItem>();
+            }
+            FillParts(root);
+            panel.transformControler.gameObject.SetActive(false);
+            UIButtonMessage train = panel.trainAbilityButton.gameObject.AddComponent<UIButtonMessage>();
+            train.target = root;
+            train.functionName = "OnTrainingHandler";
+            UIButtonMessage finish = panel.finishedNowButton.gameObject.AddComponent<UIButtonMessage>();
+            finish.target = root;
+            finish.functionName = "OnFinishedTrain";
+            foreach (AbilityItem item in root.GetComponentsInChildren<AbilityItem>(true))
+            {
+                UIButtonMessage select = item.gameObject.AddComponent<UIButtonMessage>();
+                select.target = root;
+                select.functionName = "selectAbilityItemHandler";
+            }
+            root.SetActive(true);
+            EngineLoop.Frame();
+
+            heroTable.UpdateHeroAbility(true);
+            panel.initUI(heroTable.GetHeroBaseByHeroID(1));
+            return panel;
+        }
+
+        // The player leaves the hero screen; HeroTable reads the abilities from the save again.
+        static void Leave(HeroAbilityController panel)
+        {
+            UnityEngine.Object.Destroy(panel.gameObject);
+            EngineLoop.Frame();
+        }
+
+        static int LearnedLevel(int abilityID)
+        {
+            DataBaseManager.instance.OpenDB();
+            Dictionary<int, DataBaseManager.HeroAbilityLevel> levels = DataBaseManager.instance.SelectAbilityLevel();
+            DataBaseManager.instance.CloseDB();
+            return levels.ContainsKey(abilityID) ? levels[abilityID].learnedLevel : 0;
+        }
+
+        // Ability 1 trains to level 1 in a second, for 100 coins.
+        const string QuickTraining = "1\t1\t1\tAbility_1_Name\tAbility_1_Desc\tAbility_1_Next\t0\t1\t100\t0\t5\tability_1\tHeroAtlas\t5\t5\t0\t\t\t\t\t\t1\n"
+            + "14\t1\t1\tAbility_14_Name\tAbility_14_Desc\tAbility_14_Next\t10\t30\t50\t0\t0\tability_14\tHeroAtlas\t0\t0\t0\t\t\t\t\t\t2\n";
+
+        [Fact]
+        public void AnAbilityTrainedOnTheHeroPanelReachesItsLevelWhenItsTimeIsUp()
+        {
+            NewPlayer();
+            UseTables("HeroAbilityTable", QuickTraining, "SoundMix", "");
+            TempleData.Instance.AddResource(StoreType.Coin, 500);
+            HeroAbilityController panel = AbilityPanel();
+            Assert.Equal(1, panel.currentAbility.heroAbilityID);
+            Assert.Equal(0, panel.currentAbility.abilityLevel);
+
+            Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
+            Assert.Equal(400, TempleData.Instance.GetCoins());
+            Assert.True(TrainingManager.Instance.hasTraining);
+            TrainingAbility training = TrainingManager.Instance.getTrainingByID(1);
+            Assert.Equal(1, training.heroID);
+            Assert.Equal(1, training.level);
+            Assert.True(panel.progress.gameObject.activeSelf);
+            Assert.Equal(0, LearnedLevel(1));
+
+            DateTime end = DateTime.Now.AddSeconds(3);
+            while (TrainingManager.Instance.hasTraining && DateTime.Now < end)
+            {
+                EngineLoop.Frame();
+                System.Threading.Thread.Sleep(20);
+            }
+            Assert.False(TrainingManager.Instance.hasTraining);
+            Assert.Equal(1, LearnedLevel(1));
+            Assert.Equal(1f, training.process);
+
+            Leave(panel);
+            HeroTable heroTable = (HeroTable)Configurations.Instance.GetTabelByTabelType(ConfigType.HeroTable);
+            Assert.Equal(1, heroTable.GetHeroBaseByHeroID(1).abilityDic[1].learnedLevel);
+        }
+
+        // The gem confirm dialog as the popups show it: the question and its OK and Cancel buttons.
+        const string GemConfirmDialog = "{ \"components\": [\"Popup_UseGemConfirmDlg\"] }";
+
+        static void UseGemConfirmDialog()
+        {
+            string file = Path.Combine(EngineLoop.ResourcesFolder, "Profabs", "InGame", "Generic_Use_Gem_Confirm.prefab");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, GemConfirmDialog);
+        }
+
+        [Fact]
+        public void GemsFinishATrainingAtOnce()
+        {
+            NewPlayer();
+            UseTables("SoundMix", "");
+            UseGemConfirmDialog();
+            TempleData.Instance.AddResource(StoreType.Coin, 500);
+            TempleData.Instance.AddResource(StoreType.Gem, 20);
+            HeroAbilityController panel = AbilityPanel();
+            Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
+            EngineLoop.Frame();
+            Assert.Equal(60, TrainingManager.Instance.trainingAbility.costTime);
+            Assert.Equal("1", panel.finishedNowButton.cost.text);
+
+            Assert.True(UICamera.Tap(panel.finishedNowButton.gameObject));
+            Popup_UseGemConfirmDlg dialog = UnityEngine.Object.FindObjectOfType<Popup_UseGemConfirmDlg>();
+            EngineLoop.Frame();
+            Assert.Equal(0, LearnedLevel(1));
+            Assert.True(UICamera.Tap((GameObject)Field(dialog, "gobj_BtnOK")));
+
+            Assert.False(TrainingManager.Instance.hasTraining);
+            Assert.Equal(1, LearnedLevel(1));
+            Assert.Equal(19, TempleData.Instance.GetGems());
+            Leave(panel);
+        }
+
+        [Fact]
+        public void OnlyOneSkillTrainsAtATime()
+        {
+            NewPlayer();
+            UseTables("SoundMix", "");
+            TempleData.Instance.AddResource(StoreType.Coin, 500);
+            HeroAbilityController panel = AbilityPanel();
+            Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
+            Assert.Equal(400, TempleData.Instance.GetCoins());
+
+            AbilityItem second = panel.subAbilityContainer.GetChild(1).GetComponent<AbilityItem>();
+            Assert.True(UICamera.Tap(second.gameObject));
+            Assert.Equal(14, panel.currentAbility.heroAbilityID);
+            Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
+
+            Assert.Equal(400, TempleData.Instance.GetCoins());
+            Assert.Null(TrainingManager.Instance.getTrainingByID(14));
+            Assert.Equal(1, TrainingManager.Instance.trainingAbility.AbilityID);
+            Assert.True(panel.heroAbilityPopUp.gameObject.activeSelf);
+            Leave(panel);
+        }
+
+        [Fact]
+        public void ATrainingGoesOnWhileTheGameIsClosed()
+        {
+            NewPlayer();
+            UseTables("HeroAbilityTable", QuickTraining, "SoundMix", "");
+            TempleData.Instance.AddResource(StoreType.Coin, 500);
+            HeroAbilityController panel = AbilityPanel();
+            Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
+            Assert.True(TrainingManager.Instance.hasTraining);
+
+            // The player leaves the screen and closes the game; it opens again after the training's time.
+            Leave(panel);
+            EngineLoop.Reset(EngineLoop.RunFolder, EngineLoop.ResourcesFolder);
+            System.Threading.Thread.Sleep(1100);
+            Assert.Equal(0, LearnedLevel(1));
+            Assert.Equal(1, TrainingManager.Instance.trainingAbility.AbilityID);
+            Assert.Equal(1f, TrainingManager.Instance.caculateTrainPercent(new int[] { 14, 1 }));
+
+            EngineLoop.Frame();
+            Assert.False(TrainingManager.Instance.hasTraining);
+            Assert.Equal(1, LearnedLevel(1));
+        }
+    }
+}
