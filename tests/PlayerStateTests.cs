@@ -171,18 +171,13 @@ namespace Game.Tests
             Assert.Equal(4f, Achievement(13).currentValue);
         }
 
-        // Fills the serialized fields of every script under the object, as the prefab's own parts would be.
+        // Fills the serialized fields of the scripts under the object and of the parts made for them, as a prefab's
+        // parts and their own parts would be.
         static void FillParts(GameObject root)
         {
-            int filled = -1;
-            while (true)
-            {
-                MonoBehaviour[] scripts = root.GetComponentsInChildren<MonoBehaviour>(true);
-                if (scripts.Length == filled) return;
-                filled = scripts.Length;
-                foreach (MonoBehaviour script in scripts)
+            for (int pass = 0; pass < 2; pass++)
+                foreach (MonoBehaviour script in root.GetComponentsInChildren<MonoBehaviour>(true))
                     if (script.GetType().Assembly != typeof(MonoBehaviour).Assembly) Prefabs.FillSerializedFields(script);
-            }
         }
 
         // The hero screen's ability panel with one tab and four ability slots, under the resource bar, for hero 1 as
@@ -252,8 +247,8 @@ namespace Game.Tests
             return levels.ContainsKey(abilityID) ? levels[abilityID].learnedLevel : 0;
         }
 
-        // Ability 1 trains to level 1 in a second, for 100 coins.
-        const string QuickTraining = "1\t1\t1\tAbility_1_Name\tAbility_1_Desc\tAbility_1_Next\t0\t1\t100\t0\t5\tability_1\tHeroAtlas\t5\t5\t0\t\t\t\t\t\t1\n"
+        // Ability 1 trains to level 1 in two seconds, for 100 coins.
+        const string QuickTraining = "1\t1\t1\tAbility_1_Name\tAbility_1_Desc\tAbility_1_Next\t0\t2\t100\t0\t5\tability_1\tHeroAtlas\t5\t5\t0\t\t\t\t\t\t1\n"
             + "14\t1\t1\tAbility_14_Name\tAbility_14_Desc\tAbility_14_Next\t10\t30\t50\t0\t0\tability_14\tHeroAtlas\t0\t0\t0\t\t\t\t\t\t2\n";
 
         [Fact]
@@ -263,6 +258,8 @@ namespace Game.Tests
             UseTables("HeroAbilityTable", QuickTraining, "SoundMix", "");
             TempleData.Instance.AddResource(StoreType.Coin, 500);
             HeroAbilityController panel = AbilityPanel();
+            HeroView heroSlot = AddTo<HeroView>(new GameObject("HeroView"));
+            heroSlot.InitViewUseHero(panel.hero);
             Assert.Equal(1, panel.currentAbility.heroAbilityID);
             Assert.Equal(0, panel.currentAbility.abilityLevel);
 
@@ -273,9 +270,13 @@ namespace Game.Tests
             Assert.Equal(1, training.heroID);
             Assert.Equal(1, training.level);
             Assert.True(panel.progress.gameObject.activeSelf);
+            Assert.True(panel.subAbilityContainer.GetChild(0).GetComponent<AbilityItem>().timingIcon.activeSelf);
             Assert.Equal(0, LearnedLevel(1));
+            System.Threading.Thread.Sleep(300);
+            EngineLoop.Frame();
+            Assert.InRange(heroSlot.trainingSprite.sliderValue, 0.1f, 0.9f);
 
-            DateTime end = DateTime.Now.AddSeconds(3);
+            DateTime end = DateTime.Now.AddSeconds(5);
             while (TrainingManager.Instance.hasTraining && DateTime.Now < end)
             {
                 EngineLoop.Frame();
@@ -284,6 +285,8 @@ namespace Game.Tests
             Assert.False(TrainingManager.Instance.hasTraining);
             Assert.Equal(1, LearnedLevel(1));
             Assert.Equal(1f, training.process);
+            EngineLoop.Frame();
+            Assert.Equal(0f, heroSlot.trainingSprite.sliderValue);
 
             Leave(panel);
             HeroTable heroTable = (HeroTable)Configurations.Instance.GetTabelByTabelType(ConfigType.HeroTable);
@@ -361,7 +364,7 @@ namespace Game.Tests
             // The player leaves the screen and closes the game; it opens again after the training's time.
             Leave(panel);
             EngineLoop.Reset(EngineLoop.RunFolder, EngineLoop.ResourcesFolder);
-            System.Threading.Thread.Sleep(1100);
+            System.Threading.Thread.Sleep(2100);
             Assert.Equal(0, LearnedLevel(1));
             Assert.Equal(1, TrainingManager.Instance.trainingAbility.AbilityID);
             Assert.Equal(1f, TrainingManager.Instance.caculateTrainPercent(new int[] { 14, 1 }));
