@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -372,6 +373,167 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.False(TrainingManager.Instance.hasTraining);
             Assert.Equal(1, LearnedLevel(1));
+        }
+
+        // A prefab of the game's views, given as its description under the resources in use.
+        static void UsePrefab(string path, string description)
+        {
+            string file = Path.Combine(EngineLoop.ResourcesFolder, path + ".prefab");
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, description);
+        }
+
+        static void RunFramesUntil(Func<bool> done)
+        {
+            for (int i = 0; i < 1000 && !done(); i++)
+            {
+                EngineLoop.Frame();
+                Thread.Sleep(5);
+            }
+            Assert.True(done(), "not done in time");
+        }
+
+        // A click on a button that sends its message to a script, as a UIButtonMessage wired in the view does.
+        static void Wire(GameObject button, Component target, string functionName)
+        {
+            UIButtonMessage message = button.GetComponent<UIButtonMessage>() ?? button.AddComponent<UIButtonMessage>();
+            message.target = target.gameObject;
+            message.functionName = functionName;
+        }
+
+        // The temple's bomb panel, its friend picker and a friend's tile.
+        const string BombStoreCell = "{ \"components\": [\"BombView1\"], \"fields\": {"
+            + " \"openSelectFriendsViewButton\": { \"components\": [\"UIButton\"] }, \"collectButton\": { \"components\": [\"UIButton\"] },"
+            + " \"seats\": { \"components\": [\"UIButtonMessage\"] },"
+            + " \"avatarList\": [{}, {}, {}, {}, {}], \"npcIconList\": [{}, {}, {}, {}, {}] } }";
+        const string SelectFriendCView = "{ \"components\": [\"SelectFriendsPrayViewCtl\"] }";
+        const string PrayFriend = "{ \"components\": [\"FriendView\"], \"fields\": { \"allStatusUIs\": [{}, {}, {}, {}] } }";
+
+        // The temple with the server stand-in: the player has won the first level, so the first bomb is open.
+        static TempBombViewController Temple()
+        {
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
+            UseTables("SoundMix", "");
+            UsePrefab("Temple/Cells/BombStoreCell", BombStoreCell);
+            UsePrefab("Temple/Cells/SelectFriendCView", SelectFriendCView);
+            UsePrefab("Temple/Cells/PrayFriend", PrayFriend);
+            ServerManager.Instance.InitCenterServer();
+            RunFramesUntil(() => ServerManager.Instance.initCenterServerToMsg != null);
+
+            // The first level's win, kept and signed as the game keeps its rows.
+            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
+            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
+            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = 0"), UUID.getUUID());
+            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = 0", sig);
+            BombTable bombs = Table<BombTable>(ConfigType.BombTable);
+            bombs.LoadIsBombUnlock();
+            LevelConfigTable levels = Table<LevelConfigTable>(ConfigType.LevelConfig);
+            DataBaseManager.instance.InitLevelConfigPlayerData(ref levels);
+            DataBaseManager.instance.CloseDB();
+            Table<FinishTimeCostTable>(ConfigType.FinishTimeCostTable);
+            EngineLoop.Frame();
+
+            PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
+            new GameObject("UI Camera", typeof(UICamera));
+            TempBombViewController temple = AddTo<TempBombViewController>(new GameObject("TempBombView"));
+            RunFramesUntil(() => PrayManager.Instance.prayPlayersList.Count > 0);
+            return temple;
+        }
+
+        [Fact]
+        public void TheTempleListsThePrayerFriendsTheServerKnowsAndAFriendPraysForABomb()
+        {
+            NewPlayer();
+            TempBombViewController temple = Temple();
+
+            PrayPlayer mk = Assert.Single(PrayManager.Instance.prayPlayersList);
+            Assert.Equal("MK", mk.id);
+            Assert.Equal(1, mk.flag);
+            Assert.Equal(0, mk.use_status);
+            Assert.Equal(2, PrayManager.Instance.bombView1List.Count);
+            BombView1 fire = PrayManager.Instance.bombView1List[0];
+            Assert.Equal(501, fire.bombID);
+            Assert.True(fire.openSelectFriendsViewButton.activeSelf);
+            Assert.True(PrayManager.Instance.bombView1List[1].lockSprite.enabled);
+
+            Wire(fire.openSelectFriendsViewButton, fire, "OpenSelectFriendsView");
+            Assert.True(UICamera.Tap(fire.openSelectFriendsViewButton));
+            EngineLoop.Frame();
+            SelectFriendsPrayViewCtl picker = UnityEngine.Object.FindObjectOfType<SelectFriendsPrayViewCtl>();
+            FriendView tile = Assert.Single(picker.GetComponentsInChildren<FriendView>());
+            EngineLoop.Frame();
+            Assert.True(tile.allStatusUIs[0].activeSelf);
+            Wire(tile.gameObject, tile, "SelectThisPlayer");
+            Assert.True(UICamera.Tap(tile.gameObject));
+            Assert.True(tile.allStatusUIs[1].activeSelf);
+
+            Wire(picker.startPrayButton.gameObject, picker, "StartPary");
+            Assert.True(UICamera.Tap(picker.startPrayButton.gameObject));
+            RunFramesUntil(() => fire.remainTime > 0);
+
+            Assert.Equal(1, mk.use_status);
+            Assert.Equal(1, mk.bomb_type);
+            Assert.Equal(3600, mk.remainTime);
+            Assert.True(fire.prayingInfoLabel.activeSelf);
+            Assert.Equal(new[] { mk }, fire.currentPrayPlayersList);
+            Assert.Equal("hero-img21a", fire.npcIconList[0].spriteName);
+            Assert.Empty(PrayManager.Instance.bombView1List[1].currentPrayPlayersList);
+        }
+
+        // The picker opened on the bomb, the given friend chosen and the prayer started.
+        static void Pray(BombView1 bomb, string friendID)
+        {
+            Wire(bomb.openSelectFriendsViewButton, bomb, "OpenSelectFriendsView");
+            Assert.True(UICamera.Tap(bomb.openSelectFriendsViewButton));
+            EngineLoop.RunFrames(2);
+            SelectFriendsPrayViewCtl picker = UnityEngine.Object.FindObjectOfType<SelectFriendsPrayViewCtl>();
+            FriendView tile = Array.Find(picker.GetComponentsInChildren<FriendView>(), t => Field(t, "player") == PrayManager.Instance.prayPlayersDic[friendID]);
+            Wire(tile.gameObject, tile, "SelectThisPlayer");
+            Assert.True(UICamera.Tap(tile.gameObject));
+            Wire(picker.startPrayButton.gameObject, picker, "StartPary");
+            Assert.True(UICamera.Tap(picker.startPrayButton.gameObject));
+            RunFramesUntil(() => PrayManager.Instance.prayPlayersDic[friendID].use_status == 1);
+            UnityEngine.Object.Destroy(picker.gameObject);
+        }
+
+        [Fact]
+        public void FreeFriendsComeFirstInThePickerAndAFriendsRestCountsDown()
+        {
+            NewPlayer();
+            string cooperator = ServerManager.cooperatorID;
+            try
+            {
+                // The heroes the player has met pray with the Monkey King on this platform.
+                ServerManager.cooperatorID = "3";
+                Table<SymbolsTable>(ConfigType.Symbols);
+                Table<MonsterTable>(ConfigType.MonsterTable);
+                TempBombViewController temple = Temple();
+                Assert.Equal(new[] { "MK", "10400", "10100", "10200" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
+
+                BombView1 fire = PrayManager.Instance.bombView1List[0];
+                Pray(fire, "10100");
+                // The seats of a bomb being prayed for open the picker for more friends.
+                Wire(fire.seats, fire, "OpenSelectFriendsView");
+                Assert.True(UICamera.Tap(fire.seats));
+                Assert.Equal(new[] { "MK", "10400", "10200", "10100" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
+
+                PrayPlayer praying = PrayManager.Instance.prayPlayersDic["10100"];
+                Assert.Equal(3600, praying.remainTime);
+                EngineLoop.RunFrames(31);
+                Assert.Equal(3599, praying.remainTime);
+                Assert.Equal(0, PrayManager.Instance.prayPlayersDic["MK"].remainTime);
+
+                // One second of rest left, as the server may answer it.
+                praying.use_status = 2;
+                praying.remainTime = 1;
+                EngineLoop.RunFrames(31);
+                Assert.Equal(0, praying.use_status);
+                Assert.Equal(0, praying.remainTime);
+            }
+            finally
+            {
+                ServerManager.cooperatorID = cooperator;
+            }
         }
     }
 }
