@@ -401,6 +401,23 @@ namespace Game.Tests
             message.functionName = functionName;
         }
 
+        // Levels won in their first mode with three stars, kept and signed as the game keeps its rows, and the level
+        // table read with the player's results as Configurations reads it.
+        static LevelConfigTable WonLevels(params int[] levelIDs)
+        {
+            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
+            foreach (int levelID in levelIDs)
+            {
+                save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", levelID, (int)LevelModelType.NormalMode0, 3, 900, 0);
+                string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", levelID), UUID.getUUID());
+                save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, levelID);
+            }
+            LevelConfigTable levels = Table<LevelConfigTable>(ConfigType.LevelConfig);
+            DataBaseManager.instance.InitLevelConfigPlayerData(ref levels);
+            DataBaseManager.instance.CloseDB();
+            return levels;
+        }
+
         // The temple's bomb panel, its friend picker and a friend's tile.
         const string BombStoreCell = "{ \"components\": [\"BombView1\"], \"fields\": {"
             + " \"openSelectFriendsViewButton\": { \"components\": [\"UIButton\"] }, \"collectButton\": { \"components\": [\"UIButton\"] },"
@@ -420,15 +437,10 @@ namespace Game.Tests
             ServerManager.Instance.InitCenterServer();
             RunFramesUntil(() => ServerManager.Instance.initCenterServerToMsg != null);
 
-            // The first level's win, kept and signed as the game keeps its rows.
-            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
-            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
-            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = 0"), UUID.getUUID());
-            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = 0", sig);
+            WonLevels(0);
+            DataBaseManager.instance.OpenDB();
             BombTable bombs = Table<BombTable>(ConfigType.BombTable);
             bombs.LoadIsBombUnlock();
-            LevelConfigTable levels = Table<LevelConfigTable>(ConfigType.LevelConfig);
-            DataBaseManager.instance.InitLevelConfigPlayerData(ref levels);
             DataBaseManager.instance.CloseDB();
             Table<FinishTimeCostTable>(ConfigType.FinishTimeCostTable);
             EngineLoop.Frame();
@@ -534,6 +546,149 @@ namespace Game.Tests
             {
                 ServerManager.cooperatorID = cooperator;
             }
+        }
+
+        const string LevelStars = "{ \"components\": [\"WorldMap_LeveStars\"], \"fields\": { \"obj_Stars\": [{}, {}, {}] } }";
+
+        // The world map scene: a button for each level of the table and the lock of the first locked section.
+        static WorldMapController WorldMap()
+        {
+            UseTables("SoundMix", "");
+            UsePrefab("Profabs/WorldMap/LevelStars", LevelStars);
+            Table<PotionTable>(ConfigType.PotionTable);
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.LoadPotionOwn();
+            DataBaseManager.instance.CloseDB();
+            EngineLoop.Frame();
+
+            new GameObject("UI Camera", typeof(UICamera));
+            GameObject root = new GameObject("WorldMap");
+            root.SetActive(false);
+            WorldMapController map = root.AddComponent<WorldMapController>();
+            for (int levelID = 0; levelID < 4; levelID++)
+            {
+                GameObject button = new GameObject("Level" + levelID, typeof(BoxCollider));
+                button.transform.parent = root.transform;
+                AddTo<LevelButtonView>(button).levelID = levelID;
+            }
+            GameObject section = new GameObject("Section0");
+            section.transform.parent = root.transform;
+            map.sectionLockViews = new SectionLockView[] { AddTo<SectionLockView>(section) };
+            FillParts(root);
+            root.SetActive(true);
+            EngineLoop.Frame();
+            return map;
+        }
+
+        static LevelButtonView Button(WorldMapController map, int levelID)
+        {
+            return map.levelsDic[levelID];
+        }
+
+        [Fact]
+        public void TheWorldMapOpensTheLevelsWonAndTheNextOne()
+        {
+            NewPlayer();
+            WonLevels(0, 1);
+            WorldMapController map = WorldMap();
+
+            Assert.Equal(new[] { 0, 1, 2, 3 }, new List<int>(map.levelsDic.Keys).ToArray());
+            Assert.True(Button(map, 1).levelIcon.enabled);
+            Assert.True(Button(map, 1).GetComponent<BoxCollider>().enabled);
+            Assert.False(Button(map, 1).chaGo.activeSelf);
+            Assert.False(Button(map, 2).levelIcon.enabled);
+            Assert.True(Button(map, 2).chaGo.activeSelf);
+            Assert.True(Button(map, 2).GetComponent<BoxCollider>().enabled);
+            Assert.Equal(3, PlayerPrefs.GetInt("flaglevel"));
+            Assert.False(Button(map, 3).GetComponent<BoxCollider>().enabled);
+
+            // The locked section is not reached yet: its key count shows, with no unlock.
+            SectionLockView section = map.sectionLockViews[0];
+            Assert.True(section.gameObject.activeSelf);
+            Assert.True(section.lockNodeGO.activeSelf);
+            Assert.False(section.unlockButton.gameObject.activeSelf);
+            Assert.Equal(2, SectionLockView.needKey);
+        }
+
+        [Fact]
+        public void TheFirstLevelOfALockedSectionWaitsForItsKeys()
+        {
+            NewPlayer();
+            WonLevels(0, 1, 2);
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.SavePotionData(9001, 2);
+            DataBaseManager.instance.CloseDB();
+            WorldMapController map = WorldMap();
+
+            Assert.False(Button(map, 2).chaGo.activeSelf);
+            Assert.False(Button(map, 3).GetComponent<BoxCollider>().enabled);
+            Assert.False(Button(map, 3).chaGo.activeSelf);
+
+            SectionLockView section = map.sectionLockViews[0];
+            Assert.True(section.lockNodeGO.activeSelf);
+            Assert.Equal(2, SectionLockView.totalKey);
+            Assert.Equal(1f, section.progressSlider.value);
+        }
+
+        [Fact]
+        public void ARevivingHerosTimeBarFollowsHimThroughTheLevelCamera()
+        {
+            GameRun.Boot();
+            UseTables();
+            UsePrefab("profabs/InGame/TimeBar_GraveStone", "{ \"components\": [\"UISlider\"] }");
+            Camera level = Camera.main;
+            level.transform.position = new Vector3(0, 10, -10);
+            new GameObject("Anchor_BL");
+            GameObject hero = new GameObject("Hero");
+            hero.transform.position = new Vector3(2, 0, 3);
+            HeroReviveFXCtrl grave = hero.AddComponent<HeroReviveFXCtrl>();
+            EngineLoop.Frame();
+
+            Transform bar = GameObject.Find("Anchor_BL").transform.GetChild(0);
+            Vector3 expected = level.WorldToScreenPoint(hero.transform.position) * (720f / Screen.height);
+            Assert.Equal(new Vector3(expected.x, expected.y, 0), bar.localPosition);
+
+            hero.transform.position = new Vector3(-4, 0, 1);
+            EngineLoop.Frame();
+            expected = level.WorldToScreenPoint(hero.transform.position) * (720f / Screen.height);
+            Assert.Equal(new Vector3(expected.x, expected.y, 0), bar.localPosition);
+        }
+
+        [Fact]
+        public void TheAllyTowersTakenIntoALevelAreTheSlotsSaved()
+        {
+            GameRun.Boot();
+            // The ally selection saves a tower id for each slot, 0 when the slot is empty.
+            PlayerPrefs.SetInt("allytower0", 20100);
+            PlayerPrefs.SetInt("allytower1", 0);
+            PlayerPrefs.SetInt("allytower2", 23500);
+            PlayerPrefs.SetInt("allytower3", 23600);
+            WorldMapController.LoadTowerConfig();
+            Assert.Equal(new[] { 20100, 0, 23500 }, AllyTowerConfiger.AllyTowers.ToArray());
+
+            // The bought fourth slot goes in too; loading again replaces the list.
+            PlayerPrefs.SetInt(Const.NewAllyTowerSlot, 1);
+            WorldMapController.LoadTowerConfig();
+            Assert.Equal(new[] { 20100, 0, 23500, 23600 }, AllyTowerConfiger.AllyTowers.ToArray());
+        }
+
+        [Fact]
+        public void TheHeroesChosenOnTheMapGoIntoTheLevelWhileItsChestsStartFromNone()
+        {
+            GameRun.Boot();
+            Assert.True(WorldMapManager.Instance.IsWuKongSelect);
+            WorldMapManager.Instance.IsZhuSelect = true;
+            GameObject chestMonster = new GameObject("ChestMonster");
+            chestMonster.transform.position = new Vector3(1, 0, 2);
+            ChestController.Instance.CreateChest(chestMonster.transform);
+            ChestController.Instance.CreateChest(chestMonster.transform);
+            Assert.Equal(2, ChestController.Instance.chestNum);
+
+            GameRun.LoadScene("TableMD5ErrorScene");
+            Assert.True(WorldMapManager.Instance.IsWuKongSelect);
+            Assert.True(WorldMapManager.Instance.IsZhuSelect);
+            Assert.False(WorldMapManager.Instance.IsShaSelect);
+            Assert.Equal(0, ChestController.Instance.chestNum);
         }
     }
 }
