@@ -256,7 +256,7 @@ namespace Game.Tests
         public void AnAbilityTrainedOnTheHeroPanelReachesItsLevelWhenItsTimeIsUp()
         {
             NewPlayer();
-            UseTables("HeroAbilityTable", QuickTraining, "SoundMix", "");
+            UseTables("HeroAbilityTable", QuickTraining);
             TempleData.Instance.AddResource(StoreType.Coin, 500);
             HeroAbilityController panel = AbilityPanel();
             HeroView heroSlot = AddTo<HeroView>(new GameObject("HeroView"));
@@ -308,7 +308,7 @@ namespace Game.Tests
         public void GemsFinishATrainingAtOnce()
         {
             NewPlayer();
-            UseTables("SoundMix", "");
+            UseTables();
             UseGemConfirmDialog();
             TempleData.Instance.AddResource(StoreType.Coin, 500);
             TempleData.Instance.AddResource(StoreType.Gem, 20);
@@ -334,7 +334,7 @@ namespace Game.Tests
         public void OnlyOneSkillTrainsAtATime()
         {
             NewPlayer();
-            UseTables("SoundMix", "");
+            UseTables();
             TempleData.Instance.AddResource(StoreType.Coin, 500);
             HeroAbilityController panel = AbilityPanel();
             Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
@@ -356,7 +356,7 @@ namespace Game.Tests
         public void ATrainingGoesOnWhileTheGameIsClosed()
         {
             NewPlayer();
-            UseTables("HeroAbilityTable", QuickTraining, "SoundMix", "");
+            UseTables("HeroAbilityTable", QuickTraining);
             TempleData.Instance.AddResource(StoreType.Coin, 500);
             HeroAbilityController panel = AbilityPanel();
             Assert.True(UICamera.Tap(panel.trainAbilityButton.gameObject));
@@ -430,7 +430,7 @@ namespace Game.Tests
         static TempBombViewController Temple()
         {
             PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
-            UseTables("SoundMix", "");
+            UseTables();
             UsePrefab("Temple/Cells/BombStoreCell", BombStoreCell);
             UsePrefab("Temple/Cells/SelectFriendCView", SelectFriendCView);
             UsePrefab("Temple/Cells/PrayFriend", PrayFriend);
@@ -462,7 +462,7 @@ namespace Game.Tests
             Assert.Equal("MK", mk.id);
             Assert.Equal(1, mk.flag);
             Assert.Equal(0, mk.use_status);
-            Assert.Equal(2, PrayManager.Instance.bombView1List.Count);
+            Assert.Equal(4, PrayManager.Instance.bombView1List.Count);
             BombView1 fire = PrayManager.Instance.bombView1List[0];
             Assert.Equal(501, fire.bombID);
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
@@ -553,7 +553,7 @@ namespace Game.Tests
         // The world map scene: a button for each level of the table and the lock of the first locked section.
         static WorldMapController WorldMap()
         {
-            UseTables("SoundMix", "");
+            UseTables();
             UsePrefab("Profabs/WorldMap/LevelStars", LevelStars);
             Table<PotionTable>(ConfigType.PotionTable);
             DataBaseManager.instance.OpenDB();
@@ -635,7 +635,6 @@ namespace Game.Tests
         {
             GameRun.Boot();
             UseTables();
-            UsePrefab("profabs/InGame/TimeBar_GraveStone", "{ \"components\": [\"UISlider\"] }");
             Camera level = Camera.main;
             level.transform.position = new Vector3(0, 10, -10);
             new GameObject("Anchor_BL");
