@@ -57,11 +57,6 @@ namespace Game.Tests
             return script;
         }
 
-        static GameObject Part(Component screen, string field)
-        {
-            return screen.transform.Find(field).gameObject;
-        }
-
         static object Field(object script, string field)
         {
             return script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
@@ -84,7 +79,7 @@ namespace Game.Tests
         public void CoinsGotCountTowardsTheAchievementWhichIsThenClaimedOnThePanel()
         {
             NewPlayer();
-            AchievementTable table = Table<AchievementTable>(ConfigType.AchievementTable);
+            Table<AchievementTable>(ConfigType.AchievementTable);
             EngineLoop.Frame();
             new GameObject("UI Camera", typeof(UICamera));
 
@@ -273,7 +268,7 @@ namespace Game.Tests
             Assert.True(panel.progress.gameObject.activeSelf);
             Assert.True(panel.subAbilityContainer.GetChild(0).GetComponent<AbilityItem>().timingIcon.activeSelf);
             Assert.Equal(0, LearnedLevel(1));
-            System.Threading.Thread.Sleep(300);
+            Thread.Sleep(300);
             EngineLoop.Frame();
             Assert.InRange(heroSlot.trainingSprite.sliderValue, 0.1f, 0.9f);
 
@@ -281,7 +276,7 @@ namespace Game.Tests
             while (TrainingManager.Instance.hasTraining && DateTime.Now < end)
             {
                 EngineLoop.Frame();
-                System.Threading.Thread.Sleep(20);
+                Thread.Sleep(20);
             }
             Assert.False(TrainingManager.Instance.hasTraining);
             Assert.Equal(1, LearnedLevel(1));
@@ -365,7 +360,7 @@ namespace Game.Tests
             // The player leaves the screen and closes the game; it opens again after the training's time.
             Leave(panel);
             EngineLoop.Reset(EngineLoop.RunFolder, EngineLoop.ResourcesFolder);
-            System.Threading.Thread.Sleep(2100);
+            Thread.Sleep(2100);
             Assert.Equal(0, LearnedLevel(1));
             Assert.Equal(1, TrainingManager.Instance.trainingAbility.AbilityID);
             Assert.Equal(1f, TrainingManager.Instance.caculateTrainPercent(new int[] { 14, 1 }));
@@ -426,7 +421,7 @@ namespace Game.Tests
         const string SelectFriendCView = "{ \"components\": [\"SelectFriendsPrayViewCtl\"] }";
         const string PrayFriend = "{ \"components\": [\"FriendView\"], \"fields\": { \"allStatusUIs\": [{}, {}, {}, {}] } }";
 
-        // The temple with the server stand-in: the player has won the first level, so the first bomb is open.
+        // The temple with the server stand-in: the player has won the first level, so the bombs it opens are open.
         static TempBombViewController Temple()
         {
             PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
@@ -456,7 +451,7 @@ namespace Game.Tests
         public void TheTempleListsThePrayerFriendsTheServerKnowsAndAFriendPraysForABomb()
         {
             NewPlayer();
-            TempBombViewController temple = Temple();
+            Temple();
 
             PrayPlayer mk = Assert.Single(PrayManager.Instance.prayPlayersList);
             Assert.Equal("MK", mk.id);
@@ -519,7 +514,7 @@ namespace Game.Tests
                 ServerManager.cooperatorID = "3";
                 Table<SymbolsTable>(ConfigType.Symbols);
                 Table<MonsterTable>(ConfigType.MonsterTable);
-                TempBombViewController temple = Temple();
+                Temple();
                 Assert.Equal(new[] { "MK", "10400", "10100", "10200" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
 
                 BombView1 fire = PrayManager.Instance.bombView1List[0];
