@@ -17,6 +17,7 @@ namespace Start
         {
             new KeyValuePair<string, Type>("GameUpdate", typeof(GameUpdate_Main)),
             new KeyValuePair<string, Type>("Welcome", typeof(WelcomeController)),
+            new KeyValuePair<string, Type>("WorldMap", typeof(WorldMapController)),
             new KeyValuePair<string, Type>("TableMD5ErrorScene", typeof(TableMD5ErrorControl)),
             new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
         };

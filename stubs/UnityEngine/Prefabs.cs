@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: what loading a scene or a prefab gives a script's serialized fields, and the
 // prefabs themselves. The project's prefabs ("views") ship in their plainest form: a JSON file
 // Resources/<path>.prefab naming the object's scripts, its children, and for its scripts' serialized fields
-// either a value or an object described the same way:
+// either a value, an object described the same way, or for a field of a plain [Serializable] class, its fields:
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
@@ -63,7 +63,19 @@ namespace UnityEngine
 
         static void Fill(Component script, Transform parent, JsonElement? described)
         {
-            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            FillFields(script, script.GetType(), parent, described);
+        }
+
+        // A plain class of the scripts' own marked [Serializable], as a field's value the engine keeps.
+        static bool IsPlainSerializable(Type type)
+        {
+            return type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
+                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        static void FillFields(object script, Type type, Transform parent, JsonElement? described)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -85,6 +97,12 @@ namespace UnityEngine
 
         static object FromDescription(Type type, string name, JsonElement desc, Transform parent)
         {
+            if (desc.ValueKind == JsonValueKind.Object && IsPlainSerializable(type))
+            {
+                object plain = Activator.CreateInstance(type);
+                FillFields(plain, plain.GetType(), parent, desc);
+                return plain;
+            }
             if (desc.ValueKind == JsonValueKind.Object)
             {
                 GameObject go = Build(name, desc, parent);
@@ -131,9 +149,7 @@ namespace UnityEngine
                 if (parent.gameObject.inScene) EngineLoop.RegisterHierarchy(go);
                 return AsFieldValue(type, go);
             }
-            if (type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
-                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
+            if (IsPlainSerializable(type)) return Activator.CreateInstance(type);
             return null;
         }
     }
