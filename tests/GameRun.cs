@@ -16,6 +16,15 @@ namespace Game.Tests
             Start.Scenes.Boot(folder);
         }
 
+        // A new launch of the game in this process: the statics a launch starts afresh (the run state worked out from
+        // the last version run, the welcome screen's load flag, the config read at the start).
+        public static void NewProcess()
+        {
+            typeof(GameVersionManager).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
+            WelcomeController.isBegainLoadData = false;
+            TempleData.Instance.configINI = null;
+        }
+
         public static void LoadScene(string scene)
         {
             Application.LoadLevel(scene);

@@ -1,0 +1,78 @@
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The player's id and login: the id WelcomeController keeps in the key chain (UID/UUID) and signs the save with,
+    // and the Facebook login of the options screen, which the Facebook stand-in answers as offline.
+    public class LoginTests
+    {
+        static string SaveFile { get { return Path.Combine(Application.persistentDataPath, "userData.db"); } }
+
+        // A launch up to the welcome screen's save set up (frame 9 of the screen), the game server stand-in running.
+        static void LaunchToWelcome()
+        {
+            GameRun.NewProcess();
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
+            GameRun.LoadScene("Welcome");
+            EngineLoop.RunFrames(11);
+        }
+
+        // The first launch stores the device's id as the player's id and makes the save; the next launch on the same
+        // device keeps that id, so the save written under it still reads back.
+        [Fact]
+        public void PlayersIdIsTheDevicesAndKeptOnTheNextLaunch()
+        {
+            GameRun.Boot();
+            LaunchToWelcome();
+            string id = UUID.getUUID();
+            Assert.Equal(SystemInfo.deviceUniqueIdentifier, id);
+            Assert.True(File.Exists(SaveFile));
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.SavePlayerResource(new Dictionary<string, int> { { PlayerResource.GemName, 10 } });
+            DataBaseManager.instance.CloseDB();
+
+            Start.Scenes.Boot(EngineLoop.RunFolder); // the same device, launched again
+            LaunchToWelcome();
+
+            Assert.Equal(GameVersionManager.RunStateEnum.ContinueGame, GameVersionManager.Instance.verState);
+            Assert.Equal(id, UUID.getUUID());
+            DataBaseManager.instance.OpenDB();
+            Dictionary<string, int> resources = DataBaseManager.instance.GetAllResource();
+            DataBaseManager.instance.CloseDB();
+            EngineLoop.Frame();
+            Assert.Equal(10, resources[PlayerResource.GemName]);
+            Assert.Equal("Welcome", Application.loadedLevelName);
+        }
+
+        // Nobody is logged in, so the options screen offers the Facebook login; the login goes out with its button
+        // off, Facebook answers with an error (offline), and the button comes back on, the logout button still hidden.
+        [Fact]
+        public void FacebookLoginFailsOfflineAndTheLoginButtonComesBack()
+        {
+            GameRun.Boot();
+            OptionController options = OptionsTests.OptionsScreen();
+            UICamera.Tap(options.transform.Find("FirstFloor/Option_Button").gameObject);
+            EngineLoop.Frame();
+            UIButton login = options.loginFacebookButton.GetComponent<UIButton>();
+            Assert.True(options.loginFacebookButton.activeInHierarchy);
+            Assert.False(options.logoutFacebookButton.activeSelf);
+
+            Assert.True(UICamera.Tap(options.loginFacebookButton));
+            Assert.False(login.isEnabled);
+            Assert.False(UICamera.Tap(options.loginFacebookButton)); // no second login while the first is out
+
+            EngineLoop.RunFrames(3); // Facebook's init, then its answer to the login
+            Assert.True(login.isEnabled);
+            Assert.True(options.loginFacebookButton.activeSelf);
+            Assert.False(options.logoutFacebookButton.activeSelf);
+            Assert.False(FB.IsLoggedIn);
+
+            // The screen goes on as before.
+            Assert.True(UICamera.Tap(options.transform.Find("SecondFloor/4_About_Button").gameObject));
+            Assert.True(options.thirdFloorOptionPage.activeSelf);
+        }
+    }
+}
