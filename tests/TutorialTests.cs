@@ -1,0 +1,110 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The tutorial: TutorialManager, which the welcome screen's start button starts, runs its steps (the
+    // TutorialActionViews under its step list, in order), each shown until the player's tap ends it, and keeps the
+    // checkpoint in the save's task table.
+    public class TutorialTests
+    {
+        const string TapClose = "Tutorial_Action_Tap_Close";
+        const string EndMark = "Tutorial_Action_EndTuto_Mark";
+        const string End = "Tutorial_Action_Tap_Confirm_EndTuto";
+
+        static TutorialActionView Step(Transform list, string key, string next, string save)
+        {
+            GameObject view = new GameObject(key);
+            view.SetActive(false);
+            view.transform.parent = list;
+            TutorialActionView step = view.AddComponent<TutorialActionView>();
+            step.actionKey = key;
+            step.nextActionKey = next;
+            step.saveActionKey = save;
+            GameObject button = new GameObject("Button", typeof(BoxCollider));
+            button.transform.parent = view.transform;
+            TutorialActionView.PositionGroup place = new TutorialActionView.PositionGroup();
+            place.button = button;
+            step.positionGroups = new[] { place };
+            return step;
+        }
+
+        // The welcome scene's TutorialManager with the tutorial's last steps: tapping the close button (its checkpoint
+        // is the end mark), the end mark shown on the world map, and the end.
+        static TutorialManager WelcomeSceneTutorial()
+        {
+            GameObject root = new GameObject("TutorialManager");
+            root.SetActive(false);
+            TutorialManager tutorial = root.AddComponent<TutorialManager>();
+            tutorial.tutorialActionViewsParentNode = new GameObject("TutorialActionViews").transform;
+            tutorial.tutorialActionViewsParentNode.parent = root.transform;
+            Step(tutorial.tutorialActionViewsParentNode, TapClose, EndMark, EndMark);
+            Step(tutorial.tutorialActionViewsParentNode, EndMark, End, string.Empty);
+            Step(tutorial.tutorialActionViewsParentNode, End, string.Empty, string.Empty);
+            tutorial.firstActionKey = TapClose;
+            tutorial.lastActionKey = End;
+            tutorial.presetMask = new GameObject("Mask", typeof(BoxCollider));
+            tutorial.presetMask.transform.parent = root.transform;
+            root.SetActive(true);
+            return tutorial;
+        }
+
+        // A launch to the welcome screen, its tutorial in the scene, and the player tapping start once it shows.
+        static TutorialManager LaunchAndTapStart()
+        {
+            GameRun.NewProcess();
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
+            GameRun.LoadScene("Welcome");
+            TutorialManager tutorial = WelcomeSceneTutorial();
+            EngineLoop.RunFrames(11);
+            WelcomeController welcome = Object.FindObjectOfType<WelcomeController>();
+            Assert.True(UICamera.Tap(welcome.startButton));
+            EngineLoop.Frame();
+            return tutorial;
+        }
+
+        static string SavedCheckpoint()
+        {
+            DataBaseManager.instance.OpenDB();
+            string saved = DataBaseManager.instance.SelectTaskTable(0);
+            DataBaseManager.instance.CloseDB();
+            return saved;
+        }
+
+        static GameObject View(TutorialManager tutorial, string key)
+        {
+            return tutorial.tutorialActionViewDic[key].gameObject;
+        }
+
+        // The first step shows once start is tapped; the player's tap on its button ends it: its checkpoint is saved,
+        // the next step runs and the first step's view goes. The next launch resumes at the checkpoint.
+        [Fact]
+        public void StepEndsOnThePlayersTapAndTheNextLaunchResumesAtItsCheckpoint()
+        {
+            GameRun.Boot();
+            TutorialManager tutorial = LaunchAndTapStart();
+            Assert.Equal(TapClose, tutorial.currentActionKey);
+            Assert.True(View(tutorial, TapClose).activeSelf);
+            Assert.False(tutorial.presetMask.activeSelf);
+            Assert.True(string.IsNullOrEmpty(SavedCheckpoint()));
+
+            // The welcome screen goes on to load the tables (and the table check): the tutorial stays.
+            EngineLoop.RunFrames(5);
+            Assert.Equal("TableMD5ErrorScene", Application.loadedLevelName);
+            Assert.True(UICamera.Tap(View(tutorial, TapClose).transform.Find("Button").gameObject));
+            EngineLoop.RunFrames(3);
+
+            Assert.Equal(EndMark, tutorial.currentActionKey);
+            Assert.Equal(EndMark, SavedCheckpoint());
+            Assert.False(View(tutorial, TapClose).activeSelf);
+            Assert.Equal(1, tutorial.GetCurrentTutorialProcessByActionKey(TapClose));
+            Assert.False(TutorialManager.IsCompleteAllTutorial());
+
+            Start.Scenes.Boot(EngineLoop.RunFolder); // the same device, launched again
+            TutorialManager resumed = LaunchAndTapStart();
+            Assert.Equal(EndMark, resumed.currentActionKey);
+            Assert.False(View(resumed, TapClose).activeSelf);
+            Assert.False(View(resumed, EndMark).activeSelf); // the end mark waits for the world map
+        }
+    }
+}
