@@ -162,7 +162,7 @@ namespace Game.Tests
         // The game as the world map leaves it when a newly installed player enters level 1 in its
         // first normal mode: the save made, the tables and units loaded by the preloader, which
         // stays across scenes.
-        static void EnterLevelOne()
+        internal static void EnterLevelOne()
         {
             UID.UpChainID("device-1_0");
             UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
@@ -219,7 +219,7 @@ namespace Game.Tests
 
         const string OneWave = "[{'Delay':1.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':3,'interval':1.0,'randomRange':0.0}]}]}]";
 
-        class Level
+        internal class Level
         {
             public GameManager game;
             public LevelManager level;
@@ -231,7 +231,7 @@ namespace Game.Tests
         // The level's scene: its camera, the level with its path, wave indicator and starting
         // units as markers, its waves and the game. The collision map is open to
         // layer 1 everywhere but the closed cells given (row * 72 + column).
-        static Level LayOutLevel(string waves, bool withDefenders, params int[] closedCells)
+        internal static Level LayOutLevel(string waves, bool withDefenders, params int[] closedCells)
         {
             CameraControl camera = SceneObject<CameraControl>("IsoCamera");
             camera.tag = "MainCamera";
@@ -342,7 +342,7 @@ namespace Game.Tests
 
         // A wave whose creep comes only after a long while (a wave starts at once on an empty
         // field, its sub-waves wait their own delay).
-        const string WaveLater = "[{'Delay':0.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':1000.0,'CreepType':30100,'Count':1,'interval':1.0,'randomRange':0.0}]}]}]";
+        internal const string WaveLater = "[{'Delay':0.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':1000.0,'CreepType':30100,'Count':1,'interval':1.0,'randomRange':0.0}]}]}]";
 
         // The collision map's cells (row * 72 + column, a quarter unit of the iso plane each)
         // under a ground segment, one cell wider on each side.

@@ -1,0 +1,150 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // The temple's bombs: friends the server knows pray for a bomb, its charge ends (as time passes, or at once for
+    // gems) and the bomb goes into the player's bombs in the save; in a level, a bomb used is one fewer.
+    public class PrayerAndBombsTests
+    {
+        // The first level won with three stars, kept and signed as the game keeps its rows: the bombs it unlocks open.
+        static void WonFirstLevel()
+        {
+            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
+            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
+            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", 0), UUID.getUUID());
+            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, 0);
+            DataBaseManager.instance.CloseDB();
+        }
+
+        // The tables the temple reads, with the player's bombs as Configurations reads them from the save.
+        static void TempleTables()
+        {
+            GameRun.Table<LevelConfigTable>(ConfigType.LevelConfig);
+            GameRun.Table<FinishTimeCostTable>(ConfigType.FinishTimeCostTable);
+            BombTable bombs = GameRun.Table<BombTable>(ConfigType.BombTable);
+            DataBaseManager.instance.OpenDB();
+            bombs.LoadIsBombUnlock();
+            DataBaseManager.instance.LoadBombOwn();
+            DataBaseManager.instance.CloseDB();
+            EngineLoop.Frame();
+        }
+
+        // The temple's bomb screen under the UI camera, once the server has answered its friends and prayers.
+        static TempBombViewController OpenTemple()
+        {
+            GameObject camera = new GameObject("UI Camera", typeof(UICamera));
+            GameObject root = new GameObject("TempBombView");
+            root.transform.parent = camera.transform;
+            TempBombViewController temple = GameRun.AddTo<TempBombViewController>(root);
+            EngineLoop.Frame();
+            GameRun.RunFramesUntil(() => PrayManager.Instance.prayPlayersList.Count > 0);
+            EngineLoop.Frame();
+            return temple;
+        }
+
+        static BombView1 Bomb(int index)
+        {
+            return PrayManager.Instance.bombView1List[index];
+        }
+
+        // The picker opened on the bomb, the friend chosen and the prayer started.
+        static void Pray(BombView1 bomb, string friendID)
+        {
+            Assert.True(UICamera.Tap(bomb.openSelectFriendsViewButton));
+            EngineLoop.RunFrames(2);
+            SelectFriendsPrayViewCtl picker = UnityEngine.Object.FindObjectOfType<SelectFriendsPrayViewCtl>();
+            FriendView tile = Array.Find(picker.GetComponentsInChildren<FriendView>(), t => t.name.text == friendID);
+            Assert.True(UICamera.Tap(tile.gameObject));
+            Assert.True(UICamera.Tap(picker.startPrayButton.gameObject));
+            GameRun.RunFramesUntil(() => bomb.remainTime > 0);
+            EngineLoop.RunFrames(2);
+        }
+
+        static int SavedBombs(int bombID)
+        {
+            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
+            Mono.Data.Sqlite.SqliteDataReader row = save.ExecuteQuery("SELECT own FROM playerBombTable WHERE bombID = @p0", bombID);
+            int own = row.Read() ? row.GetInt32(0) : 0;
+            DataBaseManager.instance.CloseDB();
+            return own;
+        }
+
+        static int Owned(int bombID)
+        {
+            return ((BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable)).GetBombByID(bombID).own;
+        }
+
+        [Fact]
+        public void ABombPrayedForIsCollectedWhenChargedOrAtOnceForGems()
+        {
+            GameRun.NewPlayerWithServer();
+            string server = PlayerPrefs.GetString("ServerUrl");
+            ServerManager.Instance.InitCenterServer();
+            GameRun.RunFramesUntil(() => ServerManager.Instance.initCenterServerToMsg != null);
+            WonFirstLevel();
+            TempleTables();
+            PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
+            int owned = Owned(501);
+
+            TempBombViewController temple = OpenTemple();
+            BombView1 fire = Bomb(0);
+            Assert.Equal(501, fire.bombID);
+            Pray(fire, "MK");
+            Assert.True(fire.prayingInfoLabel.activeSelf);
+            Assert.False(fire.collectButton.activeSelf);
+            Assert.Equal(3600, fire.remainTime);
+
+            // An hour later the player comes back to the temple: the bomb is charged and is collected.
+            GameRun.LoadScene("TableMD5ErrorScene");
+            GameServer.GameServerStub.PassTime(server, 3600);
+            temple = OpenTemple();
+            fire = Bomb(0);
+            Assert.True(fire.remainTime < 0);
+            Assert.True(fire.collectButton.activeSelf);
+            Assert.False(fire.openSelectFriendsViewButton.activeSelf);
+            Assert.True(UICamera.Tap(fire.collectButton));
+            GameRun.RunFramesUntil(() => Owned(501) == owned + 1);
+            Assert.Equal(owned + 1, SavedBombs(501));
+            Assert.True(fire.openSelectFriendsViewButton.activeSelf);
+            Assert.False(fire.collectButton.activeSelf);
+            // The popup shows the bomb collected; its OK asks the server for the prayers again.
+            EngineLoop.Frame();
+            NewSimpleDialog collected = UnityEngine.Object.FindObjectOfType<NewSimpleDialog>();
+            Assert.True(UICamera.Tap((GameObject)typeof(NewSimpleDialog).GetField("gobj_ButtonOK", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collected)));
+            GameRun.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<LoadingAndMask>() == null);
+
+            // Prayed for again, the bomb is finished at once for the gems the time left costs.
+            TempleData.Instance.AddResource(StoreType.Gem, 100);
+            Pray(fire, "MK");
+            int cost = FinishTimeCostTable.CalcGemValue(3600);
+            Assert.Equal(cost.ToString(), fire.finishLabel.text);
+            Assert.True(UICamera.Tap(fire.finishButton));
+            GameRun.RunFramesUntil(() => Owned(501) == owned + 2);
+            Assert.Equal(owned + 2, SavedBombs(501));
+            Assert.Equal(100 - cost, TempleData.Instance.GetGems());
+            Assert.True(fire.openSelectFriendsViewButton.activeSelf);
+        }
+    
+        [Fact]
+        public void ABombUsedInALevelCastsItsSkillAndLeavesOneFewerInTheSave()
+        {
+            GameRun.Boot();
+            BattleTests.EnterLevelOne();
+            BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
+            bombs.SaveBomb(502, 2);
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
+            Unit bombUnit = null;
+            GameRun.RunFramesUntil(() => (bombUnit = Array.Find(UnitManager.SearchUnit(Vector3.zero, 0), u => u.TypeID == 11000)) != null && scene.level.TangShen != null);
+
+            // The second bomb of the table is the bomb unit's second command skill.
+            BombManager.Use(502);
+            Assert.Equal(11200, bombUnit.skillCaster.CurrentUsing().TypeID);
+            Assert.Equal(1, BombManager.getCount(502));
+            Assert.Equal(1, SavedBombs(502));
+            Assert.Equal(0, BombManager.getCount(501));
+        }
+    }
+}
