@@ -415,7 +415,7 @@ public class WelcomeController : MonoBehaviour
 
     void CheckVersionFromServerCallback(string status, string text)
     {
-        if (status == "0")
+        if (status == null)
         {
 			DeJson.Deserializer UTTdeserliz = new DeJson.Deserializer();
 			UpdateVersionToMsg to = UTTdeserliz.Deserialize<UpdateVersionToMsg>(text);
