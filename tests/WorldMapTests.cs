@@ -92,15 +92,15 @@ namespace Game.Tests
             AllySelect_CardFly fly = (AllySelect_CardFly)Field(allies, "csCardFly");
             Assert.True(fly.isFlying);
             Assert.Null(slots.GetAllyInSlot(1));
-            GameRun.RunFramesUntil(() => !fly.isFlying, 60);
+            GameRun.RunFramesUntil(() => !fly.isFlying);
             Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
             Assert.False(second.allyTower.inUse);
 
             Assert.True(UICamera.Tap((GameObject)Field(allies, "gobj_Button_Play")));
             Assert.Equal(29, EnergyManager.Instance.GetEnergyOwn());
             Assert.Equal(new[] { 20100, 0, 0 }, AllyTowerConfiger.AllyTowers.ToArray());
-            GameRun.RunFramesUntil(() => Find<LoadingView>() != null, 60);
-            GameRun.RunFramesUntil(() => Application.loadedLevelName == "Level1", 10);
+            GameRun.RunFramesUntil(() => Find<LoadingView>() != null);
+            GameRun.RunFramesUntil(() => Application.loadedLevelName == "Level1");
 
             // The energy spent is in the save.
             DataBaseManager.instance.OpenDB();

@@ -1,14 +1,13 @@
 // Stand-in for the Unity engine: what loading a scene or a prefab gives a script's serialized fields, and the
 // prefabs themselves. The project's prefabs ("views") ship in their plainest form: a JSON file
 // Resources/<path>.prefab naming the object's scripts, its children, and for its scripts' serialized fields
-// either a value or an object described the same way:
+// either a value, an object described the same way, or for a field of a plain [Serializable] class, its fields:
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
-// A field holding a serializable class (not a Unity object) is described by its own "fields" the same way.
-// A field (or array item) referring to another object of the same prefab gives its path: "@" for the root,
-// "@Child/Grandchild" for an object under it (a described field's object is a child named after the field);
-// null leaves a reference unset.
+// A GameObject or Component field may instead name an object of the same prefab by its path from the prefab's root
+// ("." is the root), as a prefab's references to its own parts: "fields": { "target": ".", "okButton": "Panel/OK" }.
+// A field described as null is left unset (null), as an unset reference is.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
 using System;
@@ -26,33 +25,35 @@ namespace UnityEngine
         // Builds a prefab from its description file; the result is an asset, not in the scene.
         internal static GameObject Load(string file, string name)
         {
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
+            List<Action<Transform>> outer = references;
+            references = new List<Action<Transform>>();
+            try
             {
-                references = new List<Action<GameObject>>();
-                try
-                {
-                    GameObject root = Build(name, doc.RootElement, null);
-                    foreach (Action<GameObject> resolve in references) resolve(root);
-                    return root;
-                }
-                finally { references = null; }
+                GameObject go;
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
+                    go = Build(name, doc.RootElement, null);
+                foreach (Action<Transform> set in references) set(go.transform);
+                return go;
+            }
+            finally
+            {
+                references = outer;
             }
         }
 
-        // The references to objects of the prefab being built ("@path"), set once the whole prefab is there.
-        [ThreadStatic] static List<Action<GameObject>> references;
+        // The references to the prefab's own parts met while building it, set once it is all built.
+        [ThreadStatic] static List<Action<Transform>> references;
 
-        static bool IsReference(Type type, JsonElement desc)
+        static bool IsObjectType(Type type)
         {
-            return desc.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(type) && desc.GetString().StartsWith("@");
+            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
         }
 
-        // "@" is the prefab's root, "@a/b" the object at that path under it.
-        static object Resolve(GameObject root, Type type, string path)
+        static GameObject Part(Transform root, string path)
         {
-            Transform t = path == "@" ? root.transform : root.transform.Find(path.Substring(1));
-            if (t == null) throw new ArgumentException("Prefab " + root.name + ": nothing at " + path);
-            return AsFieldValue(type, t.gameObject);
+            Transform part = path == "." ? root : root.Find(path);
+            if (part == null) throw new ArgumentException("Prefab " + root.name + ": no part " + path);
+            return part.gameObject;
         }
 
         static GameObject Build(string name, JsonElement desc, Transform parent)
@@ -90,30 +91,41 @@ namespace UnityEngine
             Fill(script, script.transform, null);
         }
 
-        static void Fill(object script, Transform parent, JsonElement? described)
+        static void Fill(Component script, Transform parent, JsonElement? described)
         {
-            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            FillFields(script, script.GetType(), parent, described);
+        }
+
+        // A plain class of the scripts' own marked [Serializable], as a field's value the engine keeps.
+        static bool IsPlainSerializable(Type type)
+        {
+            return type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
+                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        static void FillFields(object script, Type type, Transform parent, JsonElement? described)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     if (!f.IsPublic && !f.IsDefined(typeof(SerializeField))) continue;
                     JsonElement desc;
-                    if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc) && desc.ValueKind == JsonValueKind.Null)
-                    {
-                        f.SetValue(script, null);
-                        continue;
-                    }
-                    if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc) && IsReference(f.FieldType, desc) && references != null)
-                    {
-                        FieldInfo field = f;
-                        object owner = script;
-                        string path = desc.GetString();
-                        references.Add(root => field.SetValue(owner, Resolve(root, field.FieldType, path)));
-                        continue;
-                    }
                     if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc))
                     {
+                        if (desc.ValueKind == JsonValueKind.Null)
+                        {
+                            f.SetValue(script, null);
+                            continue;
+                        }
+                        if (desc.ValueKind == JsonValueKind.String && IsObjectType(f.FieldType) && references != null)
+                        {
+                            FieldInfo field = f;
+                            string path = desc.GetString();
+                            references.Add(root => field.SetValue(script, AsFieldValue(field.FieldType, Part(root, path))));
+                            continue;
+                        }
                         f.SetValue(script, FromDescription(f.FieldType, f.Name, desc, parent));
                         continue;
                     }
@@ -127,11 +139,10 @@ namespace UnityEngine
 
         static object FromDescription(Type type, string name, JsonElement desc, Transform parent)
         {
-            if (desc.ValueKind == JsonValueKind.Object && !typeof(Object).IsAssignableFrom(type))
+            if (desc.ValueKind == JsonValueKind.Object && IsPlainSerializable(type))
             {
-                // A serializable class's fields, described as a script's are, their objects under the same parent.
                 object plain = Activator.CreateInstance(type);
-                Fill(plain, parent, desc.TryGetProperty("fields", out JsonElement fields) ? fields : (JsonElement?)null);
+                FillFields(plain, plain.GetType(), parent, desc);
                 return plain;
             }
             if (desc.ValueKind == JsonValueKind.Object)
@@ -144,30 +155,11 @@ namespace UnityEngine
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 List<object> items = new List<object>();
                 int i = 0;
-                List<int> referenced = new List<int>();
-                List<string> paths = new List<string>();
-                foreach (JsonElement item in desc.EnumerateArray())
-                {
-                    if (IsReference(element, item) && references != null)
-                    {
-                        referenced.Add(items.Count);
-                        paths.Add(item.GetString());
-                        items.Add(null);
-                        i++;
-                        continue;
-                    }
-                    items.Add(FromDescription(element, name + i++, item, parent));
-                }
+                foreach (JsonElement item in desc.EnumerateArray()) items.Add(FromDescription(element, name + i++, item, parent));
                 if (type.IsArray)
                 {
                     Array array = Array.CreateInstance(element, items.Count);
                     for (int k = 0; k < items.Count; k++) array.SetValue(items[k], k);
-                    for (int k = 0; k < referenced.Count; k++)
-                    {
-                        int index = referenced[k];
-                        string path = paths[k];
-                        references.Add(root => array.SetValue(Resolve(root, element, path), index));
-                    }
                     return array;
                 }
                 System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
@@ -199,9 +191,7 @@ namespace UnityEngine
                 if (parent.gameObject.inScene) EngineLoop.RegisterHierarchy(go);
                 return AsFieldValue(type, go);
             }
-            if (type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
-                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
+            if (IsPlainSerializable(type)) return Activator.CreateInstance(type);
             return null;
         }
     }
