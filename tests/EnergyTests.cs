@@ -9,12 +9,18 @@ namespace Game.Tests
     // own DateTime), the refill dialog offered from the bar when it is not full.
     public class EnergyTests
     {
-        // Three energy, one back each second, ten gems a point: the shipped row's rules on a clock a test can wait for.
-        const string QuickEnergy = "// cooperator id max regenSeconds priceGems\n0\t5001\t3\t1\t10\n";
+        // Three energy, one back each second (ten gems a point, as shipped): the row's rules on a clock a test can wait
+        // for, set in the loaded table before the player's energy is read.
+        static void QuickEnergy()
+        {
+            Energy energy = ((EnergyTable)Configurations.Instance.GetTabelByTabelType(ConfigType.EnergyTable)).GetEnergyByID(EnergyManager.id);
+            energy.max = 3;
+            energy.regen = 1;
+        }
 
         static object Field(object script, string field)
         {
-            return NewPlayerRun.Field(script, field);
+            return GameRun.Field(script, field);
         }
 
         // The energy bar as a screen's top bar holds it: its slider and labels, the detail popup, and the add button
@@ -49,8 +55,8 @@ namespace Game.Tests
         [Fact]
         public void EnergySpentOnLevelsComesBackOverTimeAndTheBarOffersARefillMeanwhile()
         {
-            NewPlayerRun.Start(false, () => NewPlayerRun.UseTables("EnergyTable", QuickEnergy));
-            UICamera camera = NewPlayerRun.Camera();
+            GameRun.NewPlayer(QuickEnergy);
+            UICamera camera = GameRun.UiCamera();
             EnergyProgressBar bar = EnergyBar(camera);
             UILabel count = (UILabel)Field(bar, "label_EnergyNum");
             UIButton add = (UIButton)Field(bar, "csBtnAddEnergy");

@@ -54,8 +54,8 @@ namespace Game.Tests
             Set(qianTong, "animName", "Shake");
             Set(qianTong, "gobj_GoldenQianTong", new GameObject("Golden", typeof(Animation)));
             Set(qianTong, "gobj_SilverQianTong", new GameObject("Silver", typeof(Animation)));
-            ((GameObject)NewPlayerRun.Field(qianTong, "gobj_GoldenQianTong")).transform.parent = qianTong.transform;
-            ((GameObject)NewPlayerRun.Field(qianTong, "gobj_SilverQianTong")).transform.parent = qianTong.transform;
+            ((GameObject)GameRun.Field(qianTong, "gobj_GoldenQianTong")).transform.parent = qianTong.transform;
+            ((GameObject)GameRun.Field(qianTong, "gobj_SilverQianTong")).transform.parent = qianTong.transform;
             Prefabs.FillSerializedFields(qianTong);
             Set(cups, "csQianTongCtrl", qianTong);
 
@@ -67,16 +67,16 @@ namespace Game.Tests
             for (int i = 0; i < points.Length; i++) points[i] = Child(rewards.gameObject, "Point" + i).transform;
             Set(rewards, "tf_GridPoints", points);
             Prefabs.FillSerializedFields(rewards);
-            Prefabs.FillSerializedFields((LuckyDrawButton)NewPlayerRun.Field(rewards, "csDrawButton"));
-            Button((GameObject)NewPlayerRun.Field(rewards, "btn_OK"), rewards);
-            Button((GameObject)NewPlayerRun.Field(rewards, "btn_ShakeAgain"), rewards);
+            Prefabs.FillSerializedFields((LuckyDrawButton)GameRun.Field(rewards, "csDrawButton"));
+            Button((GameObject)GameRun.Field(rewards, "btn_OK"), rewards);
+            Button((GameObject)GameRun.Field(rewards, "btn_ShakeAgain"), rewards);
             rewards.gameObject.SetActive(false);
 
             LuckyDrawPopupNotEnoughCtrl popup = Piece<LuckyDrawPopupNotEnoughCtrl>(main, "csPopupNotEnoughCtrl", "csDrawMainCtrl");
             Prefabs.FillSerializedFields(popup);
-            ((GameObject)NewPlayerRun.Field(popup, "gobj_PopupDialog")).SetActive(false);
-            Button((GameObject)NewPlayerRun.Field(popup, "gobj_ButtonOK"), popup);
-            Button((GameObject)NewPlayerRun.Field(popup, "gobj_ButtonCancel"), popup);
+            ((GameObject)GameRun.Field(popup, "gobj_PopupDialog")).SetActive(false);
+            Button((GameObject)GameRun.Field(popup, "gobj_ButtonOK"), popup);
+            Button((GameObject)GameRun.Field(popup, "gobj_ButtonCancel"), popup);
 
             Prefabs.FillSerializedFields(main);
             root.SetActive(true);
@@ -107,33 +107,33 @@ namespace Game.Tests
         [Fact]
         public void DrawWithoutASticksBuysItWithGemsAndSavesTheReward()
         {
-            NewPlayerRun.Start();
-            LuckyDrawController screen = LuckyDrawScreen(NewPlayerRun.Camera());
-            LuckyDraw2DCtrl flat = (LuckyDraw2DCtrl)NewPlayerRun.Field(screen, "cs2DCtrl");
-            LuckyDrawPopupNotEnoughCtrl popup = (LuckyDrawPopupNotEnoughCtrl)NewPlayerRun.Field(screen, "csPopupNotEnoughCtrl");
-            LuckyDrawRewardCtrl rewards = (LuckyDrawRewardCtrl)NewPlayerRun.Field(screen, "csRewardCtrl");
-            Assert.Equal("0", ((UILabel)NewPlayerRun.Field(flat, "label_SilverKeyOwn")).text);
+            GameRun.NewPlayer();
+            LuckyDrawController screen = LuckyDrawScreen(GameRun.UiCamera());
+            LuckyDraw2DCtrl flat = (LuckyDraw2DCtrl)GameRun.Field(screen, "cs2DCtrl");
+            LuckyDrawPopupNotEnoughCtrl popup = (LuckyDrawPopupNotEnoughCtrl)GameRun.Field(screen, "csPopupNotEnoughCtrl");
+            LuckyDrawRewardCtrl rewards = (LuckyDrawRewardCtrl)GameRun.Field(screen, "csRewardCtrl");
+            Assert.Equal("0", ((UILabel)GameRun.Field(flat, "label_SilverKeyOwn")).text);
 
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(flat, "btn_SilverOne")));
-            Assert.True(((GameObject)NewPlayerRun.Field(popup, "gobj_PopupDialog")).activeSelf);
-            Assert.Equal("1", ((UILabel)NewPlayerRun.Field(popup, "label_Num_Need")).text);
-            Assert.Equal("0", ((UILabel)NewPlayerRun.Field(popup, "label_Num_Have")).text);
-            Assert.Equal("5", ((UILabel)NewPlayerRun.Field(popup, "label_Num_Cost")).text);
-            Assert.True(((GameObject)NewPlayerRun.Field(flat, "gobj_Boxes")).activeSelf);
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(flat, "btn_SilverOne")));
+            Assert.True(((GameObject)GameRun.Field(popup, "gobj_PopupDialog")).activeSelf);
+            Assert.Equal("1", ((UILabel)GameRun.Field(popup, "label_Num_Need")).text);
+            Assert.Equal("0", ((UILabel)GameRun.Field(popup, "label_Num_Have")).text);
+            Assert.Equal("5", ((UILabel)GameRun.Field(popup, "label_Num_Cost")).text);
+            Assert.True(((GameObject)GameRun.Field(flat, "gobj_Boxes")).activeSelf);
             Assert.False(rewards.gameObject.activeSelf);
 
             UnityEngine.Random.seed = 7;
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(popup, "gobj_ButtonOK")));
-            Assert.False(((GameObject)NewPlayerRun.Field(popup, "gobj_PopupDialog")).activeSelf);
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(popup, "gobj_ButtonOK")));
+            Assert.False(((GameObject)GameRun.Field(popup, "gobj_PopupDialog")).activeSelf);
             Assert.Equal(15, SavedResources()[PlayerResource.GemName]);
             Assert.Equal(0, SavedPotion(2001));
             Assert.True(rewards.gameObject.activeSelf);
-            Assert.Equal("1", ((UILabel)NewPlayerRun.Field((LuckyDrawButton)NewPlayerRun.Field(rewards, "csDrawButton"), "label_CostNum")).text);
+            Assert.Equal("1", ((UILabel)GameRun.Field((LuckyDrawButton)GameRun.Field(rewards, "csDrawButton"), "label_CostNum")).text);
 
-            NewPlayerRun.RunFramesUntil(() => screen.GetRewardMessage(), 600);
+            GameRun.RunFramesUntil(() => screen.GetRewardMessage());
             EngineLoop.RunFrames(30);
             // With this seed the draw is the table's first silver reward: 200 coins.
-            Transform grid = (Transform)NewPlayerRun.Field(rewards, "tf_Grid");
+            Transform grid = (Transform)GameRun.Field(rewards, "tf_Grid");
             FeedBackItemCtrl shown = Assert.Single(grid.GetComponentsInChildren<FeedBackItemCtrl>());
             Assert.Equal("Draw_1_Name", shown.item.itemName);
             Assert.Equal(200, shown.item.num);
@@ -141,7 +141,7 @@ namespace Game.Tests
             Assert.Equal(400, SavedResources()[PlayerResource.coinName]);
             Assert.Equal(400, TempleData.Instance.GetCoins());
 
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(rewards, "btn_OK")));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(rewards, "btn_OK")));
             EngineLoop.Frame();
             Assert.False(rewards.gameObject.activeSelf);
             Assert.Equal(0, grid.childCount);
@@ -151,22 +151,22 @@ namespace Game.Tests
         [Fact]
         public void TooFewGemsForTheMissingSticksOpenTheGemStore()
         {
-            NewPlayerRun.Start(true);
-            LuckyDrawController screen = LuckyDrawScreen(NewPlayerRun.Camera());
-            LuckyDraw2DCtrl flat = (LuckyDraw2DCtrl)NewPlayerRun.Field(screen, "cs2DCtrl");
-            LuckyDrawPopupNotEnoughCtrl popup = (LuckyDrawPopupNotEnoughCtrl)NewPlayerRun.Field(screen, "csPopupNotEnoughCtrl");
+            GameRun.NewPlayerServed();
+            LuckyDrawController screen = LuckyDrawScreen(GameRun.UiCamera());
+            LuckyDraw2DCtrl flat = (LuckyDraw2DCtrl)GameRun.Field(screen, "cs2DCtrl");
+            LuckyDrawPopupNotEnoughCtrl popup = (LuckyDrawPopupNotEnoughCtrl)GameRun.Field(screen, "csPopupNotEnoughCtrl");
 
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(flat, "btn_GoldTen")));
-            Assert.Equal("10", ((UILabel)NewPlayerRun.Field(popup, "label_Num_Need")).text);
-            Assert.Equal("200", ((UILabel)NewPlayerRun.Field(popup, "label_Num_Cost")).text);
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(popup, "gobj_ButtonOK")));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(flat, "btn_GoldTen")));
+            Assert.Equal("10", ((UILabel)GameRun.Field(popup, "label_Num_Need")).text);
+            Assert.Equal("200", ((UILabel)GameRun.Field(popup, "label_Num_Cost")).text);
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(popup, "gobj_ButtonOK")));
 
             StoreDialogMgr store = Object.FindObjectOfType<StoreDialogMgr>();
             Assert.NotNull(store);
             Assert.Equal(StoreDialogMgr.StoreTabEnum.Gem, store.currentTab);
             Assert.Equal(20, SavedResources()[PlayerResource.GemName]);
             Assert.Equal(0, SavedPotion(2002));
-            Assert.False(((LuckyDrawRewardCtrl)NewPlayerRun.Field(screen, "csRewardCtrl")).gameObject.activeSelf);
+            Assert.False(((LuckyDrawRewardCtrl)GameRun.Field(screen, "csRewardCtrl")).gameObject.activeSelf);
         }
     }
 }

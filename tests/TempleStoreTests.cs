@@ -30,7 +30,7 @@ namespace Game.Tests
             Start.Scenes.FillSerializedFields(button, screen.transform);
             typeof(StoreButton).GetField("uiCamera", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(button, camera);
             EngineLoop.Frame();
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(button, "obj_Button")));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(button, "obj_Button")));
             StoreDialogMgr store = Object.FindObjectOfType<StoreDialogMgr>();
             EngineLoop.Frame();
             return store;
@@ -38,14 +38,14 @@ namespace Game.Tests
 
         static StoreItemMgr Slot(StoreDialogMgr store, StoreDialogMgr.StoreTabEnum tab, int positionID)
         {
-            foreach (StoreTabMgr content in (StoreTabMgr[])NewPlayerRun.Field(store, "csTabMgrs"))
+            foreach (StoreTabMgr content in (StoreTabMgr[])GameRun.Field(store, "csTabMgrs"))
                 if (content.tabID == (int)tab) return content.GetStoreItem(positionID);
             return null;
         }
 
         static StoreTabButton TabButton(StoreDialogMgr store, StoreDialogMgr.StoreTabEnum tab)
         {
-            foreach (StoreTabButton button in (StoreTabButton[])NewPlayerRun.Field(store, "csTabBtns"))
+            foreach (StoreTabButton button in (StoreTabButton[])GameRun.Field(store, "csTabBtns"))
                 if (button.tab == tab) return button;
             return null;
         }
@@ -53,8 +53,8 @@ namespace Game.Tests
         [Fact]
         public void CoinsBoughtWithGemsAreSaved()
         {
-            NewPlayerRun.Start(true);
-            UICamera camera = NewPlayerRun.Camera();
+            GameRun.NewPlayerServed();
+            UICamera camera = GameRun.UiCamera();
             StoreDialogMgr store = OpenStore(camera);
             Assert.False(camera.enabled);
             Assert.Equal(StoreDialogMgr.StoreTabEnum.Potion, store.currentTab);
@@ -71,12 +71,12 @@ namespace Game.Tests
             Assert.NotNull(confirm);
             EngineLoop.Frame();
             Assert.Equal(20, SavedResources()[PlayerResource.GemName]);
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(confirm, "gobj_BtnOK")));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(confirm, "gobj_BtnOK")));
 
             Dictionary<string, int> saved = SavedResources();
             Assert.Equal(15, saved[PlayerResource.GemName]);
             Assert.Equal(700, saved[PlayerResource.coinName]);
-            Assert.True(((Store_BuySuccessDlg)NewPlayerRun.Field(store, "csBuySuccDlg")).gameObject.activeSelf);
+            Assert.True(((Store_BuySuccessDlg)GameRun.Field(store, "csBuySuccDlg")).gameObject.activeSelf);
         }
 
         // Too few gems: the failed dialog shows what is needed and what the player has, nothing is taken, and its OK
@@ -84,20 +84,20 @@ namespace Game.Tests
         [Fact]
         public void TooFewGemsShowTheFailedDialogWhoseOkOpensTheGemTab()
         {
-            NewPlayerRun.Start(true);
-            StoreDialogMgr store = OpenStore(NewPlayerRun.Camera());
+            GameRun.NewPlayerServed();
+            StoreDialogMgr store = OpenStore(GameRun.UiCamera());
             Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Coin).obj_Button));
             EngineLoop.Frame();
 
             Assert.True(UICamera.Tap(Slot(store, StoreDialogMgr.StoreTabEnum.Coin, 2).obj_ItemBtn));
-            Store_BuyFailedDlg failed = (Store_BuyFailedDlg)NewPlayerRun.Field(store, "csBuyFailDlg");
+            Store_BuyFailedDlg failed = (Store_BuyFailedDlg)GameRun.Field(store, "csBuyFailDlg");
             Assert.True(failed.gameObject.activeSelf);
             Assert.Null(Object.FindObjectOfType<Popup_UseGemConfirmDlg>());
-            Assert.Equal("25", ((UILabel)NewPlayerRun.Field(failed, "label_NeedNum")).text);
-            Assert.Equal("20", ((UILabel)NewPlayerRun.Field(failed, "label_HaveNum")).text);
+            Assert.Equal("25", ((UILabel)GameRun.Field(failed, "label_NeedNum")).text);
+            Assert.Equal("20", ((UILabel)GameRun.Field(failed, "label_HaveNum")).text);
             EngineLoop.Frame();
 
-            Assert.True(UICamera.Tap((GameObject)NewPlayerRun.Field(failed, "obj_OKButton")));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(failed, "obj_OKButton")));
             Assert.False(failed.gameObject.activeSelf);
             Assert.Equal(StoreDialogMgr.StoreTabEnum.Gem, store.currentTab);
             Dictionary<string, int> saved = SavedResources();
@@ -110,11 +110,11 @@ namespace Game.Tests
         [Fact]
         public void GemPackPurchaseEndsUnpaidWithItsOrderPending()
         {
-            NewPlayerRun.Start(true);
-            UICamera camera = NewPlayerRun.Camera();
+            GameRun.NewPlayerServed();
+            UICamera camera = GameRun.UiCamera();
             StoreDialogMgr store = OpenStore(camera);
             StoreBuyGems buyGems = store.csBuyGems;
-            NewPlayerRun.RunFramesUntil(() => buyGems.gemItemGrid.activeSelf && ServerManager.Instance.initCenterServerToMsg != null);
+            GameRun.RunFramesUntil(() => buyGems.gemItemGrid.activeSelf && ServerManager.Instance.initCenterServerToMsg != null);
             Assert.False(buyGems.priceLoading.activeSelf);
 
             Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Gem).obj_Button));
@@ -126,7 +126,7 @@ namespace Game.Tests
             Assert.True(buyGems.buyLoading.activeSelf);
             Assert.Equal("gems_50", StoreBuyGems.currIAPID);
 
-            NewPlayerRun.RunFramesUntil(() => !buyGems.buyLoading.activeSelf);
+            GameRun.RunFramesUntil(() => !buyGems.buyLoading.activeSelf);
             EngineLoop.RunFrames(5);
             DataBaseManager.instance.OpenDB();
             string[][] orders = DataBaseManager.instance.SelectAllOrders();
@@ -150,8 +150,8 @@ namespace Game.Tests
         [Fact]
         public void TempleButtonOpensTheTempleWithItsFirstItemChosen()
         {
-            NewPlayerRun.Start();
-            UICamera camera = NewPlayerRun.Camera("World Map Camera");
+            GameRun.NewPlayer();
+            UICamera camera = GameRun.UiCamera("World Map Camera");
             GameObject temples = new GameObject("TempleEnters");
             temples.transform.parent = camera.transform;
             TempleEnterController enters = temples.AddComponent<TempleEnterController>();

@@ -9,6 +9,8 @@
 // through the store, in the order the client reads them (the limited gift bag, the gem packs, then the double-coins
 // and remove-ads upgrades, which this server doesn't sell: their ids are empty). Anything else (version check,
 // friend lists) is not served: 404.
+// The server keeps the time of its machine; PassTime(address, seconds) moves a server's clock on, as the hours a player
+// waits between two visits.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,11 +32,12 @@ namespace GameServer
         const int DailyWait = 86400;        // one daily reward a day
         const int GiftBagDuration = 259200; // the limited gift bag is open three days from the device's first request
 
-        // Daily rewards, one row a day: day, DailyRewardType (1 coin, 2 gem), item id, amount.
+        // Daily rewards, one row a day as the game's DailyRewardTable has them: day, DailyRewardType (1 coin, 2 gem,
+        // 3 ally card, 4 bomb, 5 potion), item id (coins 123061, gems 123062), amount.
         static readonly int[][] DailyRewards =
         {
-            new[] { 1, 1, 1, 500 }, new[] { 2, 1, 1, 1000 }, new[] { 3, 2, 2, 5 }, new[] { 4, 1, 1, 1500 },
-            new[] { 5, 1, 1, 2000 }, new[] { 6, 2, 2, 10 }, new[] { 7, 2, 2, 20 },
+            new[] { 1, 1, 123061, 100 }, new[] { 2, 2, 123062, 5 }, new[] { 3, 5, 1001, 2 }, new[] { 4, 1, 123061, 300 },
+            new[] { 5, 3, 23500, 1 }, new[] { 6, 4, 501, 1 }, new[] { 7, 2, 123062, 20 },
         };
 
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions
@@ -82,6 +85,8 @@ namespace GameServer
         readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
         readonly Dictionary<string, Player> sessions = new Dictionary<string, Player>();
         int nextRecord = 1, nextFriendRow = 1, nextOrder = 1;
+        long clockShift;
+        static readonly Dictionary<string, GameServerStub> started = new Dictionary<string, GameServerStub>();
 
         // Starts a server with fresh state and returns its address, e.g. "http://127.0.0.1:41234/".
         public static string Start()
@@ -95,12 +100,21 @@ namespace GameServer
             return new GameServerStub(updatePackage).url;
         }
 
+        // Moves the clock of the server started at the address on by the seconds given.
+        public static void PassTime(string url, int seconds)
+        {
+            GameServerStub server;
+            lock (started) server = started[url];
+            Interlocked.Add(ref server.clockShift, seconds);
+        }
+
         GameServerStub(string updatePackage)
         {
             this.updatePackage = updatePackage;
             listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port + "/";
+            lock (started) started[url] = this;
             new Thread(Accept) { IsBackground = true, Name = "GameServerStub" }.Start();
         }
 
@@ -229,7 +243,7 @@ namespace GameServer
             int q = target.IndexOf('?');
             string path = q < 0 ? target : target.Substring(0, q);
             Dictionary<string, string> fields = Fields(q < 0 ? "" : target.Substring(q + 1), body);
-            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+            long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds() + Interlocked.Read(ref clockShift);
             lock (gate)
             {
                 if (path == "/" && Field(fields, "act") == "interface.call")

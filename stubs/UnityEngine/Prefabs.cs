@@ -1,10 +1,13 @@
 // Stand-in for the Unity engine: what loading a scene or a prefab gives a script's serialized fields, and the
 // prefabs themselves. The project's prefabs ("views") ship in their plainest form: a JSON file
 // Resources/<path>.prefab naming the object's scripts, its children, and for its scripts' serialized fields
-// either a value or an object described the same way:
+// either a value, an object described the same way, or for a field of a plain [Serializable] class, its fields:
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
+// A GameObject or Component field may instead name an object of the same prefab by its path from the prefab's root
+// ("." is the root), as a prefab's references to its own parts: "fields": { "target": ".", "okButton": "Panel/OK" }.
+// A field described as null is left unset (null), as an unset reference is.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
 using System;
@@ -22,8 +25,35 @@ namespace UnityEngine
         // Builds a prefab from its description file; the result is an asset, not in the scene.
         internal static GameObject Load(string file, string name)
         {
-            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
-                return Build(name, doc.RootElement, null);
+            List<Action<Transform>> outer = references;
+            references = new List<Action<Transform>>();
+            try
+            {
+                GameObject go;
+                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
+                    go = Build(name, doc.RootElement, null);
+                foreach (Action<Transform> set in references) set(go.transform);
+                return go;
+            }
+            finally
+            {
+                references = outer;
+            }
+        }
+
+        // The references to the prefab's own parts met while building it, set once it is all built.
+        [ThreadStatic] static List<Action<Transform>> references;
+
+        static bool IsObjectType(Type type)
+        {
+            return type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type);
+        }
+
+        static GameObject Part(Transform root, string path)
+        {
+            Transform part = path == "." ? root : root.Find(path);
+            if (part == null) throw new ArgumentException("Prefab " + root.name + ": no part " + path);
+            return part.gameObject;
         }
 
         static GameObject Build(string name, JsonElement desc, Transform parent)
@@ -63,7 +93,19 @@ namespace UnityEngine
 
         static void Fill(Component script, Transform parent, JsonElement? described)
         {
-            for (Type t = script.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+            FillFields(script, script.GetType(), parent, described);
+        }
+
+        // A plain class of the scripts' own marked [Serializable], as a field's value the engine keeps.
+        static bool IsPlainSerializable(Type type)
+        {
+            return type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
+                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        static void FillFields(object script, Type type, Transform parent, JsonElement? described)
+        {
+            for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -72,6 +114,18 @@ namespace UnityEngine
                     JsonElement desc;
                     if (described.HasValue && described.Value.TryGetProperty(f.Name, out desc))
                     {
+                        if (desc.ValueKind == JsonValueKind.Null)
+                        {
+                            f.SetValue(script, null);
+                            continue;
+                        }
+                        if (desc.ValueKind == JsonValueKind.String && IsObjectType(f.FieldType) && references != null)
+                        {
+                            FieldInfo field = f;
+                            string path = desc.GetString();
+                            references.Add(root => field.SetValue(script, AsFieldValue(field.FieldType, Part(root, path))));
+                            continue;
+                        }
                         f.SetValue(script, FromDescription(f.FieldType, f.Name, desc, parent));
                         continue;
                     }
@@ -85,6 +139,12 @@ namespace UnityEngine
 
         static object FromDescription(Type type, string name, JsonElement desc, Transform parent)
         {
+            if (desc.ValueKind == JsonValueKind.Object && IsPlainSerializable(type))
+            {
+                object plain = Activator.CreateInstance(type);
+                FillFields(plain, plain.GetType(), parent, desc);
+                return plain;
+            }
             if (desc.ValueKind == JsonValueKind.Object)
             {
                 GameObject go = Build(name, desc, parent);
@@ -131,9 +191,7 @@ namespace UnityEngine
                 if (parent.gameObject.inScene) EngineLoop.RegisterHierarchy(go);
                 return AsFieldValue(type, go);
             }
-            if (type.IsClass && !typeof(Object).IsAssignableFrom(type) && type.IsDefined(typeof(SerializableAttribute), false)
-                && !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(Type.EmptyTypes) != null)
-                return Activator.CreateInstance(type);
+            if (IsPlainSerializable(type)) return Activator.CreateInstance(type);
             return null;
         }
     }
