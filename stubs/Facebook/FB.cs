@@ -37,7 +37,7 @@ public static class FB
     public static void Init(InitDelegate onInitComplete, string appId = null, HideUnityDelegate onHideUnity = null)
     {
         Debug.Log("FB.Init(" + appId + ")");
-        if (onInitComplete != null) FBCallbacks.Later(() => onInitComplete());
+        if (onInitComplete != null) SdkCallbacks.Later(() => onInitComplete());
     }
 
     public static void Login(string scope, FacebookDelegate callback = null)
@@ -72,7 +72,7 @@ public static class FB
 
     static void Fail(FacebookDelegate callback)
     {
-        if (callback != null) FBCallbacks.Later(() => callback(new FBResult("", Offline)));
+        if (callback != null) SdkCallbacks.Later(() => callback(new FBResult("", Offline)));
     }
 
     public static class AppEvents
@@ -89,34 +89,5 @@ namespace Facebook
     public enum HttpMethod
     {
         GET
-    }
-}
-
-// Hands the answers back on a later frame, from a GameObject kept across scenes, as the SDK does.
-internal sealed class FBCallbacks : MonoBehaviour
-{
-    static FBCallbacks instance;
-    readonly List<System.Action> pending = new List<System.Action>();
-
-    internal static void Later(System.Action answer)
-    {
-        if (instance == null)
-        {
-            GameObject go = new GameObject("FacebookCallbacks");
-            DontDestroyOnLoad(go);
-            instance = go.AddComponent<FBCallbacks>();
-        }
-        instance.pending.Add(answer);
-    }
-
-    void Update()
-    {
-        System.Action[] due = pending.ToArray();
-        pending.Clear();
-        foreach (System.Action answer in due)
-        {
-            try { answer(); }
-            catch (System.Exception e) { Debug.LogException(e); }
-        }
     }
 }

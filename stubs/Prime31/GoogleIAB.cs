@@ -37,7 +37,7 @@ public static class GoogleIAB
     {
         Debug.Log("GoogleIAB.init");
         GoogleIABManager manager = GoogleIABManager.Get();
-        manager.Later(manager.AnswerInit);
+        SdkCallbacks.Later(manager.AnswerInit);
     }
 
     public static void queryInventory(string[] skus)
@@ -45,26 +45,26 @@ public static class GoogleIAB
         Debug.Log("GoogleIAB.queryInventory(" + (skus == null ? "" : string.Join(",", skus)) + ")");
         string[] asked = skus == null ? new string[0] : (string[])skus.Clone();
         GoogleIABManager manager = GoogleIABManager.Get();
-        manager.Later(() => manager.AnswerQuery(asked));
+        SdkCallbacks.Later(() => manager.AnswerQuery(asked));
     }
 
     public static void purchaseProduct(string sku, string developerPayload)
     {
         Debug.Log("GoogleIAB.purchaseProduct(" + sku + "): not paid");
         GoogleIABManager manager = GoogleIABManager.Get();
-        manager.Later(() => manager.AnswerPurchase(sku));
+        SdkCallbacks.Later(() => manager.AnswerPurchase(sku));
     }
 
     public static void consumeProduct(string sku)
     {
         Debug.Log("GoogleIAB.consumeProduct(" + sku + "): not owned");
         GoogleIABManager manager = GoogleIABManager.Get();
-        manager.Later(() => manager.AnswerConsume(sku));
+        SdkCallbacks.Later(() => manager.AnswerConsume(sku));
     }
 }
 
-// The plugin's manager: its events carry the store's answers. It lives on a GameObject kept across
-// scenes, made on first use, and hands the answers on in its Update.
+// The plugin's manager: its events carry the store's answers, handed on a later frame. It lives on a
+// GameObject kept across scenes, made on first use.
 public class GoogleIABManager : MonoBehaviour
 {
     public static event Action billingSupportedEvent;
@@ -79,7 +79,6 @@ public class GoogleIABManager : MonoBehaviour
 
     static GoogleIABManager instance;
     internal bool initialised;
-    readonly List<Action> pending = new List<Action>();
 
     internal static GoogleIABManager Get()
     {
@@ -90,11 +89,6 @@ public class GoogleIABManager : MonoBehaviour
             instance = go.AddComponent<GoogleIABManager>();
         }
         return instance;
-    }
-
-    internal void Later(Action answer)
-    {
-        pending.Add(answer);
     }
 
     internal void AnswerInit()
@@ -128,14 +122,4 @@ public class GoogleIABManager : MonoBehaviour
         if (consumePurchaseFailedEvent != null) consumePurchaseFailedEvent(sku + " is not owned");
     }
 
-    void Update()
-    {
-        Action[] due = pending.ToArray();
-        pending.Clear();
-        foreach (Action answer in due)
-        {
-            try { answer(); }
-            catch (Exception e) { Debug.LogException(e); }
-        }
-    }
 }

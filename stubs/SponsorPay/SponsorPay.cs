@@ -3,10 +3,8 @@
 // SuccessfulCurrencyResponse and SponsorPayPlugin, the plugin object whose interstitial and video
 // offer requests and events a game's Fyber manager uses. There are no ads here: no interstitial or
 // video offer is ever available, shown or paid for, and the events say so. Answers come on a later
-// frame, as the SDK's answers do. The events use System.Action, as the SDK's own delegate types are
-// declared in src/SponsorPay/SP.iOS.cs, which does not build yet.
+// frame, as the SDK's answers do. The events use System.Action.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 namespace SponsorPay
@@ -48,7 +46,7 @@ namespace SponsorPay
         public void RequestInterstitialAds()
         {
             Debug.Log("SponsorPay: RequestInterstitialAds: no ads available");
-            SponsorPayCallbacks.Later(() =>
+            SdkCallbacks.Later(() =>
             {
                 if (OnInterstitialRequestResponseReceived != null) OnInterstitialRequestResponseReceived(false);
             });
@@ -57,7 +55,7 @@ namespace SponsorPay
         public void ShowInterstitialAd()
         {
             Debug.Log("SponsorPay: ShowInterstitialAd: no ad to show");
-            SponsorPayCallbacks.Later(() =>
+            SdkCallbacks.Later(() =>
             {
                 if (OnInterstitialStatusErrorReceived != null) OnInterstitialStatusErrorReceived("no interstitial ad is available");
             });
@@ -67,39 +65,10 @@ namespace SponsorPay
         public void RequestBrandEngageOffers()
         {
             Debug.Log("SponsorPay: RequestBrandEngageOffers: no offers available");
-            SponsorPayCallbacks.Later(() =>
+            SdkCallbacks.Later(() =>
             {
                 if (OnBrandEngageRequestResponseReceived != null) OnBrandEngageRequestResponseReceived(false);
             });
-        }
-    }
-
-    // Hands the answers back on a later frame, from a GameObject kept across scenes, as the SDK does.
-    internal sealed class SponsorPayCallbacks : MonoBehaviour
-    {
-        static SponsorPayCallbacks instance;
-        readonly List<Action> pending = new List<Action>();
-
-        internal static void Later(Action answer)
-        {
-            if (instance == null)
-            {
-                GameObject go = new GameObject("SponsorPayCallbacks");
-                DontDestroyOnLoad(go);
-                instance = go.AddComponent<SponsorPayCallbacks>();
-            }
-            instance.pending.Add(answer);
-        }
-
-        void Update()
-        {
-            Action[] due = pending.ToArray();
-            pending.Clear();
-            foreach (Action answer in due)
-            {
-                try { answer(); }
-                catch (Exception e) { Debug.LogException(e); }
-            }
         }
     }
 }
