@@ -33,11 +33,7 @@ public class LevelUpAlly
         curLevelUpCost = Calc(level, levelUpCost);
         curStarUpCost = Calc(star, starUpCost);
         curBuildCost = GlobalFormula.CalcAllyBuildCostOrbNum(basicBuildOrb, level, star, star);
-        foreach (LevelUpProperty lup in propertyList)
-        {
-            lup.grow = lup.basicGrow * Calc(star, lup.growZoomByStar);
-            lup.value = lup.basicValue + lup.grow * (level - 1);
-        }
+        GrowProperties(propertyList, level, star);
     }
 
     /// <summary>
@@ -45,7 +41,24 @@ public class LevelUpAlly
     /// </summary>
     public LevelUpProperty GetProperty(LevelUpProperty.PropertyType type)
     {
-        foreach (LevelUpProperty lup in propertyList)
+        return FindProperty(propertyList, type);
+    }
+
+    /// <summary>
+    /// Each property's grow for the star and its value at the level.
+    /// </summary>
+    internal static void GrowProperties(List<LevelUpProperty> properties, int level, int star)
+    {
+        foreach (LevelUpProperty lup in properties)
+        {
+            lup.grow = lup.basicGrow * Calc(star, lup.growZoomByStar);
+            lup.value = lup.basicValue + lup.grow * (level - 1);
+        }
+    }
+
+    internal static LevelUpProperty FindProperty(List<LevelUpProperty> properties, LevelUpProperty.PropertyType type)
+    {
+        foreach (LevelUpProperty lup in properties)
         {
             if (lup.type == type)
                 return lup;

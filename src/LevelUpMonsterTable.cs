@@ -16,11 +16,7 @@ public class LevelUpMonster
     {
         this.level = level;
         this.star = star;
-        foreach (LevelUpProperty lup in propertyList)
-        {
-            lup.grow = lup.basicGrow * LevelUpAlly.Calc(star, lup.growZoomByStar);
-            lup.value = lup.basicValue + lup.grow * (level - 1);
-        }
+        LevelUpAlly.GrowProperties(propertyList, level, star);
     }
 
     /// <summary>
@@ -28,12 +24,7 @@ public class LevelUpMonster
     /// </summary>
     public LevelUpProperty GetProperty(LevelUpProperty.PropertyType type)
     {
-        foreach (LevelUpProperty lup in propertyList)
-        {
-            if (lup.type == type)
-                return lup;
-        }
-        return null;
+        return LevelUpAlly.FindProperty(propertyList, type);
     }
 }
 
