@@ -5,10 +5,6 @@ namespace UnityEngine
 {
     public static class Application
     {
-        public delegate void LogCallback(string condition, string stackTrace, LogType type);
-
-        public static event LogCallback logMessageReceived;
-
         static string loadedName = "";
 
         public static string persistentDataPath { get { return RunPath("persistent"); } }
@@ -98,12 +94,6 @@ namespace UnityEngine
         {
             Debug.Log("Application.Quit");
             EngineLoop.QuitRequested = true;
-        }
-
-        internal static void RaiseLog(string condition, string stackTrace, LogType type)
-        {
-            LogCallback handler = logMessageReceived;
-            if (handler != null) handler(condition, stackTrace, type);
         }
     }
 

@@ -21,19 +21,16 @@ namespace UnityEngine
 
         public static void LogException(Exception exception)
         {
-            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + Environment.NewLine + exception.StackTrace, exception.StackTrace);
+            Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message + Environment.NewLine + exception.StackTrace);
         }
 
         public static void LogException(Exception exception, Object context) { LogException(exception); }
 
-        static void Write(LogType type, object message) { Write(type, message == null ? "Null" : message.ToString(), Environment.StackTrace); }
-
-        static void Write(LogType type, string text, string stackTrace)
+        static void Write(LogType type, object message)
         {
             if (type == LogType.Error || type == LogType.Exception) EngineLoop.LoggedErrors++;
             string prefix = type == LogType.Log ? "" : type.ToString().ToUpperInvariant() + ": ";
-            Console.WriteLine(prefix + text);
-            Application.RaiseLog(text, stackTrace ?? "", type);
+            Console.WriteLine(prefix + (message == null ? "Null" : message.ToString()));
         }
     }
 }
