@@ -91,11 +91,5 @@ namespace Start
             NewTempleViewController temple = script as NewTempleViewController;
             if (temple != null) Prefabs.FillSerializedFields(temple.templeMenu);
         }
-
-        // What a scene gives a script's serialized fields (the engine's Prefabs does it as the scene load would).
-        public static void FillSerializedFields(object script, Transform parent)
-        {
-            Prefabs.FillSerializedFields((Component)script);
-        }
     }
 }

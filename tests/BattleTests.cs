@@ -140,7 +140,7 @@ namespace Game.Tests
             GameObject go = new GameObject(name);
             go.SetActive(false);
             T script = go.AddComponent<T>();
-            Start.Scenes.FillSerializedFields(script, go.transform);
+            Prefabs.FillSerializedFields(script);
             go.SetActive(true);
             return script;
         }

@@ -113,11 +113,23 @@ namespace Game.Tests
             return table;
         }
 
+        // A script on its own object, its serialized fields filled as a scene or prefab load fills them.
+        public static T Load<T>() where T : MonoBehaviour
+        {
+            GameObject root = new GameObject(typeof(T).Name);
+            root.SetActive(false);
+            T script = root.AddComponent<T>();
+            Prefabs.FillSerializedFields(script);
+            root.SetActive(true);
+            EngineLoop.Frame();
+            return script;
+        }
+
         // A script added to an object, its serialized fields filled as a scene load fills them.
         public static T AddTo<T>(GameObject go) where T : MonoBehaviour
         {
             T script = go.AddComponent<T>();
-            Start.Scenes.FillSerializedFields(script, go.transform);
+            Prefabs.FillSerializedFields(script);
             return script;
         }
 

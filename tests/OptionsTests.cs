@@ -81,7 +81,7 @@ namespace Game.Tests
             options.scrollContent.transform.parent = scroll.transform;
             options.scrollContent.GetComponent<UIDragScrollView>().scrollView = scroll.GetComponent<UIScrollView>();
 
-            Start.Scenes.FillSerializedFields(options, root.transform);
+            Prefabs.FillSerializedFields(options);
             root.SetActive(true);
             EngineLoop.Frame();
             return options;

@@ -49,14 +49,6 @@ namespace Game.Tests
             EngineLoop.Reset(EngineLoop.RunFolder, folder);
         }
 
-        // A script added to an object, its serialized fields filled as a scene or prefab load fills them.
-        static T AddTo<T>(GameObject go) where T : MonoBehaviour
-        {
-            T script = go.AddComponent<T>();
-            Start.Scenes.FillSerializedFields(script, go.transform);
-            return script;
-        }
-
         static object Field(object script, string field)
         {
             return script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(script);
@@ -92,8 +84,8 @@ namespace Game.Tests
 
             GameObject root = new GameObject("AchievementUI");
             root.SetActive(false);
-            AchievementUI_Main panel = AddTo<AchievementUI_Main>(root);
-            AddTo<AchievementUI_Item>((GameObject)Field(panel, "gobj_ItemTemplate"));
+            AchievementUI_Main panel = GameRun.AddTo<AchievementUI_Main>(root);
+            GameRun.AddTo<AchievementUI_Item>((GameObject)Field(panel, "gobj_ItemTemplate"));
             root.SetActive(true);
             EngineLoop.RunFrames(2);
 
@@ -190,14 +182,14 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             new GameObject("UI Camera", typeof(UICamera));
-            ResourcesView bar = AddTo<ResourcesView>(new GameObject("ResourcesView"));
+            ResourcesView bar = GameRun.AddTo<ResourcesView>(new GameObject("ResourcesView"));
             FillParts(bar.gameObject);
             bar.coinLabel.gameObject.AddComponent<NumberAnimator>();
             bar.gemsLabel.gameObject.AddComponent<NumberAnimator>();
 
             GameObject root = new GameObject("HeroAbility");
             root.SetActive(false);
-            HeroAbilityController panel = AddTo<HeroAbilityController>(root);
+            HeroAbilityController panel = GameRun.AddTo<HeroAbilityController>(root);
             new GameObject("Tab0").transform.parent = panel.AbilityTabContainer;
             panel.AbilityTabContainer.GetChild(0).gameObject.AddComponent<AbilityTabCell>();
             panel.subAbilityContainer.gameObject.AddComponent<UIScrollView>();
@@ -254,7 +246,7 @@ namespace Game.Tests
             UseTables("HeroAbilityTable", QuickTraining);
             TempleData.Instance.AddResource(StoreType.Coin, 500);
             HeroAbilityController panel = AbilityPanel();
-            HeroView heroSlot = AddTo<HeroView>(new GameObject("HeroView"));
+            HeroView heroSlot = GameRun.AddTo<HeroView>(new GameObject("HeroView"));
             heroSlot.InitViewUseHero(panel.hero);
             Assert.Equal(1, panel.currentAbility.heroAbilityID);
             Assert.Equal(0, panel.currentAbility.abilityLevel);
@@ -442,7 +434,7 @@ namespace Game.Tests
 
             PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
             new GameObject("UI Camera", typeof(UICamera));
-            TempBombViewController temple = AddTo<TempBombViewController>(new GameObject("TempBombView"));
+            TempBombViewController temple = GameRun.AddTo<TempBombViewController>(new GameObject("TempBombView"));
             RunFramesUntil(() => PrayManager.Instance.prayPlayersList.Count > 0);
             return temple;
         }
@@ -564,11 +556,11 @@ namespace Game.Tests
             {
                 GameObject button = new GameObject("Level" + levelID, typeof(BoxCollider));
                 button.transform.parent = root.transform;
-                AddTo<LevelButtonView>(button).levelID = levelID;
+                GameRun.AddTo<LevelButtonView>(button).levelID = levelID;
             }
             GameObject section = new GameObject("Section0");
             section.transform.parent = root.transform;
-            map.sectionLockViews = new SectionLockView[] { AddTo<SectionLockView>(section) };
+            map.sectionLockViews = new SectionLockView[] { GameRun.AddTo<SectionLockView>(section) };
             FillParts(root);
             root.SetActive(true);
             EngineLoop.Frame();

@@ -12,18 +12,6 @@ namespace Game.Tests
             return new GameObject("UI Camera", typeof(UICamera));
         }
 
-        // A screen script on its own object, its serialized fields filled as the scene load fills them.
-        static T LoadScreen<T>() where T : MonoBehaviour
-        {
-            GameObject root = new GameObject(typeof(T).Name);
-            root.SetActive(false);
-            T script = root.AddComponent<T>();
-            Start.Scenes.FillSerializedFields(script, root.transform);
-            root.SetActive(true);
-            EngineLoop.Frame();
-            return script;
-        }
-
         static GameObject Part(MonoBehaviour screen, string field)
         {
             return screen.transform.Find(field).gameObject;
@@ -34,7 +22,7 @@ namespace Game.Tests
         {
             GameRun.Boot();
             UiCamera();
-            Store_BuyFailedDlg dialog = LoadScreen<Store_BuyFailedDlg>();
+            Store_BuyFailedDlg dialog = GameRun.Load<Store_BuyFailedDlg>();
             List<bool> answers = new List<bool>();
 
             dialog.ShowDialog("icon_gem", 50, 20, answers.Add);

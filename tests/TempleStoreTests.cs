@@ -27,7 +27,7 @@ namespace Game.Tests
             GameObject screen = new GameObject("StoreButton");
             screen.transform.parent = camera.transform;
             StoreButton button = screen.AddComponent<StoreButton>();
-            Start.Scenes.FillSerializedFields(button, screen.transform);
+            Prefabs.FillSerializedFields(button);
             typeof(StoreButton).GetField("uiCamera", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(button, camera);
             EngineLoop.Frame();
             Assert.True(UICamera.Tap((GameObject)GameRun.Field(button, "obj_Button")));
@@ -155,7 +155,7 @@ namespace Game.Tests
             GameObject temples = new GameObject("TempleEnters");
             temples.transform.parent = camera.transform;
             TempleEnterController enters = temples.AddComponent<TempleEnterController>();
-            Start.Scenes.FillSerializedFields(enters, temples.transform);
+            Prefabs.FillSerializedFields(enters);
             GameObject heroesTemple = new GameObject("HeroesTemple");
             heroesTemple.transform.parent = temples.transform;
             heroesTemple.AddComponent<TemptableID>().buttomId = 1;

@@ -16,26 +16,6 @@ namespace Game.Tests
             return new GameObject(name, typeof(UICamera)).GetComponent<UICamera>();
         }
 
-        // A script on its own object, its serialized fields filled as a scene or prefab load fills them.
-        static T Load<T>() where T : MonoBehaviour
-        {
-            GameObject root = new GameObject(typeof(T).Name);
-            root.SetActive(false);
-            T script = root.AddComponent<T>();
-            Start.Scenes.FillSerializedFields(script, root.transform);
-            root.SetActive(true);
-            EngineLoop.Frame();
-            return script;
-        }
-
-        // A script added to an object of a screen, with its own parts under it.
-        static T AddTo<T>(GameObject go) where T : MonoBehaviour
-        {
-            T script = go.AddComponent<T>();
-            Start.Scenes.FillSerializedFields(script, go.transform);
-            return script;
-        }
-
         static GameObject Part(Component screen, string field)
         {
             return screen.transform.Find(field).gameObject;
@@ -56,7 +36,7 @@ namespace Game.Tests
         {
             GameObject root = new GameObject("PopUpLayer", typeof(UICamera));
             PopupLayer layer = root.AddComponent<PopupLayer>();
-            Start.Scenes.FillSerializedFields(layer, root.transform);
+            Prefabs.FillSerializedFields(layer);
             for (int i = 0; i < 2; i++)
             {
                 GameObject slot = new GameObject("Slot" + i, typeof(BoxCollider));
@@ -70,16 +50,16 @@ namespace Game.Tests
 
         static SimpleDialog NewSimpleDialog()
         {
-            return Load<SimpleDialog>();
+            return GameRun.Load<SimpleDialog>();
         }
 
         [Fact]
         public void VictoryRewardsShowEachRewardThroughItsItem()
         {
             GameRun.Boot();
-            VictoryRewardController screen = Load<VictoryRewardController>();
+            VictoryRewardController screen = GameRun.Load<VictoryRewardController>();
             GameObject source = Part(screen, "rewardItem_Source");
-            AddTo<FeedBackItemCtrl>(source);
+            GameRun.AddTo<FeedBackItemCtrl>(source);
             source.SetActive(false);
 
             screen.ShowRewards(new List<RewardItem>
@@ -111,7 +91,7 @@ namespace Game.Tests
         public void RewardItemKeepsItsNameHiddenWhenTheScreenHidItBeforeSettingIt()
         {
             GameRun.Boot();
-            FeedBackItemCtrl item = Load<FeedBackItemCtrl>();
+            FeedBackItemCtrl item = GameRun.Load<FeedBackItemCtrl>();
 
             item.ShowNameLabel(false);
             item.SetItem(new RewardItem { itemName = "Coins", spriteName = "item_coin01", num = 10, rarity = 5 });
@@ -170,8 +150,8 @@ namespace Game.Tests
             PopupLayer layer = PopupLayerWithSlots();
             GameObject root = new GameObject("LoadingAndMask");
             root.SetActive(false);
-            LoadingAndMask mask = AddTo<LoadingAndMask>(root);
-            SimpleDialog dialog = AddTo<SimpleDialog>(mask.simpleDialog);
+            LoadingAndMask mask = GameRun.AddTo<LoadingAndMask>(root);
+            SimpleDialog dialog = GameRun.AddTo<SimpleDialog>(mask.simpleDialog);
             root.SetActive(true);
 
             // As the waiting scripts do: into the layer, then the wait and the error text.
@@ -200,7 +180,7 @@ namespace Game.Tests
         {
             GameRun.Boot();
             PopupLayer layer = PopupLayerWithSlots();
-            LoadingView view = Load<LoadingView>();
+            LoadingView view = GameRun.Load<LoadingView>();
             layer.PopupModelView(view.transform);
             UISlider bar = Part(view, "prograssBar").GetComponent<UISlider>();
 
@@ -219,7 +199,7 @@ namespace Game.Tests
         public void LoseScreenBringsEachParkedPieceBackAsItFadesInOneAfterAnother()
         {
             GameRun.Boot();
-            LoseDirector screen = Load<LoseDirector>();
+            LoseDirector screen = GameRun.Load<LoseDirector>();
             SetField(Part(screen, "csLightingCtrl").GetComponent<LoseLightingsCtrl>(), "lightings", new[] { new GameObject("Lighting") });
             Part(screen, "sprite_BGMask").AddComponent<TweenAlpha>().enabled = false;
             GameObject[] pieces = { Part(screen, "gobj_MK"), Part(screen, "gobj_LoseBoard"), Part(screen, "gobj_LoseTitle") };
@@ -258,7 +238,7 @@ namespace Game.Tests
         public void GateResultHoldsTheGameWhileItWaitsThenShowsOnce()
         {
             GameRun.Boot();
-            GateResultPanel panel = Load<GateResultPanel>();
+            GateResultPanel panel = GameRun.Load<GateResultPanel>();
             panel.gobj_Panel.SetActive(false);
 
             panel.showPanel(true);
@@ -279,7 +259,7 @@ namespace Game.Tests
         public void NumberCountsOnToTheNewTotalAndStopsExactlyThere()
         {
             GameRun.Boot();
-            NumberAnimator counter = Load<NumberAnimator>();
+            NumberAnimator counter = GameRun.Load<NumberAnimator>();
             UILabel label = Part(counter, "numberLabel").GetComponent<UILabel>();
 
             counter.StartAnim(100, 1000, 1f);
@@ -325,7 +305,7 @@ namespace Game.Tests
         {
             GameRun.Boot();
             UiCamera("UI Camera");
-            SkillButtonController button = Load<SkillButtonController>();
+            SkillButtonController button = GameRun.Load<SkillButtonController>();
             UISprite cover = Part(button, "sprite_CDCover").GetComponent<UISprite>();
             UIButton uiButton = Part(button, "csUIButton").GetComponent<UIButton>();
 
@@ -349,7 +329,7 @@ namespace Game.Tests
         {
             GameRun.Boot();
             UiCamera("UI Camera");
-            CheckVersionFromServerController check = Load<CheckVersionFromServerController>();
+            CheckVersionFromServerController check = GameRun.Load<CheckVersionFromServerController>();
             GameObject dialog = Part(check, "gobj_Dialog");
             dialog.SetActive(false);
 
