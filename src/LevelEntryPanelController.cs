@@ -444,7 +444,7 @@ public class LevelEntryPanelController : MonoBehaviour {
 			if(!CollectedAllyManager.IsAllyCollectedByMonsterId(levelConfig.normalModeCanGainAllyID[(int)levelModelType - 2])){
 				rewardItem.itemName = string.Empty;
 			}
-			rewardItem.itemName = "UI_Level_Entry_Chance_String";
+			rewardItem.itemName = TextLocalization.GetText("UI_Level_Entry_Chance_String");
 			rewardAllyItem.SetItem(rewardItem);
 			rewardAllyItem.ShowNameLabel(true);
 			

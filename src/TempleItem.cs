@@ -25,7 +25,7 @@ public class TempleItem : MonoBehaviour
     public void InitItemButton(TempleItemTemplate itemData)
     {
         this.itemData = itemData;
-        label.text = itemData.itemName;
+        label.text = TextLocalization.GetText(itemData.itemName);
         
     }
 

@@ -135,7 +135,7 @@ namespace Game.Tests
             // With this seed the draw is the table's first silver reward: 200 coins.
             Transform grid = (Transform)GameRun.Field(rewards, "tf_Grid");
             FeedBackItemCtrl shown = Assert.Single(grid.GetComponentsInChildren<FeedBackItemCtrl>());
-            Assert.Equal("Draw_1_Name", shown.item.itemName);
+            Assert.Equal("200 Coins", shown.item.itemName);
             Assert.Equal(200, shown.item.num);
             Assert.Equal(Vector3.zero, shown.transform.localPosition);
             Assert.Equal(400, SavedResources()[PlayerResource.coinName]);

@@ -174,7 +174,7 @@ namespace Game.Tests
             TempleMenu menu = temple.templeMenu;
             Assert.Equal(0, menu.CurrentInex);
             TempleItem item = Assert.Single(menu.itemParent.GetComponentsInChildren<TempleItem>());
-            Assert.Equal("Temple_Item_Heroes", item.label.text);
+            Assert.Equal("Heroes", item.label.text);
             Assert.Equal("temple-img22s", item.bgSprite.spriteName);
             Transform content = Assert.Single(menu.contentParent.GetComponentsInChildren<Transform>(), t => t != menu.contentParent);
             Assert.StartsWith("NewHeroContentPanel", content.name);

@@ -9,18 +9,18 @@ namespace Game.Tests
     // started through the loading view with the energy it costs.
     public class WorldMapTests
     {
-        // Level 0 won in its first mode with three stars, signed as the game signs its rows.
-        static void WonLevelZero()
+        // A level won in its first mode with three stars, signed as the game signs its rows.
+        internal static void WonLevel(int levelID)
         {
             DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
-            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
-            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", 0), UUID.getUUID());
-            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, 0);
+            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", levelID, (int)LevelModelType.NormalMode0, 3, 900, 0);
+            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", levelID), UUID.getUUID());
+            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, levelID);
             DataBaseManager.instance.CloseDB();
         }
 
         // The world map scene as it is laid out: its UI camera, a button for each level of the table, and its script.
-        static WorldMapController WorldMap()
+        internal static WorldMapController WorldMap()
         {
             GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
             GameObject root = new GameObject("WorldMap");
@@ -54,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void ALevelPickedOnTheMapStartsWithTheModeAndAlliesChosenForOneEnergy()
         {
-            GameRun.NewPlayer(WonLevelZero);
+            GameRun.NewPlayer(() => WonLevel(0));
             GameRun.GiveUnitsModels(20100, 23500);
             WorldMapController map = WorldMap();
 
