@@ -74,5 +74,28 @@ namespace Game.Tests
             table.UpdateAlliesLevelData(CollectedAllyManager.GetCollectedAllyDic());
             Assert.Equal(2, table.allTableDic[23500].level);
         }
+
+        [Fact]
+        public void ALevelUpWithTooFewCoinsShowsTheNotEnoughPopupAndTakesNothing()
+        {
+            GameRun.NewPlayer();
+            AllyManagementUiControl panel = AlliesPanel();
+            Assert.True(UICamera.Tap(panel.GetComponentsInChildren<MonsterView>()[1].gameObject));
+            Assert.Equal("120", panel.nowUpdateCoin.text);
+            TempleData.Instance.CostResource(StoreType.Coin, TempleData.Instance.GetCoins() - 80);
+
+            Assert.True(UICamera.Tap(panel.levelUpbyCoinBt));
+            PopupNotEnoughDialog popup = UnityEngine.Object.FindObjectOfType<PopupNotEnoughDialog>();
+            Assert.Equal(TextLocalization.GetText("UI_Genaric_Desc_Need_More_Coin_String"), ((UILabel)GameRun.Field(popup, "label_Content")).text);
+            Assert.Equal(80, TempleData.Instance.GetCoins());
+            Assert.Equal(1, SavedLevel(23500));
+
+            // Its OK closes it and opens the store on the coins tab.
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(popup, "gobj_ButtonOK")));
+            EngineLoop.Frame();
+            Assert.True(popup == null);
+            Assert.Equal(StoreDialogMgr.StoreTabEnum.Coin, UnityEngine.Object.FindObjectOfType<StoreDialogMgr>().currentTab);
+        }
     }
 }
