@@ -67,5 +67,52 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
             Assert.Equal(1, ViewState(30200));
         }
+
+        [Fact]
+        public void ATransformBoughtWithTooFewGemsOpensTheStoreViewAndTakesNothing()
+        {
+            GameRun.NewPlayer(() =>
+            {
+                DataBaseManager.instance.OpenDB();
+                DataBaseManager.instance.InsertNewIdentifyMonster(32100);
+                DataBaseManager.instance.CloseDB();
+            });
+            MonsterViewController book = MonsterBook();
+            MonsterView transform = Array.Find(book.GetComponentsInChildren<MonsterView>(), c => c.GetMonster() != null && c.GetMonster().monsterID == 32100);
+            Assert.True(UICamera.Tap(transform.gameObject));
+            DataBaseManager.instance.CloseDB();
+            TempleData.Instance.CostResource(StoreType.Gem, TempleData.Instance.GetGems() - 5);
+
+            Assert.True(UICamera.Tap(book.buyButtonBg.gameObject));
+            EngineLoop.Frame();
+            StoreView store = UnityEngine.Object.FindObjectOfType<StoreView>();
+            Assert.True(store.gemStore.activeSelf);
+            Assert.False(store.coinStore.activeSelf);
+            PopupNotEnoughDialog popup = UnityEngine.Object.FindObjectOfType<PopupNotEnoughDialog>();
+            Assert.Equal(TextLocalization.GetText("UI_Genaric_Desc_Need_More_Gem_String"), ((UILabel)GameRun.Field(popup, "label_Content")).text);
+            Assert.Equal(5, TempleData.Instance.GetGems());
+            DataBaseManager.instance.OpenDB();
+            Assert.DoesNotContain(10401, DataBaseManager.instance.GetAllCompoundTransform());
+            DataBaseManager.instance.CloseDB();
+
+            // On the store view's coins tab a pack costs gems: with too few it goes back to the gems tab; with enough,
+            // the cost alert's OK takes the gems and gives the coins.
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(popup, "gobj_ButtonCancel")));
+            GameObject coinsTab = store.transform.Find("ButCoins").gameObject, pack = store.coinStore.transform.Find("Coins800").gameObject;
+            Assert.True(UICamera.Tap(coinsTab));
+            Assert.True(store.coinStore.activeSelf);
+            Assert.True(UICamera.Tap(pack));
+            Assert.True(store.gemStore.activeSelf);
+            TempleData.Instance.AddResource(StoreType.Gem, 95);
+            int coins = TempleData.Instance.GetCoins();
+            Assert.True(UICamera.Tap(coinsTab));
+            Assert.True(UICamera.Tap(pack));
+            CostAlertView alert = UnityEngine.Object.FindObjectOfType<CostAlertView>();
+            Assert.Equal("30", alert.costLabel.text);
+            Assert.True(UICamera.Tap(alert.transform.Find("OK").gameObject));
+            Assert.Equal(70, TempleData.Instance.GetGems());
+            Assert.Equal(coins + 800, TempleData.Instance.GetCoins());
+        }
     }
 }
