@@ -570,6 +570,15 @@ public partial class DataBaseManager
 	}
 
 	/// <summary>
+	/// The result of a level played in a mode: its stars and score, kept with its share state.
+	/// </summary>
+	public void SaveLevelData(PlayerLevelData data)
+	{
+		WriteRow(levelTable, 2, new string[] { "levelID", "levelModel", "star", "score", "shareState" },
+			new object[] { data.levelID, (int)data.levelModel, data.star, data.score, data.shareState });
+	}
+
+	/// <summary>
 	/// The scores of every level and mode together.
 	/// </summary>
 	public int GetTotalScore()

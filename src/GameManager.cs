@@ -128,6 +128,7 @@ public class GameManager : MonoBehaviour
 		HeroSkillsManager.Init();
 		AllyTowerConfiger.InitTowers();
 		BombManager.Init();
+		UnitManager.DestroyEvent += OnUnitDestroyed;
 		LevelManager.Instance.Init();
 		SpawnManager.Instance.Init();
 		InGameAudioManager.Instance.Init();
@@ -311,8 +312,20 @@ public class GameManager : MonoBehaviour
 
 
 
+	// The level's kills by unit type: an enemy gone with no HP left (one that walked off the end of
+	// its path was not killed).
+	void OnUnitDestroyed(Unit unit)
+	{
+		if (!Camps.IsLayerCompatible(unit.Camp, creepCampMask) || unit.HP > 0)
+			return;
+		int count;
+		UnitsKillCount.TryGetValue(unit.TypeID, out count);
+		UnitsKillCount[unit.TypeID] = count + 1;
+	}
+
 	void OnDestroy()
 	{
+		UnitManager.DestroyEvent -= OnUnitDestroyed;
 		UnitManager.ClearLevel();
 		DoubleSpeed(false);
 		instance = null;

@@ -1,9 +1,10 @@
 using UnityEngine;
 
 /// <summary>
-/// The offer to revive Tang Seng when he falls: reviving costs lotuses (his MP), the more the
-/// more often he has been revived in this level (Configurations.reviveLotusNumMap by the revive
-/// count). The choice goes back as true (revived) or false (given up).
+/// The offer to revive Tang Seng when he falls, a paid product (PayCode.ReviveTsUIController_*):
+/// reviving costs gems, the more the more often he has been revived in this level
+/// (Configurations.reviveLotusNumMap by the revive count). Without the gems the player is told so
+/// and the offer stays up. The choice goes back as true (revived) or false (given up).
 /// </summary>
 public class ReviveTsUIController : MonoBehaviour
 {
@@ -38,7 +39,6 @@ public class ReviveTsUIController : MonoBehaviour
 		onClose = onCloseCallback;
 		cost = Configurations.reviveLotusNumMap[GameManager.Instance.reviveCount];
 		label_Cost.text = cost.ToString();
-		gobj_ButtonRevive.GetComponent<UIButton>().isEnabled = LevelManager.Instance.TangShen.MP >= cost;
 
 		UIEventListener.Get(gobj_ButtonRevive).onClick = OnButtonClick;
 		UIEventListener.Get(gobj_ButtonGiveUp).onClick = OnButtonClick;
@@ -49,12 +49,11 @@ public class ReviveTsUIController : MonoBehaviour
 		bool isRevive = false;
 		if (go == gobj_ButtonRevive)
 		{
-			Unit tangShen = LevelManager.Instance.TangShen;
-			if (tangShen.MP < cost)
+			if (!TempleData.Instance.CostResource(StoreType.Gem, cost))
 			{
+				PopupNotEnoughDialog.ShowDialog(ResourceType.Gem, null);
 				return;
 			}
-			tangShen.MP -= cost;
 			GameManager.Instance.ReviveTangSForContinue();
 			isRevive = true;
 		}

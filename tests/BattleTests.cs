@@ -217,7 +217,7 @@ namespace Game.Tests
         static readonly Vector3 TowerSpot = new Vector3(-1f, 0f, 2f);
         static readonly Vector3 HeroSpot = new Vector3(1f, 0f, -2f);
 
-        const string OneWave = "[{'Delay':1.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':3,'interval':1.0,'randomRange':0.0}]}]}]";
+        internal const string OneWave = "[{'Delay':1.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':3,'interval':1.0,'randomRange':0.0}]}]}]";
 
         internal class Level
         {

@@ -10,7 +10,7 @@ namespace Game.Tests
     public class WorldMapTests
     {
         // Level 0 won in its first mode with three stars, signed as the game signs its rows.
-        static void WonLevelZero()
+        internal static void WonLevelZero()
         {
             DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
             save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);

@@ -92,6 +92,9 @@ public class UIToggle : MonoBehaviour
 {
     public bool startsActive;
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    // NGUI's older form of the notification, which UIToggle keeps: functionName on the receiver gets the new state.
+    public GameObject eventReceiver;
+    public string functionName = "OnActivate";
 
     [SerializeField] bool mIsActive;
     bool mStarted;
@@ -115,6 +118,8 @@ public class UIToggle : MonoBehaviour
             if (mIsActive == value) return;
             mIsActive = value;
             EventDelegate.Execute(onChange);
+            if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
+                eventReceiver.SendMessage(functionName, mIsActive, SendMessageOptions.DontRequireReceiver);
         }
     }
 

@@ -5,8 +5,9 @@
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
-// A GameObject or Component field may instead name an object of the same prefab by its path from the prefab's root
-// ("." is the root), as a prefab's references to its own parts: "fields": { "target": ".", "okButton": "Panel/OK" }.
+// A GameObject or Component field (or an item of an array or list of them) may instead name an object of the same
+// prefab by its path from the prefab's root ("." is the root), as a prefab's references to its own parts:
+// "fields": { "target": ".", "okButton": "Panel/OK", "buttons": ["Bar/B0", "Bar/B1"] }.
 // A field described as null is left unset (null), as an unset reference is.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
@@ -154,17 +155,37 @@ namespace UnityEngine
             {
                 Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
                 List<object> items = new List<object>();
+                List<KeyValuePair<int, string>> parts = new List<KeyValuePair<int, string>>();
                 int i = 0;
-                foreach (JsonElement item in desc.EnumerateArray()) items.Add(FromDescription(element, name + i++, item, parent));
+                foreach (JsonElement item in desc.EnumerateArray())
+                {
+                    if (item.ValueKind == JsonValueKind.String && IsObjectType(element) && references != null)
+                    {
+                        parts.Add(new KeyValuePair<int, string>(items.Count, item.GetString()));
+                        items.Add(null);
+                        i++;
+                        continue;
+                    }
+                    items.Add(FromDescription(element, name + i++, item, parent));
+                }
+                System.Collections.IList made;
                 if (type.IsArray)
                 {
                     Array array = Array.CreateInstance(element, items.Count);
                     for (int k = 0; k < items.Count; k++) array.SetValue(items[k], k);
-                    return array;
+                    made = array;
                 }
-                System.Collections.IList list = (System.Collections.IList)Activator.CreateInstance(type);
-                foreach (object item in items) list.Add(item);
-                return list;
+                else
+                {
+                    made = (System.Collections.IList)Activator.CreateInstance(type);
+                    foreach (object item in items) made.Add(item);
+                }
+                foreach (KeyValuePair<int, string> part in parts)
+                {
+                    KeyValuePair<int, string> p = part;
+                    references.Add(root => made[p.Key] = AsFieldValue(element, Part(root, p.Value)));
+                }
+                return made;
             }
             if (type.IsEnum) return Enum.Parse(type, desc.ToString());
             if (type == typeof(string)) return desc.GetString();

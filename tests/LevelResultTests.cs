@@ -1,0 +1,129 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // A level's end and its buttons, through its UI (Profabs/InGameUI): the win saved and played, the loss with
+    // Tang Seng's revive offered, a hero's skill and a bomb used from their buttons.
+    public class LevelResultTests
+    {
+        // Level 1 entered in its first mode after level 0 was won, the player's resources read from the save, and the
+        // level laid out. The sound sources are those AudioManager makes when the welcome screen loads its bundle (not
+        // cached in this run).
+        static BattleTests.Level EnterLevel(string waves, bool withDefenders)
+        {
+            GameRun.Boot();
+            BattleTests.EnterLevelOne();
+            WorldMapTests.WonLevelZero();
+            System.Type audio = typeof(GameManager).Assembly.GetType("AudioManager");
+            Component manager = (Component)audio.GetProperty("Instance").GetValue(null);
+            AudioSource[] sources = (AudioSource[])GameRun.Field(manager, "sources");
+            for (int i = 0; i < sources.Length; i++) sources[i] = manager.gameObject.AddComponent<AudioSource>();
+            DataBaseManager.instance.OpenDB();
+            TempleData.Instance.LoadPlayerResources();
+            DataBaseManager.instance.CloseDB();
+            return BattleTests.LayOutLevel(waves, withDefenders);
+        }
+
+        static int Coins()
+        {
+            return TempleData.Instance.GetPlayerReceourcesDict()[PlayerResource.coinName];
+        }
+
+        // The wave is killed with all five lotuses kept: the kills are counted by type, the result is saved with five
+        // stars (the mode's key and scroll), level 2 opens, the level's coins are given and the victory plays.
+        [Fact]
+        public void AWonLevelIsSavedOpensTheNextAndPlaysTheVictory()
+        {
+            BattleTests.Level scene = EnterLevel(BattleTests.OneWave, true);
+            int coins = Coins();
+            GameRun.RunFramesUntil(() => scene.game.GameEnd);
+            EngineLoop.Frame();
+
+            Assert.Equal(3, scene.game.UnitsKillCount[30100]);
+            Assert.Equal("3", scene.ui.winPanel.killCountLabel.text);
+            Assert.True(scene.ui.winPanel.stars.TrueForAll(s => s.gameObject.activeSelf));
+            Assert.Contains(2, LevelConfigTable.unlockLevelsList);
+            Assert.DoesNotContain(3, LevelConfigTable.unlockLevelsList);
+            LevelConfigTable levels = (LevelConfigTable)Configurations.Instance.GetTabelByTabelType(ConfigType.LevelConfig);
+            Assert.Equal(1, levels.GetKeyQuantityByLevelID(1));
+            DataBaseManager.instance.OpenDB();
+            Assert.Equal(5, DataBaseManager.instance.GetMaxStarAtLevel(1));
+            Assert.Equal(900 + int.Parse(scene.ui.winPanel.scoreLabel.text), DataBaseManager.instance.GetTotalScore());
+            DataBaseManager.instance.CloseDB();
+            Assert.InRange(Coins() - coins, 20, 40);
+
+            WinDirector victory = scene.ui.winPanel.winDirector;
+            Assert.Equal(scene.ui.winPanel.scoreLabel.text, ((UILabel)GameRun.Field(victory, "label_CurrentScore")).text);
+            GameRun.RunFramesUntil(() => victory.continueObj.activeSelf);
+        }
+
+        // Tang Seng falls: the revive is offered for 30 gems, which the new player lacks (the offer stays), then
+        // given up: the defeat plays and nothing is saved.
+        [Fact]
+        public void ALostLevelOffersTheReviveAndOnDeclineShowsTheDefeat()
+        {
+            BattleTests.Level scene = EnterLevel(BattleTests.OneWave, false);
+            GameRun.RunFramesUntil(() => Object.FindObjectOfType<ReviveTsUIController>() != null);
+            ReviveTsUIController offer = Object.FindObjectOfType<ReviveTsUIController>();
+            Assert.Equal("30", ((UILabel)GameRun.Field(offer, "label_Cost")).text);
+            int gems = TempleData.Instance.GetPlayerReceourcesDict()[PlayerResource.GemName];
+            Assert.True(gems < 30);
+
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(offer, "gobj_ButtonRevive")));
+            EngineLoop.Frame();
+            Assert.True(offer != null);
+            Assert.Equal(gems, TempleData.Instance.GetPlayerReceourcesDict()[PlayerResource.GemName]);
+            Assert.True(scene.game.GameEnd);
+
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(offer, "gobj_ButtonGiveUp")));
+            EngineLoop.Frame();
+            Assert.True(offer == null);
+            Assert.True(scene.ui.lostPanel.gameObject.activeSelf);
+            GameRun.RunFramesUntil(() => scene.ui.lostPanel.loseDirector.continueObj.activeSelf);
+            DataBaseManager.instance.OpenDB();
+            Assert.Equal(0, DataBaseManager.instance.GetMaxStarAtLevel(1));
+            DataBaseManager.instance.CloseDB();
+        }
+
+        // The hero picked by its icon shows his skill buttons; one casts his skill and starts its cooldown. A bomb
+        // button casts the bomb's skill and one fewer bomb is saved; with none left the button takes no tap.
+        [Fact]
+        public void HeroSkillAndBombAreUsedFromTheirButtons()
+        {
+            GameRun.Boot();
+            BattleTests.EnterLevelOne();
+            Props heroProps = PreLoader.instance.m_PropsDict[10100];
+            heroProps.SetProp(UnitProperty.CommandSkills, new[] { 10000, 10110 }, true);
+            heroProps.SetProp(UnitProperty.CommandSkills, new[] { 10000, 10110 });
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
+            EngineLoop.RunFrames(2);
+            Unit hero = scene.level.Wukong;
+
+            Assert.True(UICamera.Tap(scene.ui.heroIconBtn.gameObject));
+            EngineLoop.Frame();
+            Assert.Same(hero, UnitCommander.Selection);
+            Assert.True(scene.ui.heroSkillBtns[0].gameObject.activeSelf);
+            Assert.False(scene.ui.heroSkillBtns[1].gameObject.activeSelf);
+            Assert.True(UICamera.Tap(scene.ui.heroSkillBtns[0].gameObject));
+            Assert.Equal(10110, scene.ui.currentSkillTypeID);
+            Assert.Equal("skillCasting", hero.LogicState);
+            EngineLoop.Frame();
+            Assert.True(SkillButtonManager.instance.GetSkillInfo(10110).curCD > 0f);
+
+            BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
+            bombs.GetBombByID(501).own = 1;
+            BombView bar = BombView.Instance;
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap(bar.bombBtns[0]));
+            Assert.Equal(0, bombs.GetBombByID(501).own);
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.LoadBombOwn();
+            DataBaseManager.instance.CloseDB();
+            Assert.Equal(0, bombs.GetBombByID(501).own);
+            Assert.Equal("skillCasting", UnitManager.GetUnitByTypeID(11000).LogicState);
+            EngineLoop.Frame();
+            Assert.False(UICamera.Tap(bar.bombBtns[0]));
+        }
+    }
+}
