@@ -56,6 +56,8 @@ namespace Game.Tests
             WinDirector victory = scene.ui.winPanel.winDirector;
             Assert.Equal(scene.ui.winPanel.scoreLabel.text, ((UILabel)GameRun.Field(victory, "label_CurrentScore")).text);
             GameRun.RunFramesUntil(() => victory.continueObj.activeSelf);
+            Assert.True(UICamera.Tap(victory.continueObj.transform.Find("Home").gameObject));
+            GameRun.RunFramesUntil(() => Application.loadedLevelName == "WorldMap");
         }
 
         // Tang Seng falls: the revive is offered for 30 gems, which the new player lacks (the offer stays), then
@@ -86,19 +88,27 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
         }
 
-        // The hero picked by its icon shows his skill buttons; one casts his skill and starts its cooldown. A bomb
-        // button casts the bomb's skill and one fewer bomb is saved; with none left the button takes no tap.
+        // Pause and resume. The hero picked by his icon shows his skill buttons; one casts his skill and starts its
+        // cooldown. A bomb button casts the bomb's skill and one fewer bomb is saved; with none left it takes no tap.
         [Fact]
-        public void HeroSkillAndBombAreUsedFromTheirButtons()
+        public void PauseAHeroSkillAndABombWorkFromTheirButtons()
         {
             GameRun.Boot();
             BattleTests.EnterLevelOne();
+            // Wukong commands a skill (10110) beside his move.
             Props heroProps = PreLoader.instance.m_PropsDict[10100];
             heroProps.SetProp(UnitProperty.CommandSkills, new[] { 10000, 10110 }, true);
             heroProps.SetProp(UnitProperty.CommandSkills, new[] { 10000, 10110 });
             BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
             EngineLoop.RunFrames(2);
             Unit hero = scene.level.Wukong;
+
+            // Pause and its panel's resume; the panel's retry and return take taps outside the tutorial.
+            Assert.True(UICamera.Tap(scene.ui.transform.Find("PauseButton").gameObject));
+            Assert.True(scene.game.Paused && scene.ui.pausePanel.gameObject.activeSelf);
+            Assert.True(scene.ui.pausePanel.retryButton.GetComponent<BoxCollider>().enabled);
+            Assert.True(UICamera.Tap(scene.ui.pausePanel.transform.Find("ResumeButton").gameObject));
+            Assert.False(scene.game.Paused || scene.ui.pausePanel.gameObject.activeSelf);
 
             Assert.True(UICamera.Tap(scene.ui.heroIconBtn.gameObject));
             EngineLoop.Frame();
