@@ -79,38 +79,6 @@ namespace Game.Tests
 
         // ---- A small level, laid out as its scene would lay it out ----
 
-        // The unit table of the level, in the form of the Units table (one record per unit type,
-        // keys are UnitProperty names). Camps: Monsters 1, Hero 2, TangSeng 4.
-        const string Units = @"[
-  {'TypeID':10001,'Script':'TangSeng','Name':'tangseng','VisualID':1,'HP':60.0,'MP':2.0,'Camp':4,'UnitBlock':0,'Speed':0.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':30100,'Script':'Creep','Name':'imp','VisualID':2,'HP':60.0,'Speed':1.5,'RotateSpeed':720.0,'Camp':1,'TargetCamp':6,'Range':1.2,'DefaultSkills':[30110],'KillValue':1,'LotusCapacity':2,'TakeLotusTime':1.0,'TakeLotusAnim':'take','AttackBonus':1.0,'ThreatLevel':1,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':30110,'Script':'Skill','Name':'bite','Range':1.2,'SkillBuff':[153],'SkillPrepareTime':0.2,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.5},
-  {'TypeID':30200,'Script':'Creep','Name':'ogre','VisualID':2,'HP':400.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':32000,'Script':'Creep','Name':'archer','VisualID':2,'HP':90.0,'Speed':1.5,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':32100,'Script':'Creep','Name':'brute','VisualID':2,'HP':300.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':10100,'Script':'Hero','Name':'wukong','VisualID':3,'HP':300.0,'Speed':2.5,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':3.0,'NavMask':1,'UnitBlock':2,'ThreatLevel':2,'AttackBonus':1.0,'HeroRecoverTime':10.0,'DefaultSkills':[10110],'CommandSkills':[10000],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':10110,'Script':'Skill','Name':'attack','Range':3.0,'SkillBuff':[124],'SkillPrepareTime':0.1,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.4},
-  {'TypeID':10000,'Script':'Skill','Name':'move','NeedPoint':true,'WriteOwnerTarget':true,'SkillReleaseTime':0.0,'SkillApplyTime':0.0},
-  {'TypeID':20100,'Script':'Tower','Name':'archery','VisualID':4,'Level':0,'Camp':0,'TargetCamp':1,'SpecialSkills':[20101],'CommandSkills':[20102,20103,20104,20105],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':20101,'Script':'Skill','Name':'summon','SpawnUnit':20111,'SkillReleaseTime':0.2,'SkillApplyTime':0.1,'SkillCDTime':5.0},
-  {'TypeID':20102,'Script':'Skill','Name':'upgrade','SkillReleaseTime':0.0},
-  {'TypeID':20103,'Script':'Skill','Name':'rally','SkillReleaseTime':0.0},
-  {'TypeID':20104,'Script':'Skill','Name':'special','SkillReleaseTime':0.0},
-  {'TypeID':20105,'Script':'Skill','Name':'sell','SkillReleaseTime':0.0},
-  {'TypeID':20111,'Script':'AggresiveUnit','Name':'archer','VisualID':5,'HP':200.0,'Speed':1.0,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':4.0,'UnitBlock':2,'AttackBonus':1.5,'DefaultSkills':[20112],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':20112,'Script':'Skill','Name':'shoot','Range':4.0,'SpawnUnit':20191,'SkillReleaseTime':0.5,'SkillApplyTime':0.1,'SkillCDTime':0.5},
-  {'TypeID':20191,'Script':'FallingProj','Name':'stone','VisualID':6,'Speed':8.0,'RotateSpeed':720.0,'Range':1.5,'TargetCamp':1,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':20193,'Script':'DirectionProj','Name':'arrow','VisualID':6,'Speed':8.0,'RotateSpeed':720.0,'Range':6.0,'TargetCamp':2,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':20192,'Script':'Skill','Name':'hit','Range':1.5,'SkillBuff':[124],'SkillReleaseTime':0.1,'SkillApplyTime':0.05,'SkillCDTime':0.0},
-  {'TypeID':34200,'Script':'AggresiveUnit','Name':'gravestone','VisualID':6,'Camp':0,'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':10541,'Script':'Lotus','Name':'lotus','VisualID':7,'Speed':4.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':''},
-  {'TypeID':11000,'Script':'AggresiveUnit','Name':'bombs','Camp':0,'CommandSkills':[11100,11200,11300,11400],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':11100,'Script':'Skill','Name':'fire','SkillReleaseTime':0.0},
-  {'TypeID':11200,'Script':'Skill','Name':'ice','SkillReleaseTime':0.0},
-  {'TypeID':11300,'Script':'Skill','Name':'thunder','SkillReleaseTime':0.0},
-  {'TypeID':11400,'Script':'Skill','Name':'wind','SkillReleaseTime':0.0}
-]";
-
         // The tables a level reads, in the preloader's order (HeroTable reads Symbols).
         static readonly KeyValuePair<ConfigType, System.Type>[] Tables =
         {
@@ -181,21 +149,8 @@ namespace Game.Tests
             ((HeroEquipmentTable)preLoader.allConfigs[ConfigType.HeroEquipmentTable]).allTableDic[201].Upgrade(1, 1);
             WorldMapController.selectLevelConfig = ((LevelConfigTable)preLoader.allConfigs[ConfigType.LevelConfig]).GetLevelConfigByLevelID(1);
 
-            JsonData records = JsonMapper.ToObject(Units.Replace('\'', '"'));
-            for (int i = 0; i < records.Count; i++)
-            {
-                Props props = Props.LoadFromJson(records[i]);
-                if (props.HaveProp(UnitProperty.VisualID))
-                {
-                    foreach (UnitProperty vector in new[] { UnitProperty.Position, UnitProperty.Rotation })
-                    {
-                        props.SetProp(vector, Vector3.zero, true);
-                        props.SetProp(vector, Vector3.zero);
-                    }
-                }
-                preLoader.m_PropsDict.Add(props.GetProp<int>(UnitProperty.TypeID), props);
-            }
-            for (int visual = 1; visual <= 7; visual++)
+            preLoader.m_PropsDict = new UnitsData().GetPropsDict();
+            foreach (int visual in new[] { 10001, 10100, 20100, 23500, 23600, 30100, 30200, 32000, 32100 })
             {
                 GameObject prefab = Prefab("Visual" + visual);
                 UnitVisual unitVisual = prefab.AddComponent<UnitVisual>();

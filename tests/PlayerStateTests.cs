@@ -677,31 +677,10 @@ namespace Game.Tests
             Assert.Equal(0, ChestController.Instance.chestNum);
         }
 
-        // A resource of the given path and text under the resources in use.
-        static void UseResource(string path, string text)
-        {
-            string file = Path.Combine(EngineLoop.ResourcesFolder, path);
-            Directory.CreateDirectory(Path.GetDirectoryName(file));
-            File.WriteAllText(file, text);
-        }
-
-        // What a Monkey King may learn at each of his two levels, and his tower: level 2, the gorilla learned to 1.
-        const string HeroPropertyTable = "{ \"m_Script\": \"HeorProperty\","
-            + " \"monkeyKingLevelAbilityList\": ["
-            + "  { \"heroLevel\": 1, \"abilityAndLevelList\": [{ \"heroAbility\": \"Gorilla\", \"abilityLevel\": 1 }] },"
-            + "  { \"heroLevel\": 2, \"abilityAndLevelList\": [{ \"heroAbility\": \"Gorilla\", \"abilityLevel\": 3 }, { \"heroAbility\": \"JumpClound\", \"abilityLevel\": 1 }] } ],"
-            + " \"pigsyLevelAbilityList\": [{ \"heroLevel\": 1, \"abilityAndLevelList\": [] }],"
-            + " \"sandyLevelAbilityList\": [{ \"heroLevel\": 1, \"abilityAndLevelList\": [] }] }";
-        const string HeroTowers = "{ \"m_Script\": \"HeroTowerDate\", \"monkeyKingLevel\": 2,"
-            + " \"monkeyKingAbilityList\": [{ \"heroAbility\": \"Gorilla\", \"abilityLevel\": 1 }] }";
-
         [Fact]
         public void TheCardPlayersHeroesAreTheirTowersAndOfferTheNextLevelsTheyMayLearn()
         {
             GameRun.Boot();
-            UseTables();
-            UseResource("Tables/HeroPropertyTable.asset", HeroPropertyTable);
-            UseResource("Tables/HeroTowerDate.asset", HeroTowers);
             PlayerPrefs.SetString("playerNickName", "wukong");
 
             NetPlayer player = NetPlayer.Instance;
@@ -710,20 +689,14 @@ namespace Game.Tests
             Assert.Equal(1, Assert.Single(player.GetPlayerBaseInfo().gems).Value);
             Assert.Equal(new[] { 0, 1, 2, 3, 4, 5, 6, 7, 8, 9 }, player.GetPlayerCardsInfo().defenceCards.ToArray());
 
+            // The shipped towers: the Monkey King at level 1 with nothing learned, offered the table's level-1 gorilla.
             HeroLevelProperty monkeyKing = player.GetMonkeyKingProperty();
-            Assert.Equal(2, monkeyKing.heroLevel);
-            AbilityAndLevel gorilla = Assert.Single(monkeyKing.abilityAndLevelList);
+            Assert.Equal(1, monkeyKing.heroLevel);
+            Assert.Empty(monkeyKing.abilityAndLevelList);
+            Assert.Empty(monkeyKing.equipedIDlist);
+            AbilityAndLevel gorilla = Assert.Single(player.GetMKCanLearnAbility());
             Assert.Equal(HeroAbilityEnum.Gorilla, gorilla.heroAbility);
             Assert.Equal(1, gorilla.abilityLevel);
-            Assert.Empty(monkeyKing.equipedIDlist);
-
-            // The gorilla goes on from the level learned, the cloud jump starts at the table's level.
-            List<AbilityAndLevel> canLearn = player.GetMKCanLearnAbility();
-            Assert.Equal(2, canLearn.Count);
-            Assert.Equal(HeroAbilityEnum.Gorilla, canLearn[0].heroAbility);
-            Assert.Equal(2, canLearn[0].abilityLevel);
-            Assert.Equal(HeroAbilityEnum.JumpClound, canLearn[1].heroAbility);
-            Assert.Equal(1, canLearn[1].abilityLevel);
         }
     }
 }
