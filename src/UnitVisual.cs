@@ -9,7 +9,6 @@ using System.Linq;
 /// </summary>
 public class UnitVisual : MonoBehaviour
 {
-    [System.NonSerialized]
     public int typeID;
     [System.NonSerialized]
     public Unit unit;

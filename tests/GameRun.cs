@@ -48,52 +48,39 @@ namespace Game.Tests
             PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
         }
 
-        // A newly installed player past the welcome screen: the save made, Configurations started, every table of
-        // PreLoader's list loaded by PreLoader (behind the table check, which sends the game to TableMD5ErrorScene),
-        // the player's data read from the save as Configurations does when PreLoader completes, and the new player's
-        // defaults (resources, allies, transform, energy) set as WelcomeController sets them then. PreLoader's last
-        // step (the unit models) can't finish on the placeholder models, so its completion is run here.
-        // beforeLoad changes the save before the player's data is read from it.
+        // A newly installed player past the welcome screen: the first launch run as the game runs it (the update scene
+        // caches the package's bundles, the unit models among them, and goes on to the welcome screen, which makes the
+        // save), Configurations started, every table of PreLoader's list loaded by PreLoader (behind the table check,
+        // which sends the game to TableMD5ErrorScene), then PreLoader's units, sounds, buffs and models, at whose end
+        // Configurations reads the player's data from the save, and the new player's defaults (resources, allies,
+        // transform, energy) set as WelcomeController sets them then. beforeLoad changes the save or the tables before
+        // the player's data is read.
         public static void NewPlayer(Action beforeLoad = null)
         {
             Boot();
             Configurations.ToNULL();
             TempleData.ToNULL();
+            NewProcess();
             UID.UpChainID("device-1_0");
-            UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start(Application.streamingAssetsPath + "/Android.zip"));
+            Application.LoadLevel(Start.Scenes.First);
+            RunFramesUntil(() => File.Exists(Path.Combine(Application.persistentDataPath, "userData.db")));
             PreLoader loader = PreLoader.instance;
+            bool loaded = false;
+            loader.onComplete += () => loaded = true;
             Configurations.Instance.allConfigs = loader.allConfigs;
             Configurations.Instance.Initiliztion();
             loader.loadGlobal();
             for (int i = 0; i < 500 && !loader.allConfigs.ContainsKey(ConfigType.ChestTable); i++) EngineLoop.Frame();
             Assert.True(loader.allConfigs.ContainsKey(ConfigType.ChestTable), "tables not loaded");
             Assert.Equal("TableMD5ErrorScene", Application.loadedLevelName);
-            // Then the units, sounds and buffs; the models' step stops at the first placeholder model.
-            EngineLoop.RunFrames(300);
             if (beforeLoad != null) beforeLoad();
             CollectedAllyManager.InitAllyData();
-            typeof(PreLoader).GetMethod("LoadAllAssertComplete", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(loader, null);
+            RunFramesUntil(() => loaded);
             ((DefaultDataTable)Configurations.Instance.GetTabelByTabelType(ConfigType.DefaultDataTable)).InitDefaultData();
             Configurations.Instance.InitPrefsData();
             UserDataUpdater.instance.initDBComplete = true;
             EngineLoop.Frame();
-        }
-
-        // The units' models, as the unit-visuals bundle would give them (its assets here are placeholders): each unit
-        // of the given types gets a visual of its own id whose model has an idle clip.
-        public static void GiveUnitsModels(params int[] typeIDs)
-        {
-            PreLoader loader = PreLoader.instance;
-            foreach (int typeID in typeIDs)
-            {
-                GameObject model = Resources.Load<GameObject>("Test/Model" + typeID);
-                model.AddComponent<Animation>().AddClip(new AnimationClip { name = "idle" }, "idle");
-                GameObject visual = Resources.Load<GameObject>("Test/Visual" + typeID);
-                visual.AddComponent<IsoRenderer>().RenderPrefab = model.transform;
-                loader.m_UnitVisualPrebDict[typeID] = visual;
-                loader.m_PropsDict[typeID].SetProp(UnitProperty.VisualID, typeID, true);
-                loader.m_PropsDict[typeID].SetProp(UnitProperty.VisualID, typeID);
-            }
         }
 
         // Fills the serialized fields of the scripts under the object, as a prefab's parts and their own parts are.

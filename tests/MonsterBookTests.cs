@@ -40,7 +40,6 @@ namespace Game.Tests
                 DataBaseManager.instance.InsertNewIdentifyMonster(30200);
                 DataBaseManager.instance.CloseDB();
             });
-            GameRun.GiveUnitsModels(30200);
             MonsterViewController book = MonsterBook();
             MonsterView[] cells = book.GetComponentsInChildren<MonsterView>();
 

@@ -55,7 +55,6 @@ namespace Game.Tests
         public void ALevelPickedOnTheMapStartsWithTheModeAndAlliesChosenForOneEnergy()
         {
             GameRun.NewPlayer(WonLevelZero);
-            GameRun.GiveUnitsModels(20100, 23500);
             WorldMapController map = WorldMap();
 
             // Level 2 is still locked: its button takes no touch.

@@ -4,7 +4,9 @@
 // is an entry of the player's package, as on Android; this player has one package, whose entries under assets/
 // are the streaming assets (Application.streamingAssetsPath), as a build packs them. LoadFromCacheOrDownload
 // keeps what it loads in the engine's cache (the run's UnityCache folder), known by file name and version. An
-// AssetBundle comes from a file, and Load gives a placeholder of the asked type.
+// AssetBundle comes from a file: a bundle file that is a JSON object holds its assets as prefab descriptions, one
+// member per asset name (as Prefabs reads them); Load gives that prefab, or a placeholder of the asked type for
+// any other asset (every asset of a placeholder bundle).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -174,7 +176,7 @@ namespace UnityEngine
         {
             get
             {
-                if (bundle == null && error == null) bundle = new AssetBundle(Path.GetFileNameWithoutExtension(address));
+                if (bundle == null && error == null) bundle = new AssetBundle(Path.GetFileNameWithoutExtension(address), bytes);
                 return bundle;
             }
         }
@@ -197,25 +199,33 @@ namespace UnityEngine
     public class AssetBundle : Object
     {
         readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+        readonly byte[] data;
 
-        internal AssetBundle(string name) { this.name = name; }
+        internal AssetBundle(string name, byte[] data)
+        {
+            this.name = name;
+            this.data = data;
+        }
 
         public static AssetBundle CreateFromFile(string path)
         {
-            return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path)) : null;
+            return File.Exists(path) ? new AssetBundle(Path.GetFileNameWithoutExtension(path), File.ReadAllBytes(path)) : null;
         }
 
         public Object mainAsset { get { return Load(name); } }
 
         public Object Load(string name) { return Load(name, typeof(Object)); }
 
-        // Each asset of the bundle is a placeholder of the asked type named after it.
+        // An asset the bundle describes is built from its description; any other is a placeholder of the asked type.
         public Object Load(string name, Type type)
         {
             string key = type.FullName + ":" + name;
             Object asset;
             if (loaded.TryGetValue(key, out asset)) return asset;
-            if (type == typeof(Object) || type == typeof(GameObject)) asset = new GameObject(name, false);
+            GameObject described = Prefabs.FromBundle(data, name);
+            if (described != null && (type == typeof(Object) || type == typeof(GameObject))) asset = described;
+            else if (described != null && typeof(Component).IsAssignableFrom(type)) asset = described.GetComponent(type);
+            else if (type == typeof(Object) || type == typeof(GameObject)) asset = new GameObject(name, false);
             else if (typeof(Component).IsAssignableFrom(type)) asset = new GameObject(name, false).AddComponent(type);
             else if (type == typeof(TextAsset)) asset = new TextAsset { name = name };
             else if (!type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)

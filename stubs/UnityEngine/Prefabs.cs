@@ -7,7 +7,9 @@
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
 // A GameObject or Component field may instead name an object of the same prefab by its path from the prefab's root
 // ("." is the root), as a prefab's references to its own parts: "fields": { "target": ".", "okButton": "Panel/OK" }.
-// A field described as null is left unset (null), as an unset reference is.
+// A field described as null is left unset (null), as an unset reference is. "animations": ["idle", "walk"] gives the
+// object an Animation holding a clip of each name, as a model's animation component holds its clips.
+// An asset bundle's assets are described the same way, in a bundle file that is a JSON object: { "<asset>": { ... } }.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
 // a fresh object for a GameObject or Component field, an empty string, array or list, a new serializable object.
 using System;
@@ -25,13 +27,29 @@ namespace UnityEngine
         // Builds a prefab from its description file; the result is an asset, not in the scene.
         internal static GameObject Load(string file, string name)
         {
+            using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
+                return BuildAsset(name, doc.RootElement);
+        }
+
+        // The asset of that name in a bundle file's bytes, built from its description; null when the bundle doesn't
+        // describe it (a placeholder bundle describes nothing).
+        internal static GameObject FromBundle(byte[] bundle, string name)
+        {
+            if (bundle == null || bundle.Length == 0 || bundle[0] != (byte)'{') return null;
+            using (JsonDocument doc = JsonDocument.Parse(bundle, options))
+            {
+                JsonElement desc;
+                return doc.RootElement.TryGetProperty(name, out desc) ? BuildAsset(name, desc) : null;
+            }
+        }
+
+        static GameObject BuildAsset(string name, JsonElement desc)
+        {
             List<Action<Transform>> outer = references;
             references = new List<Action<Transform>>();
             try
             {
-                GameObject go;
-                using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file), options))
-                    go = Build(name, doc.RootElement, null);
+                GameObject go = Build(name, desc, null);
                 foreach (Action<Transform> set in references) set(go.transform);
                 return go;
             }
@@ -74,6 +92,11 @@ namespace UnityEngine
                     if (type == null) throw new ArgumentException("Prefab " + name + ": no component type " + c.GetString());
                     if (go.GetComponent(type) == null) go.AddComponent(type);
                 }
+            }
+            if (desc.TryGetProperty("animations", out value))
+            {
+                Animation animation = go.GetComponent<Animation>() ?? go.AddComponent<Animation>();
+                foreach (JsonElement clip in value.EnumerateArray()) animation.AddClip(new AnimationClip { name = clip.GetString() }, clip.GetString());
             }
             if (desc.TryGetProperty("children", out value))
                 foreach (JsonProperty child in value.EnumerateObject()) Build(child.Name, child.Value, go.transform);
