@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -52,8 +51,8 @@ namespace Game.Tests
         [Fact]
         public void DrawnModelFollowsItsUnitOnTheIsoPlane()
         {
-            GameRun.Boot();
-            GameObject model = Resources.Load<GameObject>("Test/Model");
+            GameRun.NewPlayer();
+            GameObject model = UnitManager.GetModelPrefabeOfVisual(10100).gameObject;
             model.AddComponent<MeshRenderer>();
             GameObject unit = new GameObject("unit");
             IsoRenderer renderer = unit.AddComponent<IsoRenderer>();
@@ -79,24 +78,6 @@ namespace Game.Tests
 
         // ---- A small level, laid out as its scene would lay it out ----
 
-        // The tables a level reads, in the preloader's order (HeroTable reads Symbols).
-        static readonly KeyValuePair<ConfigType, System.Type>[] Tables =
-        {
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.Symbols, typeof(SymbolsTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.SkillAndResourceTable, typeof(SkillAndResourceTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.MonsterTable, typeof(MonsterTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.AllyTowerTable, typeof(AllyTowerTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroAbilityTable, typeof(HeroAbilityTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroTable, typeof(HeroTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelConfig, typeof(LevelConfigTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.BombTable, typeof(BombTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroEquipmentTable, typeof(HeroEquipmentTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelUpAllyTable, typeof(LevelUpAllyTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelUpMonsterTable, typeof(LevelUpMonsterTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelStrengthTable, typeof(LevelStrengthTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.AchievementTable, typeof(AchievementTable)),
-        };
-
         static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
@@ -113,12 +94,6 @@ namespace Game.Tests
             return script;
         }
 
-        // A prefab asset: an object outside the scene.
-        static GameObject Prefab(string name)
-        {
-            return Resources.Load<GameObject>("Test/" + name);
-        }
-
         static Transform Marker(Transform root, string name, Vector3 isoPosition)
         {
             Transform marker = new GameObject(name).transform;
@@ -128,42 +103,14 @@ namespace Game.Tests
         }
 
         // The game as the world map leaves it when a newly installed player enters level 1 in its
-        // first normal mode: the save made, the tables and units loaded by the preloader, which
-        // stays across scenes.
+        // first normal mode: the tables, units and models loaded by the preloader, which stays
+        // across scenes, and the level chosen.
         internal static void EnterLevelOne()
         {
-            UID.UpChainID("device-1_0");
-            UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
+            GameRun.NewPlayer();
             InitLevelInfo.levelID = 1;
             InitLevelInfo.levelModel = LevelModelType.NormalMode0;
-            PreLoader preLoader = new GameObject(PreLoader.preload_name).AddComponent<PreLoader>();
-            Object.DontDestroyOnLoad(preLoader.gameObject);
-            Configurations.Instance.allConfigs = preLoader.allConfigs;
-
-            foreach (KeyValuePair<ConfigType, System.Type> table in Tables)
-            {
-                object loaded = System.Activator.CreateInstance(table.Value);
-                table.Value.GetMethod("LoadTable").Invoke(loaded, null);
-                preLoader.allConfigs.Add(table.Key, loaded);
-            }
-            ((HeroEquipmentTable)preLoader.allConfigs[ConfigType.HeroEquipmentTable]).allTableDic[201].Upgrade(1, 1);
-            WorldMapController.selectLevelConfig = ((LevelConfigTable)preLoader.allConfigs[ConfigType.LevelConfig]).GetLevelConfigByLevelID(1);
-
-            preLoader.m_PropsDict = new UnitsData().GetPropsDict();
-            foreach (int visual in new[] { 10001, 10100, 20100, 23500, 23600, 30100, 30200, 32000, 32100 })
-            {
-                GameObject prefab = Prefab("Visual" + visual);
-                UnitVisual unitVisual = prefab.AddComponent<UnitVisual>();
-                unitVisual.moveModifiers = new List<MoveVisualInfo>();
-                prefab.AddComponent<IsoRenderer>().RenderPrefab = Prefab("Model" + visual).transform;
-                prefab.AddComponent<IsoAnimation>();
-                preLoader.m_UnitVisualPrebDict.Add(visual, prefab);
-            }
-            UnitManager.InitData(preLoader.m_PropsDict, preLoader.m_UnitVisualPrebDict, preLoader.unitSoundTable);
-            BuffResolver.InitBuffDatas(new BuffsData().GetBuffsDict());
-            // The shipped tables' checksums don't match these tables, so loading them sends the
-            // game to the error scene; the level is laid out after that load, as the next scene.
-            EngineLoop.Frame();
+            WorldMapController.selectLevelConfig = ((LevelConfigTable)Configurations.Instance.GetTabelByTabelType(ConfigType.LevelConfig)).GetLevelConfigByLevelID(1);
         }
 
         // Ground positions of the level's markers (the scene places them on the iso plane).
@@ -247,7 +194,6 @@ namespace Game.Tests
         [Fact]
         public void DefendedLevelClearsItsWaveAndIsWon()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(OneWave, true);
             List<int> spawned = new List<int>();
@@ -282,7 +228,6 @@ namespace Game.Tests
         [Fact]
         public void UndefendedLevelLosesItsLotusesAndIsLost()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(OneWave, false);
             Unit tangSeng = null;
@@ -320,7 +265,6 @@ namespace Game.Tests
         [Fact]
         public void HeroOrderedBehindAWallWalksRoundIt()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(WaveLater, true, CellsAlong(new Vector3(-1f, 0f, -4f), new Vector3(3f, 0f, -4f)));
             EngineLoop.RunFrames(2);
@@ -365,26 +309,26 @@ namespace Game.Tests
         [Fact]
         public void StraightShotHitsWhatIsInItsLine()
         {
-            GameRun.Boot();
             EnterLevelOne();
             LayOutLevel(WaveLater, false);
             EngineLoop.RunFrames(2);
             Unit inLine = Spawn(20111, new Vector3(0f, 0f, -3f));
             Unit beside = Spawn(20111, new Vector3(-1.5f, 0f, -1f));
+            float full = inLine.HP;
 
             Unit shot = Spawn(20193, new Vector3(-3f, 0f, -3f));
             shot.props.SetProp(UnitProperty.TargetPos, new Vector3(3f, 0f, -3f));
             Assert.True(FramesUntil(() => shot.NeedDestroy(), 60) > 0, "the shot did not end");
             EngineLoop.Frame();
-            Assert.Equal(190f, inLine.HP);
-            Assert.Equal(200f, beside.HP);
+            Assert.Equal(full - 10f, inLine.HP);
+            Assert.Equal(full, beside.HP);
 
             Unit miss = Spawn(20193, new Vector3(-3f, 0f, 3f));
             miss.props.SetProp(UnitProperty.TargetPos, new Vector3(-6f, 0f, 3f));
             int frames = FramesUntil(() => miss.NeedDestroy(), 60);
             Assert.InRange(frames, 20, 25);
-            Assert.Equal(190f, inLine.HP);
-            Assert.Equal(200f, beside.HP);
+            Assert.Equal(full - 10f, inLine.HP);
+            Assert.Equal(full, beside.HP);
         }
 
         // A fallen hero lies with a bar filling over him for his recover time, then stands again
@@ -392,7 +336,6 @@ namespace Game.Tests
         [Fact]
         public void FallenHeroComesBackAfterItsRecoverTime()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(WaveLater, true);
             EngineLoop.RunFrames(2);
@@ -416,7 +359,6 @@ namespace Game.Tests
         [Fact]
         public void TowerSummonsAgainAfterItsArcherFalls()
         {
-            GameRun.Boot();
             EnterLevelOne();
             LayOutLevel(WaveLater, true);
             Unit archer = null;

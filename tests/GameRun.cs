@@ -76,7 +76,8 @@ namespace Game.Tests
             Assert.Equal("TableMD5ErrorScene", Application.loadedLevelName);
             if (beforeLoad != null) beforeLoad();
             CollectedAllyManager.InitAllyData();
-            RunFramesUntil(() => loaded);
+            for (int i = 0; i < 500 && !loaded; i++) EngineLoop.Frame();
+            Assert.True(loaded, "models not loaded");
             ((DefaultDataTable)Configurations.Instance.GetTabelByTabelType(ConfigType.DefaultDataTable)).InitDefaultData();
             Configurations.Instance.InitPrefsData();
             UserDataUpdater.instance.initDBComplete = true;

@@ -131,7 +131,6 @@ namespace Game.Tests
         [Fact]
         public void ABombUsedInALevelCastsItsSkillAndLeavesOneFewerInTheSave()
         {
-            GameRun.Boot();
             BattleTests.EnterLevelOne();
             BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
             bombs.SaveBomb(502, 2);
