@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Reflection;
-using LitJson;
 using UnityEngine;
 using Xunit;
 
@@ -52,8 +51,8 @@ namespace Game.Tests
         [Fact]
         public void DrawnModelFollowsItsUnitOnTheIsoPlane()
         {
-            GameRun.Boot();
-            GameObject model = Resources.Load<GameObject>("Test/Model");
+            GameRun.NewPlayer();
+            GameObject model = UnitManager.GetModelPrefabeOfVisual(10100).gameObject;
             model.AddComponent<MeshRenderer>();
             GameObject unit = new GameObject("unit");
             IsoRenderer renderer = unit.AddComponent<IsoRenderer>();
@@ -79,56 +78,6 @@ namespace Game.Tests
 
         // ---- A small level, laid out as its scene would lay it out ----
 
-        // The unit table of the level, in the form of the Units table (one record per unit type,
-        // keys are UnitProperty names). Camps: Monsters 1, Hero 2, TangSeng 4.
-        const string Units = @"[
-  {'TypeID':10001,'Script':'TangSeng','Name':'tangseng','VisualID':1,'HP':60.0,'MP':2.0,'Camp':4,'UnitBlock':0,'Speed':0.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':30100,'Script':'Creep','Name':'imp','VisualID':2,'HP':60.0,'Speed':1.5,'RotateSpeed':720.0,'Camp':1,'TargetCamp':6,'Range':1.2,'DefaultSkills':[30110],'KillValue':1,'LotusCapacity':2,'TakeLotusTime':1.0,'TakeLotusAnim':'take','AttackBonus':1.0,'ThreatLevel':1,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':30110,'Script':'Skill','Name':'bite','Range':1.2,'SkillBuff':[153],'SkillPrepareTime':0.2,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.5},
-  {'TypeID':30200,'Script':'Creep','Name':'ogre','VisualID':2,'HP':400.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':32000,'Script':'Creep','Name':'archer','VisualID':2,'HP':90.0,'Speed':1.5,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':32100,'Script':'Creep','Name':'brute','VisualID':2,'HP':300.0,'Speed':1.0,'Camp':1,'TargetCamp':6,'Range':1.2,'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':10100,'Script':'Hero','Name':'wukong','VisualID':3,'HP':300.0,'Speed':2.5,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':3.0,'NavMask':1,'UnitBlock':2,'ThreatLevel':2,'AttackBonus':1.0,'HeroRecoverTime':10.0,'DefaultSkills':[10110],'CommandSkills':[10000],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':10110,'Script':'Skill','Name':'attack','Range':3.0,'SkillBuff':[124],'SkillPrepareTime':0.1,'SkillReleaseTime':0.3,'SkillApplyTime':0.1,'SkillCDTime':0.4},
-  {'TypeID':10000,'Script':'Skill','Name':'move','NeedPoint':true,'WriteOwnerTarget':true,'SkillReleaseTime':0.0,'SkillApplyTime':0.0},
-  {'TypeID':20100,'Script':'Tower','Name':'archery','VisualID':4,'Level':0,'Camp':0,'TargetCamp':1,'SpecialSkills':[20101],'CommandSkills':[20102,20103,20104,20105],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':20101,'Script':'Skill','Name':'summon','SpawnUnit':20111,'SkillReleaseTime':0.2,'SkillApplyTime':0.1,'SkillCDTime':5.0},
-  {'TypeID':20102,'Script':'Skill','Name':'upgrade','SkillReleaseTime':0.0},
-  {'TypeID':20103,'Script':'Skill','Name':'rally','SkillReleaseTime':0.0},
-  {'TypeID':20104,'Script':'Skill','Name':'special','SkillReleaseTime':0.0},
-  {'TypeID':20105,'Script':'Skill','Name':'sell','SkillReleaseTime':0.0},
-  {'TypeID':20111,'Script':'AggresiveUnit','Name':'archer','VisualID':5,'HP':200.0,'Speed':1.0,'RotateSpeed':720.0,'Camp':2,'TargetCamp':1,'Range':4.0,'UnitBlock':2,'AttackBonus':1.5,'DefaultSkills':[20112],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':20112,'Script':'Skill','Name':'shoot','Range':4.0,'SpawnUnit':20191,'SkillReleaseTime':0.5,'SkillApplyTime':0.1,'SkillCDTime':0.5},
-  {'TypeID':20191,'Script':'FallingProj','Name':'stone','VisualID':6,'Speed':8.0,'RotateSpeed':720.0,'Range':1.5,'TargetCamp':1,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':20193,'Script':'DirectionProj','Name':'arrow','VisualID':6,'Speed':8.0,'RotateSpeed':720.0,'Range':6.0,'TargetCamp':2,'AttackBonus':1.0,'DefaultSkills':[20192],'Animation':'walk','LogicState':'','TargetID':-1},
-  {'TypeID':20192,'Script':'Skill','Name':'hit','Range':1.5,'SkillBuff':[124],'SkillReleaseTime':0.1,'SkillApplyTime':0.05,'SkillCDTime':0.0},
-  {'TypeID':34200,'Script':'AggresiveUnit','Name':'gravestone','VisualID':6,'Camp':0,'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':10541,'Script':'Lotus','Name':'lotus','VisualID':7,'Speed':4.0,'RotateSpeed':360.0,'Animation':'idle','LogicState':''},
-  {'TypeID':11000,'Script':'AggresiveUnit','Name':'bombs','Camp':0,'CommandSkills':[11100,11200,11300,11400],'Animation':'idle','LogicState':'','TargetID':-1},
-  {'TypeID':11100,'Script':'Skill','Name':'fire','SkillReleaseTime':0.0},
-  {'TypeID':11200,'Script':'Skill','Name':'ice','SkillReleaseTime':0.0},
-  {'TypeID':11300,'Script':'Skill','Name':'thunder','SkillReleaseTime':0.0},
-  {'TypeID':11400,'Script':'Skill','Name':'wind','SkillReleaseTime':0.0}
-]";
-
-        // The tables a level reads, in the preloader's order (HeroTable reads Symbols).
-        static readonly KeyValuePair<ConfigType, System.Type>[] Tables =
-        {
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.Symbols, typeof(SymbolsTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.SkillAndResourceTable, typeof(SkillAndResourceTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.MonsterTable, typeof(MonsterTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.AllyTowerTable, typeof(AllyTowerTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroAbilityTable, typeof(HeroAbilityTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroTable, typeof(HeroTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelConfig, typeof(LevelConfigTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.BombTable, typeof(BombTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.HeroEquipmentTable, typeof(HeroEquipmentTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelUpAllyTable, typeof(LevelUpAllyTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelUpMonsterTable, typeof(LevelUpMonsterTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.LevelStrengthTable, typeof(LevelStrengthTable)),
-            new KeyValuePair<ConfigType, System.Type>(ConfigType.AchievementTable, typeof(AchievementTable)),
-        };
-
         static void SetField(object target, string name, object value)
         {
             target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
@@ -145,12 +94,6 @@ namespace Game.Tests
             return script;
         }
 
-        // A prefab asset: an object outside the scene.
-        static GameObject Prefab(string name)
-        {
-            return Resources.Load<GameObject>("Test/" + name);
-        }
-
         static Transform Marker(Transform root, string name, Vector3 isoPosition)
         {
             Transform marker = new GameObject(name).transform;
@@ -160,55 +103,14 @@ namespace Game.Tests
         }
 
         // The game as the world map leaves it when a newly installed player enters level 1 in its
-        // first normal mode: the save made, the tables and units loaded by the preloader, which
-        // stays across scenes.
+        // first normal mode: the tables, units and models loaded by the preloader, which stays
+        // across scenes, and the level chosen.
         internal static void EnterLevelOne()
         {
-            UID.UpChainID("device-1_0");
-            UserDataUpdater.instance.InitUserData_FirstInstallGame(UUID.getUUID());
+            GameRun.NewPlayer();
             InitLevelInfo.levelID = 1;
             InitLevelInfo.levelModel = LevelModelType.NormalMode0;
-            PreLoader preLoader = new GameObject(PreLoader.preload_name).AddComponent<PreLoader>();
-            Object.DontDestroyOnLoad(preLoader.gameObject);
-            Configurations.Instance.allConfigs = preLoader.allConfigs;
-
-            foreach (KeyValuePair<ConfigType, System.Type> table in Tables)
-            {
-                object loaded = System.Activator.CreateInstance(table.Value);
-                table.Value.GetMethod("LoadTable").Invoke(loaded, null);
-                preLoader.allConfigs.Add(table.Key, loaded);
-            }
-            ((HeroEquipmentTable)preLoader.allConfigs[ConfigType.HeroEquipmentTable]).allTableDic[201].Upgrade(1, 1);
-            WorldMapController.selectLevelConfig = ((LevelConfigTable)preLoader.allConfigs[ConfigType.LevelConfig]).GetLevelConfigByLevelID(1);
-
-            JsonData records = JsonMapper.ToObject(Units.Replace('\'', '"'));
-            for (int i = 0; i < records.Count; i++)
-            {
-                Props props = Props.LoadFromJson(records[i]);
-                if (props.HaveProp(UnitProperty.VisualID))
-                {
-                    foreach (UnitProperty vector in new[] { UnitProperty.Position, UnitProperty.Rotation })
-                    {
-                        props.SetProp(vector, Vector3.zero, true);
-                        props.SetProp(vector, Vector3.zero);
-                    }
-                }
-                preLoader.m_PropsDict.Add(props.GetProp<int>(UnitProperty.TypeID), props);
-            }
-            for (int visual = 1; visual <= 7; visual++)
-            {
-                GameObject prefab = Prefab("Visual" + visual);
-                UnitVisual unitVisual = prefab.AddComponent<UnitVisual>();
-                unitVisual.moveModifiers = new List<MoveVisualInfo>();
-                prefab.AddComponent<IsoRenderer>().RenderPrefab = Prefab("Model" + visual).transform;
-                prefab.AddComponent<IsoAnimation>();
-                preLoader.m_UnitVisualPrebDict.Add(visual, prefab);
-            }
-            UnitManager.InitData(preLoader.m_PropsDict, preLoader.m_UnitVisualPrebDict, preLoader.unitSoundTable);
-            BuffResolver.InitBuffDatas(new BuffsData().GetBuffsDict());
-            // The shipped tables' checksums don't match these tables, so loading them sends the
-            // game to the error scene; the level is laid out after that load, as the next scene.
-            EngineLoop.Frame();
+            WorldMapController.selectLevelConfig = ((LevelConfigTable)Configurations.Instance.GetTabelByTabelType(ConfigType.LevelConfig)).GetLevelConfigByLevelID(1);
         }
 
         // Ground positions of the level's markers (the scene places them on the iso plane).
@@ -292,7 +194,6 @@ namespace Game.Tests
         [Fact]
         public void DefendedLevelClearsItsWaveAndIsWon()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(OneWave, true);
             List<int> spawned = new List<int>();
@@ -327,7 +228,6 @@ namespace Game.Tests
         [Fact]
         public void UndefendedLevelLosesItsLotusesAndIsLost()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(OneWave, false);
             Unit tangSeng = null;
@@ -365,7 +265,6 @@ namespace Game.Tests
         [Fact]
         public void HeroOrderedBehindAWallWalksRoundIt()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(WaveLater, true, CellsAlong(new Vector3(-1f, 0f, -4f), new Vector3(3f, 0f, -4f)));
             EngineLoop.RunFrames(2);
@@ -410,26 +309,26 @@ namespace Game.Tests
         [Fact]
         public void StraightShotHitsWhatIsInItsLine()
         {
-            GameRun.Boot();
             EnterLevelOne();
             LayOutLevel(WaveLater, false);
             EngineLoop.RunFrames(2);
             Unit inLine = Spawn(20111, new Vector3(0f, 0f, -3f));
             Unit beside = Spawn(20111, new Vector3(-1.5f, 0f, -1f));
+            float full = inLine.HP;
 
             Unit shot = Spawn(20193, new Vector3(-3f, 0f, -3f));
             shot.props.SetProp(UnitProperty.TargetPos, new Vector3(3f, 0f, -3f));
             Assert.True(FramesUntil(() => shot.NeedDestroy(), 60) > 0, "the shot did not end");
             EngineLoop.Frame();
-            Assert.Equal(190f, inLine.HP);
-            Assert.Equal(200f, beside.HP);
+            Assert.Equal(full - 10f, inLine.HP);
+            Assert.Equal(full, beside.HP);
 
             Unit miss = Spawn(20193, new Vector3(-3f, 0f, 3f));
             miss.props.SetProp(UnitProperty.TargetPos, new Vector3(-6f, 0f, 3f));
             int frames = FramesUntil(() => miss.NeedDestroy(), 60);
             Assert.InRange(frames, 20, 25);
-            Assert.Equal(190f, inLine.HP);
-            Assert.Equal(200f, beside.HP);
+            Assert.Equal(full - 10f, inLine.HP);
+            Assert.Equal(full, beside.HP);
         }
 
         // A fallen hero lies with a bar filling over him for his recover time, then stands again
@@ -437,7 +336,6 @@ namespace Game.Tests
         [Fact]
         public void FallenHeroComesBackAfterItsRecoverTime()
         {
-            GameRun.Boot();
             EnterLevelOne();
             Level scene = LayOutLevel(WaveLater, true);
             EngineLoop.RunFrames(2);
@@ -461,7 +359,6 @@ namespace Game.Tests
         [Fact]
         public void TowerSummonsAgainAfterItsArcherFalls()
         {
-            GameRun.Boot();
             EnterLevelOne();
             LayOutLevel(WaveLater, true);
             Unit archer = null;

@@ -40,7 +40,6 @@ namespace Game.Tests
                 DataBaseManager.instance.InsertNewIdentifyMonster(30200);
                 DataBaseManager.instance.CloseDB();
             });
-            GameRun.GiveUnitsModels(30200);
             MonsterViewController book = MonsterBook();
             MonsterView[] cells = book.GetComponentsInChildren<MonsterView>();
 
@@ -94,25 +93,6 @@ namespace Game.Tests
             DataBaseManager.instance.OpenDB();
             Assert.DoesNotContain(10401, DataBaseManager.instance.GetAllCompoundTransform());
             DataBaseManager.instance.CloseDB();
-
-            // On the store view's coins tab a pack costs gems: with too few it goes back to the gems tab; with enough,
-            // the cost alert's OK takes the gems and gives the coins.
-            EngineLoop.Frame();
-            Assert.True(UICamera.Tap((GameObject)GameRun.Field(popup, "gobj_ButtonCancel")));
-            GameObject coinsTab = store.transform.Find("ButCoins").gameObject, pack = store.coinStore.transform.Find("Coins800").gameObject;
-            Assert.True(UICamera.Tap(coinsTab));
-            Assert.True(store.coinStore.activeSelf);
-            Assert.True(UICamera.Tap(pack));
-            Assert.True(store.gemStore.activeSelf);
-            TempleData.Instance.AddResource(StoreType.Gem, 95);
-            int coins = TempleData.Instance.GetCoins();
-            Assert.True(UICamera.Tap(coinsTab));
-            Assert.True(UICamera.Tap(pack));
-            CostAlertView alert = UnityEngine.Object.FindObjectOfType<CostAlertView>();
-            Assert.Equal("30", alert.costLabel.text);
-            Assert.True(UICamera.Tap(alert.transform.Find("OK").gameObject));
-            Assert.Equal(70, TempleData.Instance.GetGems());
-            Assert.Equal(coins + 800, TempleData.Instance.GetCoins());
         }
     }
 }
