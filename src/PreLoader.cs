@@ -144,6 +144,7 @@ public class PreLoader : MonoBehaviour
         excuteLoadTableList.Add(new KeyValuePair<Type, ConfigType>(typeof(LuckyDrawTable), ConfigType.LuckyDrawTable));
         excuteLoadTableList.Add(new KeyValuePair<Type, ConfigType>(typeof(LuckyDrawCostTable), ConfigType.LuckyDrawCostTable));
         excuteLoadTableList.Add(new KeyValuePair<Type, ConfigType>(typeof(DrawKeyTable), ConfigType.DrawKeyTable));
+        excuteLoadTableList.Add(new KeyValuePair<Type, ConfigType>(typeof(GatchaTable), ConfigType.GatchaTable));
 
 		excuteLoadTableList.Add(new KeyValuePair<Type, ConfigType>(typeof(NewUnlockTable), ConfigType.NewUnlockTable));
 		excuteLoadTableList.Add(new KeyValuePair<Type, ConfigType>(typeof(NotificationContentTable), ConfigType.NotificationContentTable));

@@ -154,6 +154,36 @@ namespace Game.Tests
             });
         }
 
+        // The world map's button of a temple entrance (a TemptableID of the entrance's id), tapped with the map scrolled
+        // to the given place: the temple scene loads with the entrance's menu, its first item's content shown.
+        public static TempleMenu EnterTemple(int enterID, float scroll = 0f)
+        {
+            GameObject temples = new GameObject("TempleEnters");
+            temples.transform.parent = UiCamera("World Map Camera").transform;
+            TempleEnterController enters = temples.AddComponent<TempleEnterController>();
+            Prefabs.FillSerializedFields(enters);
+            GameObject button = new GameObject("Temple" + enterID);
+            button.transform.parent = temples.transform;
+            button.AddComponent<TemptableID>().buttomId = enterID;
+            UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+            message.target = temples;
+            message.functionName = "OnButtonClick";
+            enters.csScrollBar.value = scroll;
+            Assert.True(UICamera.Tap(button));
+            EngineLoop.Frame();
+            Assert.Equal("Temple", Application.loadedLevelName);
+            EngineLoop.RunFrames(2);
+            return UnityEngine.Object.FindObjectOfType<NewTempleViewController>().templeMenu;
+        }
+
+        // The temple menu's item of the given index, tapped: its content slides in under the menu's content.
+        public static T ChooseTempleItem<T>(TempleMenu menu, int index) where T : Component
+        {
+            Assert.True(UICamera.Tap(menu.itemParent.GetComponentsInChildren<TempleItem>()[index].gameObject));
+            EngineLoop.RunFrames(2);
+            return menu.contentParent.GetComponentInChildren<T>();
+        }
+
         // A screen's UI camera, as each NGUI screen has.
         public static UICamera UiCamera(string name = "UI Camera")
         {

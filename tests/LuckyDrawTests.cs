@@ -1,87 +1,17 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
-    // The lucky draw screen: draws paid with sticks (keys), sticks bought with gems when the player lacks them, the
-    // cup shaken and the rewards shown and saved.
+    // The temple's Fortune entrance: the lucky draw (draws paid with sticks (keys), sticks bought with gems when the
+    // player lacks them, the cup shaken and the rewards shown and saved) and the ballot (draws paid with gems).
     public class LuckyDrawTests
     {
-        static void Set(object script, string field, object value)
+        // The temple's Fortune entrance entered from the world map: its first item, the lucky draw, shown.
+        static LuckyDrawController LuckyDrawScreen()
         {
-            script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
-        }
-
-        static GameObject Child(GameObject parent, string name)
-        {
-            GameObject go = new GameObject(name);
-            go.transform.parent = parent.transform;
-            return go;
-        }
-
-        // A part of the screen under the screen's object, its link back to the screen's controller set, its own parts
-        // made as the scene's load gives them.
-        static T Piece<T>(LuckyDrawController main, string field, string back) where T : MonoBehaviour
-        {
-            T piece = Child(main.gameObject, field).AddComponent<T>();
-            Set(piece, back, main);
-            Set(main, field, piece);
-            return piece;
-        }
-
-        static void Button(GameObject button, Component target)
-        {
-            UIButtonMessage message = button.AddComponent<UIButtonMessage>();
-            message.target = target.gameObject;
-            message.functionName = "OnButtonClick";
-        }
-
-        // The lucky draw screen as its scene lays it out: the controller, the boxes with their draw buttons (2D), the
-        // two stick cups (3D), the rewards with their OK and draw-again buttons, and the popup offering to buy sticks.
-        static LuckyDrawController LuckyDrawScreen(UICamera camera)
-        {
-            GameObject root = Child(camera.gameObject, "LuckyDraw");
-            root.SetActive(false);
-            LuckyDrawController main = root.AddComponent<LuckyDrawController>();
-
-            LuckyDraw2DCtrl flat = Piece<LuckyDraw2DCtrl>(main, "cs2DCtrl", "csMainCtrl");
-            Prefabs.FillSerializedFields(flat);
-
-            LuckyDraw3DCtrl cups = Piece<LuckyDraw3DCtrl>(main, "cs3DCtrl", "csMainCtrl");
-            LuckyDrawQianTongCtrl qianTong = Child(cups.gameObject, "csQianTongCtrl").AddComponent<LuckyDrawQianTongCtrl>();
-            Set(qianTong, "animName", "Shake");
-            Set(qianTong, "gobj_GoldenQianTong", new GameObject("Golden", typeof(Animation)));
-            Set(qianTong, "gobj_SilverQianTong", new GameObject("Silver", typeof(Animation)));
-            ((GameObject)GameRun.Field(qianTong, "gobj_GoldenQianTong")).transform.parent = qianTong.transform;
-            ((GameObject)GameRun.Field(qianTong, "gobj_SilverQianTong")).transform.parent = qianTong.transform;
-            Prefabs.FillSerializedFields(qianTong);
-            Set(cups, "csQianTongCtrl", qianTong);
-
-            LuckyDrawRewardCtrl rewards = Piece<LuckyDrawRewardCtrl>(main, "csRewardCtrl", "csLuckyDrawMainCtrl");
-            GameObject rewardItem = Child(rewards.gameObject, "RewardItem");
-            Prefabs.FillSerializedFields(rewardItem.AddComponent<FeedBackItemCtrl>());
-            Set(rewards, "prefab_Reward", rewardItem);
-            Transform[] points = new Transform[10];
-            for (int i = 0; i < points.Length; i++) points[i] = Child(rewards.gameObject, "Point" + i).transform;
-            Set(rewards, "tf_GridPoints", points);
-            Prefabs.FillSerializedFields(rewards);
-            Prefabs.FillSerializedFields((LuckyDrawButton)GameRun.Field(rewards, "csDrawButton"));
-            Button((GameObject)GameRun.Field(rewards, "btn_OK"), rewards);
-            Button((GameObject)GameRun.Field(rewards, "btn_ShakeAgain"), rewards);
-            rewards.gameObject.SetActive(false);
-
-            LuckyDrawPopupNotEnoughCtrl popup = Piece<LuckyDrawPopupNotEnoughCtrl>(main, "csPopupNotEnoughCtrl", "csDrawMainCtrl");
-            Prefabs.FillSerializedFields(popup);
-            ((GameObject)GameRun.Field(popup, "gobj_PopupDialog")).SetActive(false);
-            Button((GameObject)GameRun.Field(popup, "gobj_ButtonOK"), popup);
-            Button((GameObject)GameRun.Field(popup, "gobj_ButtonCancel"), popup);
-
-            Prefabs.FillSerializedFields(main);
-            root.SetActive(true);
-            EngineLoop.Frame();
-            return main;
+            return GameRun.EnterTemple(0).contentParent.GetComponentInChildren<LuckyDrawController>();
         }
 
         // The saved count of a potion (sticks are potions), 0 with no row.
@@ -108,7 +38,7 @@ namespace Game.Tests
         public void DrawWithoutASticksBuysItWithGemsAndSavesTheReward()
         {
             GameRun.NewPlayer();
-            LuckyDrawController screen = LuckyDrawScreen(GameRun.UiCamera());
+            LuckyDrawController screen = LuckyDrawScreen();
             LuckyDraw2DCtrl flat = (LuckyDraw2DCtrl)GameRun.Field(screen, "cs2DCtrl");
             LuckyDrawPopupNotEnoughCtrl popup = (LuckyDrawPopupNotEnoughCtrl)GameRun.Field(screen, "csPopupNotEnoughCtrl");
             LuckyDrawRewardCtrl rewards = (LuckyDrawRewardCtrl)GameRun.Field(screen, "csRewardCtrl");
@@ -152,7 +82,7 @@ namespace Game.Tests
         public void TooFewGemsForTheMissingSticksOpenTheGemStore()
         {
             GameRun.NewPlayerServed();
-            LuckyDrawController screen = LuckyDrawScreen(GameRun.UiCamera());
+            LuckyDrawController screen = LuckyDrawScreen();
             LuckyDraw2DCtrl flat = (LuckyDraw2DCtrl)GameRun.Field(screen, "cs2DCtrl");
             LuckyDrawPopupNotEnoughCtrl popup = (LuckyDrawPopupNotEnoughCtrl)GameRun.Field(screen, "csPopupNotEnoughCtrl");
 

@@ -116,9 +116,8 @@ namespace Game.Tests
             EngineLoop.Frame();
 
             Assert.Equal("", Application.loadedLevelName);
-            List<TempleItemTemplate> heroes = items.GetItemsByEnter(1);
-            Assert.Single(heroes);
-            Assert.Equal("NewHeroContentPanel", heroes[0].ProfabName);
+            List<TempleItemTemplate> temple = items.GetItemsByEnter(1);
+            Assert.Equal(new[] { "NewHeroContentPanel", "BombStorePanel", "PrayContantPanel" }, temple.ConvertAll(i => i.ProfabName));
             Assert.Empty(items.GetItemsByEnter(3));
         }
 

@@ -151,29 +151,10 @@ namespace Game.Tests
         public void TempleButtonOpensTheTempleWithItsFirstItemChosen()
         {
             GameRun.NewPlayer();
-            UICamera camera = GameRun.UiCamera("World Map Camera");
-            GameObject temples = new GameObject("TempleEnters");
-            temples.transform.parent = camera.transform;
-            TempleEnterController enters = temples.AddComponent<TempleEnterController>();
-            Prefabs.FillSerializedFields(enters);
-            GameObject heroesTemple = new GameObject("HeroesTemple");
-            heroesTemple.transform.parent = temples.transform;
-            heroesTemple.AddComponent<TemptableID>().buttomId = 1;
-            UIButtonMessage message = heroesTemple.AddComponent<UIButtonMessage>();
-            message.target = temples;
-            message.functionName = "OnButtonClick";
-            enters.csScrollBar.value = 0.25f;
-
-            Assert.True(UICamera.Tap(heroesTemple));
+            TempleMenu menu = GameRun.EnterTemple(1, 0.25f);
             Assert.Equal(0.25f, PlayerPrefs.GetFloat("LastWorldMapPosition"));
-            EngineLoop.Frame();
-            Assert.Equal("Temple", Application.loadedLevelName);
-            NewTempleViewController temple = Object.FindObjectOfType<NewTempleViewController>();
-            EngineLoop.Frame();
-
-            TempleMenu menu = temple.templeMenu;
             Assert.Equal(0, menu.CurrentInex);
-            TempleItem item = Assert.Single(menu.itemParent.GetComponentsInChildren<TempleItem>());
+            TempleItem item = menu.itemParent.GetComponentsInChildren<TempleItem>()[0];
             Assert.Equal("Temple_Item_Heroes", item.label.text);
             Assert.Equal("temple-img22s", item.bgSprite.spriteName);
             Transform content = Assert.Single(menu.contentParent.GetComponentsInChildren<Transform>(), t => t != menu.contentParent);

@@ -1,7 +1,8 @@
 // Stand-in for Prime31's Google Play In-App Billing plugin: GoogleIAB, GoogleIABManager (its events),
 // GooglePurchase and GoogleSkuInfo. There is no Play Store here: init reports billing as supported,
-// a query answers with the products asked for (no price known) and no purchases owned, and every
-// purchase ends unpaid through purchaseFailedEvent; consuming fails, as nothing is owned.
+// a query answers with the products asked for that the store lists, each with its price as the store
+// shows it (currency code, then the amount: "US$0.99"), and no purchases owned, and every purchase
+// ends unpaid through purchaseFailedEvent; consuming fails, as nothing is owned.
 // Answers come on a later frame, through the manager's GameObject, as the plugin's answers do.
 using System;
 using System.Collections.Generic;
@@ -97,7 +98,13 @@ public class GoogleIABManager : MonoBehaviour
         if (billingSupportedEvent != null) billingSupportedEvent();
     }
 
-    // The products asked for, once each, with no price known; nothing is owned.
+    // The store's listing: the products the game's server sells (its IAP config), with their prices in US dollars.
+    static readonly Dictionary<string, string> Listing = new Dictionary<string, string>
+    {
+        { "limited_gift_bag", "1.99" }, { "gems_50", "0.99" }, { "gems_300", "4.99" }
+    };
+
+    // The products asked for that the store lists, once each, with their prices; nothing is owned.
     internal void AnswerQuery(string[] skus)
     {
         if (!initialised)
@@ -107,8 +114,8 @@ public class GoogleIABManager : MonoBehaviour
         }
         List<GoogleSkuInfo> found = new List<GoogleSkuInfo>();
         foreach (string sku in skus)
-            if (!string.IsNullOrEmpty(sku) && !found.Exists(s => s.productId == sku))
-                found.Add(new GoogleSkuInfo { productId = sku, title = "", price = "", description = "" });
+            if (sku != null && Listing.ContainsKey(sku) && !found.Exists(s => s.productId == sku))
+                found.Add(new GoogleSkuInfo { productId = sku, title = "", price = "US$" + Listing[sku], description = "" });
         if (queryInventorySucceededEvent != null) queryInventorySucceededEvent(new List<GooglePurchase>(), found);
     }
 

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: what loading a scene or a prefab gives a script's serialized fields, and the
 // prefabs themselves. The project's prefabs ("views") ship in their plainest form: a JSON file
 // Resources/<path>.prefab naming the object's scripts, its children, and for its scripts' serialized fields
-// either a value, an object described the same way, or for a field of a plain [Serializable] class, its fields:
+// either a value, an object described the same way, or for a field of a plain [Serializable] class or of a struct
+// (a Color: {"r": 1, "g": 0, "b": 0, "a": 1}), its fields:
 //   { "components": ["LoadingAndMask"], "active": true,
 //     "children": { "Name": { ... } },
 //     "fields": { "simpleDialog": { "components": ["SimpleDialog"] }, "duration": 60 } }
@@ -139,7 +140,7 @@ namespace UnityEngine
 
         static object FromDescription(Type type, string name, JsonElement desc, Transform parent)
         {
-            if (desc.ValueKind == JsonValueKind.Object && IsPlainSerializable(type))
+            if (desc.ValueKind == JsonValueKind.Object && (IsPlainSerializable(type) || type.IsValueType && !type.IsPrimitive && !type.IsEnum))
             {
                 object plain = Activator.CreateInstance(type);
                 FillFields(plain, plain.GetType(), parent, desc);
