@@ -98,5 +98,32 @@ namespace Game.Tests
             Assert.Equal(0, SavedPotion(2002));
             Assert.False(((LuckyDrawRewardCtrl)GameRun.Field(screen, "csRewardCtrl")).gameObject.activeSelf);
         }
+
+        // The ballot, the Fortune entrance's second item: one draw chosen, the cup shaken; its 20 gems are taken and
+        // the prize drawn from GatchaTable is given and shown. Without the gems, the choice opens the gem store.
+        [Fact]
+        public void ABallotDrawTakesItsGemsAndGivesThePrize()
+        {
+            GameRun.NewPlayerServed();
+            BallotViewController ballot = GameRun.ChooseTempleItem<BallotViewController>(GameRun.EnterTemple(0), 1);
+            Assert.True(UICamera.Tap(ballot.transform.Find("Shake1").gameObject));
+            Assert.True(ballot.testShakeButton.activeSelf);
+
+            UnityEngine.Random.seed = 7;
+            Assert.True(UICamera.Tap(ballot.testShakeButton));
+            Assert.Equal(0, SavedResources()[PlayerResource.GemName]);
+            Assert.False(ballot.testShakeButton.activeSelf);
+            LuckDrawContentView shown = null;
+            GameRun.RunFramesUntil(() => (shown = Object.FindObjectOfType<LuckDrawContentView>()) != null);
+            Assert.Equal("100 Coins", Assert.Single(shown.GetComponentsInChildren<GatchaRewardView>()).label.text);
+            Assert.Equal(300, SavedResources()[PlayerResource.coinName]);
+            GameRun.RunFramesUntil(() => shown.okButton.activeSelf);
+            Assert.True(UICamera.Tap(shown.okButton));
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(ballot.transform.Find("Shake1").gameObject));
+            Assert.False(ballot.testShakeButton.activeSelf);
+            Assert.Equal(StoreDialogMgr.StoreTabEnum.Gem, Object.FindObjectOfType<StoreDialogMgr>().currentTab);
+        }
     }
 }

@@ -19,30 +19,13 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
         }
 
-        // The tables the temple reads, with the player's bombs as Configurations reads them from the save.
-        static void TempleTables()
+        // The temple's bomb store (the Temple entrance's second item) entered from the world map, once the server has
+        // answered its friends and prayers.
+        static void OpenTemple()
         {
-            GameRun.Table<LevelConfigTable>(ConfigType.LevelConfig);
-            GameRun.Table<FinishTimeCostTable>(ConfigType.FinishTimeCostTable);
-            BombTable bombs = GameRun.Table<BombTable>(ConfigType.BombTable);
-            DataBaseManager.instance.OpenDB();
-            bombs.LoadIsBombUnlock();
-            DataBaseManager.instance.LoadBombOwn();
-            DataBaseManager.instance.CloseDB();
-            EngineLoop.Frame();
-        }
-
-        // The temple's bomb screen under the UI camera, once the server has answered its friends and prayers.
-        static TempBombViewController OpenTemple()
-        {
-            GameObject camera = new GameObject("UI Camera", typeof(UICamera));
-            GameObject root = new GameObject("TempBombView");
-            root.transform.parent = camera.transform;
-            TempBombViewController temple = GameRun.AddTo<TempBombViewController>(root);
-            EngineLoop.Frame();
+            GameRun.ChooseTempleItem<TempBombViewController>(GameRun.EnterTemple(1), 1);
             GameRun.RunFramesUntil(() => PrayManager.Instance.prayPlayersList.Count > 0);
             EngineLoop.Frame();
-            return temple;
         }
 
         static BombView1 Bomb(int index)
@@ -63,7 +46,7 @@ namespace Game.Tests
             EngineLoop.RunFrames(2);
         }
 
-        static int SavedBombs(int bombID)
+        internal static int SavedBombs(int bombID)
         {
             DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
             Mono.Data.Sqlite.SqliteDataReader row = save.ExecuteQuery("SELECT own FROM playerBombTable WHERE bombID = @p0", bombID);
@@ -80,16 +63,12 @@ namespace Game.Tests
         [Fact]
         public void ABombPrayedForIsCollectedWhenChargedOrAtOnceForGems()
         {
-            GameRun.NewPlayerWithServer();
+            GameRun.NewPlayerServed(WonFirstLevel);
             string server = PlayerPrefs.GetString("ServerUrl");
-            ServerManager.Instance.InitCenterServer();
-            GameRun.RunFramesUntil(() => ServerManager.Instance.initCenterServerToMsg != null);
-            WonFirstLevel();
-            TempleTables();
             PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
             int owned = Owned(501);
 
-            TempBombViewController temple = OpenTemple();
+            OpenTemple();
             BombView1 fire = Bomb(0);
             Assert.Equal(501, fire.bombID);
             Pray(fire, "MK");
@@ -100,7 +79,7 @@ namespace Game.Tests
             // An hour later the player comes back to the temple: the bomb is charged and is collected.
             GameRun.LoadScene("TableMD5ErrorScene");
             GameServer.GameServerStub.PassTime(server, 3600);
-            temple = OpenTemple();
+            OpenTemple();
             fire = Bomb(0);
             Assert.True(fire.remainTime < 0);
             Assert.True(fire.collectButton.activeSelf);
@@ -118,13 +97,14 @@ namespace Game.Tests
 
             // Prayed for again, the bomb is finished at once for the gems the time left costs.
             TempleData.Instance.AddResource(StoreType.Gem, 100);
+            int gems = TempleData.Instance.GetGems();
             Pray(fire, "MK");
             int cost = FinishTimeCostTable.CalcGemValue(3600);
             Assert.Equal(cost.ToString(), fire.finishLabel.text);
             Assert.True(UICamera.Tap(fire.finishButton));
             GameRun.RunFramesUntil(() => Owned(501) == owned + 2);
             Assert.Equal(owned + 2, SavedBombs(501));
-            Assert.Equal(100 - cost, TempleData.Instance.GetGems());
+            Assert.Equal(gems - cost, TempleData.Instance.GetGems());
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
         }
     

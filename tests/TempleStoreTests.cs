@@ -145,6 +145,61 @@ namespace Game.Tests
             Assert.True(buyGems.BuyGems(4));
         }
 
+        // The bomb tab sells the first bomb for gems: bought, it is one more of the player's bombs in the save.
+        [Fact]
+        public void ABombBoughtOnTheBombTabIsSaved()
+        {
+            GameRun.NewPlayerServed();
+            StoreDialogMgr store = OpenStore(GameRun.UiCamera());
+            int owned = PrayerAndBombsTests.SavedBombs(501);
+            Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Bomb).obj_Button));
+            StoreItemMgr bomb = Slot(store, StoreDialogMgr.StoreTabEnum.Bomb, 6);
+            Assert.True(bomb.gameObject.activeInHierarchy);
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(bomb.obj_ItemBtn));
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(Object.FindObjectOfType<Popup_UseGemConfirmDlg>(), "gobj_BtnOK")));
+            Assert.Equal(owned + 1, PrayerAndBombsTests.SavedBombs(501));
+            Assert.Equal(10, SavedResources()[PlayerResource.GemName]);
+        }
+
+        // The world map's limited gift bag, offered by the server: its dialog shows the store's price; OK makes the
+        // server's order and the purchase ends unpaid (the order left pending, nothing given), and Close closes it.
+        [Fact]
+        public void TheGiftBagOfferIsBoughtUnpaidAndClosed()
+        {
+            GameRun.NewPlayerServed();
+            GameObject root = new GameObject("LimitedGiftBag");
+            root.SetActive(false);
+            root.transform.parent = GameRun.UiCamera("World Map Camera").transform;
+            LimitedGiftBagController bag = GameRun.AddTo<LimitedGiftBagController>(root);
+            bag.openDialogButton.gameObject.SetActive(false);
+            bag.dialog.SetActive(false);
+            // The dialog's two item slots, one for each of the server's rows.
+            bag.limitedGiftBagIconArray = new[] { new GameObject("Icon0").AddComponent<UISprite>(), new GameObject("Icon1").AddComponent<UISprite>() };
+            bag.limitedGiftBagRimArray = new[] { new GameObject("Rim0").AddComponent<UISprite>(), new GameObject("Rim1").AddComponent<UISprite>() };
+            bag.limitedGiftBagNumArray = new[] { new GameObject("Num0").AddComponent<UILabel>(), new GameObject("Num1").AddComponent<UILabel>() };
+            root.SetActive(true);
+            GameRun.RunFramesUntil(() => bag.openDialogButton.gameObject.activeSelf && LimitedGiftBagController.productID != "" && ServerManager.Instance.initLoginSessionToMsg != null);
+
+            Assert.True(UICamera.Tap(bag.openDialogButton.gameObject));
+            GameRun.RunFramesUntil(() => Object.FindObjectOfType<LoadingAndMask>() == null);
+            Assert.True(bag.dialog.activeSelf);
+            Assert.Equal("US$1.99", bag.costLabel.text);
+
+            Assert.True(UICamera.Tap(bag.okButton.gameObject));
+            GameRun.RunFramesUntil(() => Object.FindObjectOfType<LoadingAndMask>() == null);
+            DataBaseManager.instance.OpenDB();
+            string[] order = Assert.Single(DataBaseManager.instance.SelectAllOrders());
+            DataBaseManager.instance.CloseDB();
+            Assert.Equal(string.Empty, order[1]);
+            Assert.Equal(200, SavedResources()[PlayerResource.coinName]);
+
+            Assert.True(UICamera.Tap(bag.closeButton.gameObject));
+            Assert.False(bag.dialog.activeSelf);
+        }
+
         // The world map's temple button opens the temple of its id: the temple screen lists that temple's items, the
         // first chosen with its content sliding in; choosing it again brings no second content.
         [Fact]
