@@ -15,6 +15,7 @@ public class GameUpdate_Main : MonoBehaviour
     private int step = 0;
 
 	string configFileName = "app.conf";
+	string configINIFileName = "Configuration.txt";
 	string stepError = string.Empty;
 	object stepResult;
 
@@ -409,7 +410,7 @@ public class GameUpdate_Main : MonoBehaviour
 		    {
 		        HideAllUI();
 			    OutLog.Instance.Log("OK");
-			    Application.LoadLevel("Welcome");
+			    INI.Instance.ReadINI(configINIFileName, OnReadINIComplete);
                     Debug.Log("step=15");
             }
     }
@@ -419,6 +420,12 @@ public class GameUpdate_Main : MonoBehaviour
 		step++;
 		stepResult = result;
 		stepError = error;
+	}
+
+	private void OnReadINIComplete(object ini)
+	{
+		TempleData.Instance.configINI = ini as INIData;
+		Application.LoadLevel("Welcome");
 	}
 
 	private void OnAllComplete()

@@ -86,7 +86,14 @@ namespace Start
         static void Wire(Component script)
         {
             WelcomeController welcome = script as WelcomeController;
-            if (welcome != null) EventDelegate.Add(welcome.startButton.AddComponent<UIButton>().onClick, welcome.StartButtonOnClick);
+            if (welcome != null)
+            {
+                EventDelegate.Add(welcome.startButton.AddComponent<UIButton>().onClick, welcome.StartButtonOnClick);
+                // The Facebook login button, hidden until the loading is done; the update dialog with its own parts.
+                welcome.loginFacebookButton.SetActive(false);
+                EventDelegate.Add(welcome.loginFacebookButton.AddComponent<UIButton>().onClick, welcome.LoginFacebookButtonOnClick);
+                Prefabs.FillSerializedFields(welcome.checkVersionFromServerController);
+            }
             // The temple's menu with its grid and the parents of its buttons and of the chosen item's content.
             NewTempleViewController temple = script as NewTempleViewController;
             if (temple != null) Prefabs.FillSerializedFields(temple.templeMenu);

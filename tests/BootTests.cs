@@ -43,6 +43,7 @@ namespace Game.Tests
 
             RunUntil(() => File.Exists(Path.Combine(Application.persistentDataPath, "userData.db")), "no save database");
             WelcomeController welcome = UnityEngine.Object.FindObjectOfType<WelcomeController>();
+            RunUntil(() => welcome.startButton.activeSelf, "no start button");
             Assert.True(UICamera.Tap(welcome.startButton));
 
             RunUntil(() => Application.loadedLevelName == "TableMD5ErrorScene", "no table check");

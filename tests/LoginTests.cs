@@ -47,6 +47,40 @@ namespace Game.Tests
             Assert.Equal("Welcome", Application.loadedLevelName);
         }
 
+        // The boot reads the game's config (Configuration.txt) for the welcome screen, which starts Facebook with its id;
+        // once the loading is done (behind the table check, the screen kept across it) the screen offers the Facebook
+        // login: it goes out with its button off, fails offline, and the button comes back.
+        [Fact]
+        public void WelcomeScreenOffersTheFacebookLoginWhichFailsOffline()
+        {
+            GameRun.Boot();
+            GameRun.NewProcess();
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start(Application.streamingAssetsPath + "/Android.zip"));
+            Application.LoadLevel(Start.Scenes.First);
+            GameRun.RunFramesUntil(() => Application.loadedLevelName == "Welcome");
+            WelcomeController welcome = Object.FindObjectOfType<WelcomeController>();
+            Object.DontDestroyOnLoad(welcome.transform.parent.gameObject);
+            EngineLoop.RunFrames(11);
+            Assert.True(welcome.startButton.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt("checkwuqi"));
+            Assert.False(welcome.loginFacebookButton.activeSelf);
+
+            Assert.True(UICamera.Tap(welcome.startButton));
+            GameRun.RunFramesUntil(() => PreLoader.instance.allConfigs.ContainsKey(ConfigType.ChestTable));
+            Assert.Equal("TableMD5ErrorScene", Application.loadedLevelName);
+            // The models' step can't finish on the placeholder models: its completion is run as GameRun.NewPlayer runs it.
+            EngineLoop.RunFrames(300);
+            typeof(PreLoader).GetMethod("LoadAllAssertComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(PreLoader.instance, null);
+            Assert.True(welcome.loginFacebookButton.activeSelf);
+
+            UIButton login = welcome.loginFacebookButton.GetComponent<UIButton>();
+            Assert.True(UICamera.Tap(welcome.loginFacebookButton));
+            Assert.False(login.isEnabled);
+            EngineLoop.RunFrames(3);
+            Assert.True(login.isEnabled);
+            Assert.True(welcome.loginFacebookButton.activeSelf);
+        }
+
         // Nobody is logged in, so the options screen offers the Facebook login; the login goes out with its button
         // off, Facebook answers with an error (offline), and the button comes back on, the logout button still hidden.
         [Fact]

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -85,6 +86,75 @@ namespace Game.Tests
             root.SetActive(true);
             EngineLoop.Frame();
             return options;
+        }
+
+        // The options scene's gift-code panel (GiftRedeemScript, closed by its tween), which the redeem button opens.
+        static GiftRedeemScript RedeemPanel(OptionController options)
+        {
+            GameObject panel = new GameObject("RedeemPanel", typeof(TweenScale));
+            panel.SetActive(false);
+            panel.transform.parent = options.transform;
+            GiftRedeemScript redeem = GameRun.AddTo<GiftRedeemScript>(panel);
+            redeem.redeemButton.AddComponent<BoxCollider>();
+            redeem.closeButton.AddComponent<BoxCollider>();
+            options.redeemButton.AddComponent<BoxCollider>();
+            UIEventListener.Get(options.redeemButton).onClick = go => panel.SetActive(true);
+            return redeem;
+        }
+
+        static void Redeem(GiftRedeemScript redeem, OptionController options, string code)
+        {
+            Assert.True(UICamera.Tap(options.redeemButton));
+            EngineLoop.Frame();
+            redeem.redeemCodeInput.value = code;
+            Assert.True(UICamera.Tap(redeem.redeemButton));
+        }
+
+        static Dictionary<string, int> SavedResources()
+        {
+            DataBaseManager.instance.OpenDB();
+            Dictionary<string, int> resources = DataBaseManager.instance.GetAllResource();
+            DataBaseManager.instance.CloseDB();
+            return resources;
+        }
+
+        // Cooperator 7's options offer the gift code: a valid code shows its gift, whose OK saves its gems and coins
+        // and records the code; the same code again, or an unknown one, is refused with its message and no gift.
+        [Fact]
+        public void GiftCodeRedeemedOnceAndRefusedWhenUsedOrUnknown()
+        {
+            GameRun.NewPlayer();
+            ServerManager.cooperatorID = "7";
+            try
+            {
+                OptionController options = OptionsScreen();
+                GiftRedeemScript redeem = RedeemPanel(options);
+                Assert.True(options.redeemButton.activeSelf);
+                Dictionary<string, int> before = SavedResources();
+
+                Redeem(redeem, options, " WELCOME ");
+                Assert.False(redeem.gameObject.activeSelf);
+                RedeemGiftPanel gift = PopupLayer.Instance.modelViewList[0].GetComponent<RedeemGiftPanel>();
+                Assert.Equal(new[] { "x10", "x500" }, System.Array.ConvertAll(gift.grid.GetComponentsInChildren<FeedBackItemCtrl>(), r => ((UILabel)GameRun.Field(r, "label_Num")).text));
+                EngineLoop.Frame();
+                Assert.True(UICamera.Tap(gift.OKButton));
+                Assert.Empty(PopupLayer.Instance.modelViewList);
+                Dictionary<string, int> after = SavedResources();
+                Assert.Equal(before[PlayerResource.GemName] + 10, after[PlayerResource.GemName]);
+                Assert.Equal(before[PlayerResource.coinName] + 500, after[PlayerResource.coinName]);
+
+                Redeem(redeem, options, "WELCOME");
+                Assert.True(redeem.errorLabel.enabled);
+                Assert.Equal(Localization.Get("Tuto_Received_Action"), redeem.errorLabel.text);
+                Redeem(redeem, options, "NOPE");
+                Assert.Equal(Localization.Get("Tuto_InvalidCode_Action"), redeem.errorLabel.text);
+                Assert.Empty(PopupLayer.Instance.modelViewList);
+                Assert.Equal(after, SavedResources());
+            }
+            finally
+            {
+                ServerManager.cooperatorID = "2";
+            }
         }
 
         static GameObject Find(OptionController options, string path)

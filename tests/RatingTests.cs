@@ -85,7 +85,8 @@ namespace Game.Tests
             Assert.Null(Dialog());
         }
 
-        // "Next time" closes the dialog without a record, so the next chosen level asks again; "no thanks" records
+        // "Next time" closes the dialog without a record, so the next chosen level asks again; "no thanks" (its content
+        // shown by a tap on the mask) records
         // the version, so no level asks again until the game's version changes. A level not chosen never asks.
         [Fact]
         public void NextTimeAsksAgainNoThanksWaitsForANewVersion()
@@ -106,6 +107,12 @@ namespace Game.Tests
 
             level.rateUs.OnLevelUnlocked(4);
             EngineLoop.Frame();
+            // With "no thanks" offered, the mask is up and the content hidden until the mask is tapped.
+            GameObject content = Part(Dialog(), "GO_Show");
+            Assert.False(content.activeSelf);
+            Assert.True(UICamera.Tap(Part(Dialog(), "GO_Mask")));
+            Assert.True(content.activeSelf);
+            Assert.False(Part(Dialog(), "GO_Mask").activeSelf);
             Assert.True(UICamera.Tap(Part(Dialog(), "btn_Nevermore")));
             EngineLoop.Frame();
             Assert.Null(Dialog());
