@@ -154,6 +154,14 @@ namespace Game.Tests
             });
         }
 
+        // PreLoader's completion once its tables, units, sounds and buffs are loaded: its models' step stops at the first
+        // placeholder model, so its completion is run here (as NewPlayer runs it).
+        public static void CompleteLoading()
+        {
+            EngineLoop.RunFrames(300);
+            typeof(PreLoader).GetMethod("LoadAllAssertComplete", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(PreLoader.instance, null);
+        }
+
         // A screen's UI camera, as each NGUI screen has.
         public static UICamera UiCamera(string name = "UI Camera")
         {

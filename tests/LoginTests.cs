@@ -68,9 +68,7 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(welcome.startButton));
             GameRun.RunFramesUntil(() => PreLoader.instance.allConfigs.ContainsKey(ConfigType.ChestTable));
             Assert.Equal("TableMD5ErrorScene", Application.loadedLevelName);
-            // The models' step can't finish on the placeholder models: its completion is run as GameRun.NewPlayer runs it.
-            EngineLoop.RunFrames(300);
-            typeof(PreLoader).GetMethod("LoadAllAssertComplete", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(PreLoader.instance, null);
+            GameRun.CompleteLoading();
             Assert.True(welcome.loginFacebookButton.activeSelf);
 
             UIButton login = welcome.loginFacebookButton.GetComponent<UIButton>();

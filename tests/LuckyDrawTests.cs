@@ -85,7 +85,7 @@ namespace Game.Tests
         }
 
         // The saved count of a potion (sticks are potions), 0 with no row.
-        static int SavedPotion(int potionID)
+        internal static int SavedPotion(int potionID)
         {
             DbAccess db = new DbAccess("URI=file:" + System.IO.Path.Combine(Application.persistentDataPath, "userData.db"), null);
             Mono.Data.Sqlite.SqliteDataReader reader = db.ExecuteQuery("SELECT own FROM playerPotionTable WHERE potionID = @p0", potionID);

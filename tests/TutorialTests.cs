@@ -76,6 +76,38 @@ namespace Game.Tests
             return tutorial.tutorialActionViewDic[key].gameObject;
         }
 
+        // Past the close step (the loading done behind the table check), the end mark waits for the world map, where it shows the closing tip over it; the player
+        // closes the tip and taps the mark: the starter potions are saved and the tutorial ends at its last step. (The
+        // starter bombs, 11100-11400, are not in the shipped bomb table, whose bombs are 501-504: none is saved.)
+        [Fact]
+        public void TutorialEndsOnTheWorldMapWithItsStarterItemsSaved()
+        {
+            GameRun.Boot();
+            TutorialManager tutorial = LaunchAndTapStart();
+            // The welcome screen is kept across the table check, so the loading's end sets the player's data up.
+            Object.DontDestroyOnLoad(Object.FindObjectOfType<WelcomeController>().transform.parent.gameObject);
+            GameRun.RunFramesUntil(() => PreLoader.instance.allConfigs.ContainsKey(ConfigType.ChestTable));
+            GameRun.CompleteLoading();
+            Assert.True(UICamera.Tap(View(tutorial, TapClose).transform.Find("Button").gameObject));
+            GameRun.RunFramesUntil(() => tutorial.currentActionKey == EndMark);
+
+            GameRun.LoadScene("WorldMap");
+            GameRun.RunFramesUntil(() => View(tutorial, EndMark).activeSelf);
+            TutorialItemTipUIController tip = Object.FindObjectOfType<TutorialItemTipUIController>();
+            GameObject[] tips = (GameObject[])GameRun.Field(tip, "tipNodes");
+            Assert.True(tips[(int)TutorilTipType.End].activeSelf);
+            Assert.False(tips[(int)TutorilTipType.Key].activeSelf);
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(tip, "gobj_ButtonOK")));
+            Assert.Empty(PopupLayer.Instance.modelViewList);
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(View(tutorial, EndMark).transform.Find("Button").gameObject));
+            GameRun.RunFramesUntil(TutorialManager.IsCompleteAllTutorial);
+            Assert.Equal(End, SavedCheckpoint());
+            Assert.Equal(3, LuckyDrawTests.SavedPotion(2001));
+            Assert.Equal(5, LuckyDrawTests.SavedPotion(1001));
+        }
+
         // The first step shows once start is tapped; the player's tap on its button ends it: its checkpoint is saved,
         // the next step runs and the first step's view goes. The next launch resumes at the checkpoint.
         [Fact]
