@@ -21,6 +21,15 @@ namespace Start
             new KeyValuePair<string, Type>("TableMD5ErrorScene", typeof(TableMD5ErrorControl)),
             new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
             new KeyValuePair<string, Type>("Temple", typeof(NewTempleViewController)),
+            new KeyValuePair<string, Type>("cutescene00", typeof(CutSceneController)),
+        };
+
+        // The scenes the code loads by build index (Application.LoadLevel(int)), at that index of the build order:
+        // CutSceneController sends cutescene00 on to index 38, the tutorial's level (level 0's scene). The build's
+        // scenes between are loaded only by name and are not listed.
+        public static readonly KeyValuePair<int, string>[] BuildIndices =
+        {
+            new KeyValuePair<int, string>(38, "Level_tuto"),
         };
 
         // The first scene: GameUpdate_Main's, which goes on to "Welcome".
@@ -41,6 +50,11 @@ namespace Start
             EngineLoop.SceneLoader = Load;
             EngineLoop.SceneNames.Clear();
             foreach (KeyValuePair<string, Type> entry in Table) EngineLoop.SceneNames.Add(entry.Key);
+            foreach (KeyValuePair<int, string> entry in BuildIndices)
+            {
+                while (EngineLoop.SceneNames.Count <= entry.Key) EngineLoop.SceneNames.Add("");
+                EngineLoop.SceneNames[entry.Key] = entry.Value;
+            }
         }
 
         // The streaming assets as a build packs them into the player (whose package holds them under assets/):

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine: what the device would do. Input and touches report no input, the screen has
-// one fixed size, SystemInfo gives a device id kept in the run's folders, Handheld and GUI draw nothing,
+// Stand-in for the Unity engine: what the device would do. Input gives the touches and clicks handed to it (keys
+// report nothing), the screen has one fixed size, SystemInfo gives a device id kept in the run's folders, Handheld and GUI draw nothing,
 // Social reports no signed-in user.
 using System;
 using System.IO;
@@ -15,12 +15,62 @@ namespace UnityEngine
         public int tapCount { get; set; }
     }
 
+    // The device's input: what a run or test hands over (GiveTouch, GiveMouseButton) is there for the next frame and
+    // gone the frame after, as a device's touches and clicks are; a mouse button stays held from its press to its
+    // release. Keys and the accelerometer report nothing.
     public static class Input
     {
-        public static Touch[] touches { get { return new Touch[0]; } }
-        public static int touchCount { get { return 0; } }
-        public static Touch GetTouch(int index) { throw new ArgumentException("Index out of bounds."); }
-        public static Vector3 mousePosition { get { return Vector3.zero; } }
+        static readonly System.Collections.Generic.List<Touch> given = new System.Collections.Generic.List<Touch>();
+        static Touch[] current = new Touch[0];
+        static readonly bool[] givenDown = new bool[3], givenUp = new bool[3], down = new bool[3], up = new bool[3], held = new bool[3];
+        static Vector3 givenMouse, mouse;
+
+        // A finger at a screen position in the given phase, for the next frame.
+        public static void GiveTouch(Vector2 position, TouchPhase phase)
+        {
+            given.Add(new Touch { fingerId = given.Count, position = position, phase = phase, tapCount = 1 });
+        }
+
+        // A mouse button pressed (pressed true) or released at a screen position, for the next frame.
+        public static void GiveMouseButton(int button, bool pressed, Vector3 position)
+        {
+            if (pressed) givenDown[button] = true; else givenUp[button] = true;
+            givenMouse = position;
+        }
+
+        // At a frame's start: what was handed over becomes this frame's input; the last frame's goes.
+        internal static void NextFrame()
+        {
+            current = given.ToArray();
+            given.Clear();
+            mouse = givenMouse;
+            for (int b = 0; b < 3; b++)
+            {
+                down[b] = givenDown[b];
+                up[b] = givenUp[b];
+                held[b] = (held[b] || down[b]) && !up[b];
+                givenDown[b] = givenUp[b] = false;
+            }
+        }
+
+        internal static void Reset()
+        {
+            given.Clear();
+            Array.Clear(givenDown, 0, 3);
+            Array.Clear(givenUp, 0, 3);
+            Array.Clear(held, 0, 3);
+            givenMouse = Vector3.zero;
+            NextFrame();
+        }
+
+        public static Touch[] touches { get { return (Touch[])current.Clone(); } }
+        public static int touchCount { get { return current.Length; } }
+        public static Touch GetTouch(int index)
+        {
+            if (index < 0 || index >= current.Length) throw new ArgumentException("Index out of bounds.");
+            return current[index];
+        }
+        public static Vector3 mousePosition { get { return mouse; } }
         public static Vector3 acceleration { get { return Vector3.zero; } }
         public static bool anyKey { get { return false; } }
         public static bool anyKeyDown { get { return false; } }
@@ -31,9 +81,9 @@ namespace UnityEngine
         public static bool GetKey(string name) { return false; }
         public static bool GetKeyDown(string name) { return false; }
         public static bool GetKeyUp(string name) { return false; }
-        public static bool GetMouseButton(int button) { return false; }
-        public static bool GetMouseButtonDown(int button) { return false; }
-        public static bool GetMouseButtonUp(int button) { return false; }
+        public static bool GetMouseButton(int button) { return held[button] || down[button]; }
+        public static bool GetMouseButtonDown(int button) { return down[button]; }
+        public static bool GetMouseButtonUp(int button) { return up[button]; }
         public static bool GetButtonDown(string buttonName) { return false; }
         public static float GetAxis(string axisName) { return 0f; }
     }
