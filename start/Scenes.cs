@@ -102,8 +102,10 @@ namespace Start
             WelcomeController welcome = script as WelcomeController;
             if (welcome != null)
             {
+                // The start button, hidden until the screen shows it; the Facebook login button, hidden until the
+                // loading is done; the update dialog with its own parts.
+                welcome.startButton.SetActive(false);
                 EventDelegate.Add(welcome.startButton.AddComponent<UIButton>().onClick, welcome.StartButtonOnClick);
-                // The Facebook login button, hidden until the loading is done; the update dialog with its own parts.
                 welcome.loginFacebookButton.SetActive(false);
                 EventDelegate.Add(welcome.loginFacebookButton.AddComponent<UIButton>().onClick, welcome.LoginFacebookButtonOnClick);
                 Prefabs.FillSerializedFields(welcome.checkVersionFromServerController);

@@ -83,6 +83,7 @@ namespace Game.Tests
         public void TutorialEndsOnTheWorldMapWithItsStarterItemsSaved()
         {
             GameRun.Boot();
+            Configurations.ToNULL();
             TutorialManager tutorial = LaunchAndTapStart();
             // The welcome screen is kept across the table check, so the loading's end sets the player's data up.
             Object.DontDestroyOnLoad(Object.FindObjectOfType<WelcomeController>().transform.parent.gameObject);
