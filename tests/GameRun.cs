@@ -172,6 +172,14 @@ namespace Game.Tests
             return menu.contentParent.GetComponentInChildren<T>();
         }
 
+        // PreLoader's loading, past the tables, run to its end (units, sounds, buffs and models).
+        public static void CompleteLoading()
+        {
+            bool loaded = false;
+            PreLoader.instance.onComplete += () => loaded = true;
+            RunFramesUntil(() => loaded);
+        }
+
         // A screen's UI camera, as each NGUI screen has.
         public static UICamera UiCamera(string name = "UI Camera")
         {

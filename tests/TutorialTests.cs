@@ -49,12 +49,13 @@ namespace Game.Tests
             return tutorial;
         }
 
-        // A launch to the welcome screen, its tutorial in the scene, and the player tapping start once it shows.
+        // A launch (the update scene caching the package's bundles) to the welcome screen, its tutorial in the scene, and the player tapping start once it shows.
         static TutorialManager LaunchAndTapStart()
         {
             GameRun.NewProcess();
-            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start());
-            GameRun.LoadScene("Welcome");
+            PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start(Application.streamingAssetsPath + "/Android.zip"));
+            Application.LoadLevel(Start.Scenes.First);
+            GameRun.RunFramesUntil(() => Application.loadedLevelName == "Welcome");
             TutorialManager tutorial = WelcomeSceneTutorial();
             EngineLoop.RunFrames(11);
             WelcomeController welcome = Object.FindObjectOfType<WelcomeController>();
@@ -74,6 +75,39 @@ namespace Game.Tests
         static GameObject View(TutorialManager tutorial, string key)
         {
             return tutorial.tutorialActionViewDic[key].gameObject;
+        }
+
+        // Past the close step (the loading done behind the table check), the end mark waits for the world map, where it shows the closing tip over it; the player
+        // closes the tip and taps the mark: the starter potions are saved and the tutorial ends at its last step. (The
+        // starter bombs, 11100-11400, are not in the shipped bomb table, whose bombs are 501-504: none is saved.)
+        [Fact]
+        public void TutorialEndsOnTheWorldMapWithItsStarterItemsSaved()
+        {
+            GameRun.Boot();
+            Configurations.ToNULL();
+            TutorialManager tutorial = LaunchAndTapStart();
+            // The welcome screen is kept across the table check, so the loading's end sets the player's data up.
+            Object.DontDestroyOnLoad(Object.FindObjectOfType<WelcomeController>().transform.parent.gameObject);
+            GameRun.RunFramesUntil(() => PreLoader.instance.allConfigs.ContainsKey(ConfigType.ChestTable));
+            GameRun.CompleteLoading();
+            Assert.True(UICamera.Tap(View(tutorial, TapClose).transform.Find("Button").gameObject));
+            GameRun.RunFramesUntil(() => tutorial.currentActionKey == EndMark);
+
+            GameRun.LoadScene("WorldMap");
+            GameRun.RunFramesUntil(() => View(tutorial, EndMark).activeSelf);
+            TutorialItemTipUIController tip = Object.FindObjectOfType<TutorialItemTipUIController>();
+            GameObject[] tips = (GameObject[])GameRun.Field(tip, "tipNodes");
+            Assert.True(tips[(int)TutorilTipType.End].activeSelf);
+            Assert.False(tips[(int)TutorilTipType.Key].activeSelf);
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(tip, "gobj_ButtonOK")));
+            Assert.Empty(PopupLayer.Instance.modelViewList);
+            EngineLoop.Frame();
+
+            Assert.True(UICamera.Tap(View(tutorial, EndMark).transform.Find("Button").gameObject));
+            GameRun.RunFramesUntil(TutorialManager.IsCompleteAllTutorial);
+            Assert.Equal(End, SavedCheckpoint());
+            Assert.Equal(3, LuckyDrawTests.SavedPotion(2001));
+            Assert.Equal(5, LuckyDrawTests.SavedPotion(1001));
         }
 
         // The first step shows once start is tapped; the player's tap on its button ends it: its checkpoint is saved,
