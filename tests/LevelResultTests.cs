@@ -122,15 +122,15 @@ namespace Game.Tests
             Assert.True(SkillButtonManager.instance.GetSkillInfo(10110).curCD > 0f);
 
             BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
-            bombs.GetBombByID(501).own = 1;
+            bombs.GetBombByID(11100).own = 1;
             BombView bar = BombView.Instance;
             EngineLoop.Frame();
             Assert.True(UICamera.Tap(bar.bombBtns[0]));
-            Assert.Equal(0, bombs.GetBombByID(501).own);
+            Assert.Equal(0, bombs.GetBombByID(11100).own);
             DataBaseManager.instance.OpenDB();
             DataBaseManager.instance.LoadBombOwn();
             DataBaseManager.instance.CloseDB();
-            Assert.Equal(0, bombs.GetBombByID(501).own);
+            Assert.Equal(0, bombs.GetBombByID(11100).own);
             Assert.Equal("skillCasting", UnitManager.GetUnitByTypeID(11000).LogicState);
             EngineLoop.Frame();
             Assert.False(UICamera.Tap(bar.bombBtns[0]));

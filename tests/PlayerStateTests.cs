@@ -451,7 +451,7 @@ namespace Game.Tests
             Assert.Equal(0, mk.use_status);
             Assert.Equal(4, PrayManager.Instance.bombView1List.Count);
             BombView1 fire = PrayManager.Instance.bombView1List[0];
-            Assert.Equal(501, fire.bombID);
+            Assert.Equal(11100, fire.bombID);
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
             Assert.True(PrayManager.Instance.bombView1List[1].lockSprite.enabled);
 

@@ -66,11 +66,11 @@ namespace Game.Tests
             GameRun.NewPlayerServed(WonFirstLevel);
             string server = PlayerPrefs.GetString("ServerUrl");
             PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
-            int owned = Owned(501);
+            int owned = Owned(11100);
 
             OpenTemple();
             BombView1 fire = Bomb(0);
-            Assert.Equal(501, fire.bombID);
+            Assert.Equal(11100, fire.bombID);
             Pray(fire, "MK");
             Assert.True(fire.prayingInfoLabel.activeSelf);
             Assert.False(fire.collectButton.activeSelf);
@@ -85,8 +85,8 @@ namespace Game.Tests
             Assert.True(fire.collectButton.activeSelf);
             Assert.False(fire.openSelectFriendsViewButton.activeSelf);
             Assert.True(UICamera.Tap(fire.collectButton));
-            GameRun.RunFramesUntil(() => Owned(501) == owned + 1);
-            Assert.Equal(owned + 1, SavedBombs(501));
+            GameRun.RunFramesUntil(() => Owned(11100) == owned + 1);
+            Assert.Equal(owned + 1, SavedBombs(11100));
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
             Assert.False(fire.collectButton.activeSelf);
             // The popup shows the bomb collected; its OK asks the server for the prayers again.
@@ -102,8 +102,8 @@ namespace Game.Tests
             int cost = FinishTimeCostTable.CalcGemValue(3600);
             Assert.Equal(cost.ToString(), fire.finishLabel.text);
             Assert.True(UICamera.Tap(fire.finishButton));
-            GameRun.RunFramesUntil(() => Owned(501) == owned + 2);
-            Assert.Equal(owned + 2, SavedBombs(501));
+            GameRun.RunFramesUntil(() => Owned(11100) == owned + 2);
+            Assert.Equal(owned + 2, SavedBombs(11100));
             Assert.Equal(gems - cost, TempleData.Instance.GetGems());
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
         }
@@ -113,17 +113,17 @@ namespace Game.Tests
         {
             BattleTests.EnterLevelOne();
             BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
-            bombs.SaveBomb(502, 2);
+            bombs.SaveBomb(11200, 2);
             BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
             Unit bombUnit = null;
             GameRun.RunFramesUntil(() => (bombUnit = Array.Find(UnitManager.SearchUnit(Vector3.zero, 0), u => u.TypeID == 11000)) != null && scene.level.TangShen != null);
 
             // The second bomb of the table is the bomb unit's second command skill.
-            BombManager.Use(502);
+            BombManager.Use(11200);
             Assert.Equal(11200, bombUnit.skillCaster.CurrentUsing().TypeID);
-            Assert.Equal(1, BombManager.getCount(502));
-            Assert.Equal(1, SavedBombs(502));
-            Assert.Equal(0, BombManager.getCount(501));
+            Assert.Equal(1, BombManager.getCount(11200));
+            Assert.Equal(1, SavedBombs(11200));
+            Assert.Equal(0, BombManager.getCount(11100));
         }
     }
 }

@@ -151,7 +151,7 @@ namespace Game.Tests
         {
             GameRun.NewPlayerServed();
             StoreDialogMgr store = OpenStore(GameRun.UiCamera());
-            int owned = PrayerAndBombsTests.SavedBombs(501);
+            int owned = PrayerAndBombsTests.SavedBombs(11100);
             Assert.True(UICamera.Tap(TabButton(store, StoreDialogMgr.StoreTabEnum.Bomb).obj_Button));
             StoreItemMgr bomb = Slot(store, StoreDialogMgr.StoreTabEnum.Bomb, 6);
             Assert.True(bomb.gameObject.activeInHierarchy);
@@ -160,7 +160,7 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(bomb.obj_ItemBtn));
             EngineLoop.Frame();
             Assert.True(UICamera.Tap((GameObject)GameRun.Field(Object.FindObjectOfType<Popup_UseGemConfirmDlg>(), "gobj_BtnOK")));
-            Assert.Equal(owned + 1, PrayerAndBombsTests.SavedBombs(501));
+            Assert.Equal(owned + 1, PrayerAndBombsTests.SavedBombs(11100));
             Assert.Equal(10, SavedResources()[PlayerResource.GemName]);
         }
 

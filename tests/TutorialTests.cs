@@ -78,8 +78,7 @@ namespace Game.Tests
         }
 
         // Past the close step (the loading done behind the table check), the end mark waits for the world map, where it shows the closing tip over it; the player
-        // closes the tip and taps the mark: the starter potions are saved and the tutorial ends at its last step. (The
-        // starter bombs, 11100-11400, are not in the shipped bomb table, whose bombs are 501-504: none is saved.)
+        // closes the tip and taps the mark: the starter potions and bombs are saved and the tutorial ends at its last step.
         [Fact]
         public void TutorialEndsOnTheWorldMapWithItsStarterItemsSaved()
         {
@@ -108,6 +107,8 @@ namespace Game.Tests
             Assert.Equal(End, SavedCheckpoint());
             Assert.Equal(3, LuckyDrawTests.SavedPotion(2001));
             Assert.Equal(5, LuckyDrawTests.SavedPotion(1001));
+            Assert.Equal(5, PrayerAndBombsTests.SavedBombs(11100));
+            Assert.Equal(2, PrayerAndBombsTests.SavedBombs(11400));
         }
 
         // The first step shows once start is tapped; the player's tap on its button ends it: its checkpoint is saved,

@@ -37,7 +37,7 @@ namespace GameServer
         static readonly int[][] DailyRewards =
         {
             new[] { 1, 1, 123061, 100 }, new[] { 2, 2, 123062, 5 }, new[] { 3, 5, 1001, 2 }, new[] { 4, 1, 123061, 300 },
-            new[] { 5, 3, 23500, 1 }, new[] { 6, 4, 501, 1 }, new[] { 7, 2, 123062, 20 },
+            new[] { 5, 3, 23500, 1 }, new[] { 6, 4, 11100, 1 }, new[] { 7, 2, 123062, 20 },
         };
 
         static readonly JsonSerializerOptions Json = new JsonSerializerOptions
