@@ -116,7 +116,7 @@ namespace Game.Tests
         // Ground positions of the level's markers (the scene places them on the iso plane).
         static readonly Vector3[] CreepPath = { new Vector3(-7f, 0f, 0f), new Vector3(-2f, 0f, 0f), new Vector3(4f, 0f, 0f) };
         static readonly Vector3 TangSengSpot = new Vector3(4.8f, 0f, 0f);
-        static readonly Vector3 TowerSpot = new Vector3(-1f, 0f, 2f);
+        internal static readonly Vector3 TowerSpot = new Vector3(-1f, 0f, 2f);
         static readonly Vector3 HeroSpot = new Vector3(1f, 0f, -2f);
 
         internal const string OneWave = "[{'Delay':1.0,'PathWaves':[{'PathID':0,'SubWaves':[{'Delay':0.0,'CreepType':30100,'Count':3,'interval':1.0,'randomRange':0.0}]}]}]";
@@ -135,6 +135,8 @@ namespace Game.Tests
         // layer 1 everywhere but the closed cells given (row * 72 + column).
         internal static Level LayOutLevel(string waves, bool withDefenders, params int[] closedCells)
         {
+            // The level's scene replaces the one before it (the table check's), whose UI camera goes.
+            Object.Destroy(GameObject.Find("Camera"));
             CameraControl camera = SceneObject<CameraControl>("IsoCamera");
             camera.tag = "MainCamera";
             camera.ShakeDummy.gameObject.AddComponent<Animation>();
@@ -165,7 +167,7 @@ namespace Game.Tests
             return scene;
         }
 
-        static void StartingUnit(LevelManager level, InitUnitInfo.InitUnitType type, int unitID, Vector3 ground)
+        internal static void StartingUnit(LevelManager level, InitUnitInfo.InitUnitType type, int unitID, Vector3 ground)
         {
             Transform marker = Marker(level.initialUnitsRoot, type.ToString(), IsoUtility.Vec3DToIso(ground));
             InitUnitInfo info = marker.gameObject.AddComponent<InitUnitInfo>();

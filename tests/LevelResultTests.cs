@@ -8,17 +8,12 @@ namespace Game.Tests
     public class LevelResultTests
     {
         // Level 1 entered in its first mode after level 0 was won, the player's resources read from the save, and the
-        // level laid out. The sound sources are those AudioManager makes when the welcome screen loads its bundle (not
-        // cached in this run).
+        // level laid out.
         static BattleTests.Level EnterLevel(string waves, bool withDefenders)
         {
             GameRun.Boot();
             BattleTests.EnterLevelOne();
             WorldMapTests.WonLevel(0);
-            System.Type audio = typeof(GameManager).Assembly.GetType("AudioManager");
-            Component manager = (Component)audio.GetProperty("Instance").GetValue(null);
-            AudioSource[] sources = (AudioSource[])GameRun.Field(manager, "sources");
-            for (int i = 0; i < sources.Length; i++) sources[i] = manager.gameObject.AddComponent<AudioSource>();
             DataBaseManager.instance.OpenDB();
             TempleData.Instance.LoadPlayerResources();
             DataBaseManager.instance.CloseDB();
@@ -95,10 +90,6 @@ namespace Game.Tests
         {
             GameRun.Boot();
             BattleTests.EnterLevelOne();
-            // Wukong commands a skill (10110) beside his move.
-            Props heroProps = PreLoader.instance.m_PropsDict[10100];
-            heroProps.SetProp(UnitProperty.CommandSkills, new[] { 10000, 10110 }, true);
-            heroProps.SetProp(UnitProperty.CommandSkills, new[] { 10000, 10110 });
             BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
             EngineLoop.RunFrames(2);
             Unit hero = scene.level.Wukong;
@@ -116,10 +107,10 @@ namespace Game.Tests
             Assert.True(scene.ui.heroSkillBtns[0].gameObject.activeSelf);
             Assert.False(scene.ui.heroSkillBtns[1].gameObject.activeSelf);
             Assert.True(UICamera.Tap(scene.ui.heroSkillBtns[0].gameObject));
-            Assert.Equal(10110, scene.ui.currentSkillTypeID);
+            Assert.Equal(10141, scene.ui.currentSkillTypeID);
             Assert.Equal("skillCasting", hero.LogicState);
             EngineLoop.Frame();
-            Assert.True(SkillButtonManager.instance.GetSkillInfo(10110).curCD > 0f);
+            Assert.True(SkillButtonManager.instance.GetSkillInfo(10141).curCD > 0f);
 
             BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
             bombs.GetBombByID(11100).own = 1;
@@ -134,6 +125,54 @@ namespace Game.Tests
             Assert.Equal("skillCasting", UnitManager.GetUnitByTypeID(11000).LogicState);
             EngineLoop.Frame();
             Assert.False(UICamera.Tap(bar.bombBtns[0]));
+        }
+
+        // The hero picked by his icon walks to where the player's finger touches the ground.
+        [Fact]
+        public void AHeroWalksToTheGroundPointTouched()
+        {
+            BattleTests.EnterLevelOne();
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
+            EngineLoop.RunFrames(2);
+            Unit hero = scene.level.Wukong;
+            Assert.True(UICamera.Tap(scene.ui.heroIconBtn.gameObject));
+
+            Vector3 ground = new Vector3(-2f, 0f, -1f);
+            Vector2 screen = IsoUtility.Vec3DToScreen(ground);
+            Input.GiveTouch(screen, TouchPhase.Began);
+            EngineLoop.Frame();
+            Input.GiveTouch(screen, TouchPhase.Ended);
+            GameRun.RunFramesUntil(() => (hero.Position - ground).magnitude < 0.3f);
+            Assert.Same(hero, UnitCommander.Selection);
+        }
+
+        // A tower base offers to build the allies the player chose (the new player's two, not the third): the one
+        // picked with a touch is built on it for its price in orbs.
+        [Fact]
+        public void ATowerBaseBuildsTheChosenAllies()
+        {
+            BattleTests.EnterLevelOne();
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, false);
+            BattleTests.StartingUnit(scene.level, InitUnitInfo.InitUnitType.Common, LevelManager.normalTowerID, BattleTests.TowerSpot);
+            Object.FindObjectOfType<UnitCommander>().pickLayers = 1;
+            EngineLoop.RunFrames(2);
+
+            Vector2 screen = IsoUtility.Vec3DToScreen(BattleTests.TowerSpot);
+            Input.GiveTouch(screen, TouchPhase.Began);
+            EngineLoop.Frame();
+            Input.GiveTouch(screen, TouchPhase.Ended);
+            EngineLoop.RunFrames(2);
+            Assert.Equal(LevelManager.normalTowerID, UnitCommander.Selection.TypeID);
+            Assert.True(scene.ui.towerSkillBtns[0].gameObject.activeSelf && scene.ui.towerSkillBtns[1].gameObject.activeSelf);
+            Assert.False(scene.ui.towerSkillBtns[2].gameObject.activeSelf);
+
+            float orbs = scene.game.Gold;
+            Assert.True(UICamera.Tap(scene.ui.towerSkillBtns[1].gameObject));
+            EngineLoop.RunFrames(2);
+            Unit tower = UnitManager.GetUnitByTypeID(23500);
+            Assert.NotNull(tower);
+            Assert.True((tower.Position - BattleTests.TowerSpot).magnitude < 0.01f);
+            Assert.Equal(orbs - 12, scene.game.Gold);
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for NGUI: UICamera, the script on a UI camera that sends touch events (OnPress, OnClick, OnDrag) to the
-// object touched, by name through SendMessage. There is no touch input here: Tap and Drag are the touches, given
-// the object under the finger; they say through current, currentCamera and hoveredObject who was touched.
+// object touched, by name through SendMessage. Tap and Drag are the touches on widgets, given the object under the
+// finger; they say through current, currentCamera and hoveredObject who was touched. A touch handed to the device
+// (Input) only makes the UI camera the camera of the last event.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -94,6 +95,13 @@ public class UICamera : MonoBehaviour
         current = ui;
         currentCamera = ui.cachedCamera;
         hoveredObject = go;
+    }
+
+    // A touch or click handed to the device goes through the UI cameras first: each one's raycast makes it the camera
+    // of the last event, as NGUI's does, whether or not it hits a widget.
+    void Update()
+    {
+        if (Input.touchCount > 0 || Input.GetMouseButtonDown(0) || Input.GetMouseButtonUp(0)) currentCamera = cachedCamera;
     }
 
     void OnDestroy()
