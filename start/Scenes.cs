@@ -90,6 +90,21 @@ namespace Start
             // The temple's menu with its grid and the parents of its buttons and of the chosen item's content.
             NewTempleViewController temple = script as NewTempleViewController;
             if (temple != null) Prefabs.FillSerializedFields(temple.templeMenu);
+            // Its resource bar at the top: the counters (each counting to a new total) that the temple's items show.
+            if (temple != null)
+            {
+                GameObject bar = new GameObject("ResourcesView");
+                bar.SetActive(false);
+                bar.transform.parent = temple.transform.parent;
+                ResourcesView resources = bar.AddComponent<ResourcesView>();
+                Prefabs.FillSerializedFields(resources);
+                foreach (UILabel label in new[] { resources.coinLabel, resources.gemsLabel, resources.keyLabel, resources.scrollLabel, resources.soulLabel, resources.fragmentLabel })
+                {
+                    label.text = "0";
+                    label.gameObject.AddComponent<NumberAnimator>();
+                }
+                bar.SetActive(true);
+            }
         }
     }
 }

@@ -212,8 +212,9 @@ namespace Game.Tests
             TempleItem item = menu.itemParent.GetComponentsInChildren<TempleItem>()[0];
             Assert.Equal("Heroes", item.label.text);
             Assert.Equal("temple-img22s", item.bgSprite.spriteName);
-            Transform content = Assert.Single(menu.contentParent.GetComponentsInChildren<Transform>(), t => t != menu.contentParent);
-            Assert.StartsWith("NewHeroContentPanel", content.name);
+            Assert.Equal(1, menu.contentParent.childCount);
+            Transform content = menu.contentParent.GetChild(0);
+            Assert.NotNull(content.GetComponent<NewHeroViewController>());
             Assert.True(content.GetComponent<TweenPosition>().enabled);
 
             Assert.True(UICamera.Tap(item.gameObject));

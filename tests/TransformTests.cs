@@ -6,42 +6,9 @@ using Xunit;
 namespace Game.Tests
 {
     // Transforms: one bought in the monster book (its transform monster seen), kept in the save, then chosen on the
-    // hero's transform picker.
+    // hero screen's transform picker, which the Monkey King's transform ability opens.
     public class TransformTests
     {
-        static MonsterViewController MonsterBook()
-        {
-            TempleData.Instance.templeEnterID = 2;
-            GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
-            TempleItemTable items = (TempleItemTable)Configurations.Instance.GetTabelByTabelType(ConfigType.TempleItemTable);
-            GameObject panel = UnityEngine.Object.Instantiate(Resources.Load(Const.TempleContantsProfabPath + items.GetItemsByEnter(2)[0].ProfabName)) as GameObject;
-            panel.transform.parent = camera.transform;
-            EngineLoop.Frame();
-            return panel.GetComponent<MonsterViewController>();
-        }
-
-        // The hero screen's transform picker with two slots; a click on a slot sends it to the picker.
-        static TransformViewController Picker()
-        {
-            GameObject root = new GameObject("TransformPicker");
-            root.SetActive(false);
-            root.transform.parent = UnityEngine.Object.FindObjectOfType<UICamera>().transform;
-            TransformViewController picker = root.AddComponent<TransformViewController>();
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject slot = new GameObject("Transform" + i, typeof(BoxCollider));
-                slot.transform.parent = root.transform;
-                slot.AddComponent<TransformView>();
-                UIButtonMessage click = slot.AddComponent<UIButtonMessage>();
-                click.target = root;
-                click.functionName = "SelectTransform";
-            }
-            GameRun.FillParts(root);
-            root.SetActive(true);
-            EngineLoop.Frame();
-            return picker;
-        }
-
         static List<int> SavedTransforms()
         {
             DataBaseManager.instance.OpenDB();
@@ -51,7 +18,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ATransformBoughtInTheMonsterBookIsSavedAndThenChosenOnThePicker()
+        public void ATransformBoughtInTheMonsterBookIsSavedAndThenChosenOnTheHeroScreen()
         {
             // The player has met the transform monster 32100.
             GameRun.NewPlayer(() =>
@@ -61,7 +28,7 @@ namespace Game.Tests
                 DataBaseManager.instance.CloseDB();
             });
             Assert.Equal(new List<int> { 10400 }, SavedTransforms());
-            MonsterViewController book = MonsterBook();
+            MonsterViewController book = GameRun.EnterTemple(2).contentParent.GetComponentInChildren<MonsterViewController>();
             MonsterView cell = Array.Find(book.GetComponentsInChildren<MonsterView>(), c => c.GetMonster() != null && c.GetMonster().monsterID == 32100);
             int gems = TempleData.Instance.GetGems();
 
@@ -75,18 +42,27 @@ namespace Game.Tests
             Assert.Equal(new List<int> { 10400, 10401 }, SavedTransforms());
             Assert.Equal("had compound", book.remander.text);
 
-            TransformViewController picker = Picker();
-            picker.InitTransformViews();
-            TransformView[] slots = picker.GetComponentsInChildren<TransformView>();
-            Assert.Equal(new[] { 10400, 10401 }, Array.ConvertAll(slots, s => s.GetSelectTransformID()));
-            Assert.Equal(10400, TempleData.Instance.selectedTransformID);
-            Assert.True(slots[0].checkIcon.enabled);
+            // Back on the map, the heroes' temple; the Monkey King's transform ability (his second skill) opens the picker.
+            GameRun.LoadScene("WorldMap");
+            HeroAbilityController abilities = GameRun.EnterTemple(1).contentParent.GetComponentInChildren<HeroAbilityController>();
+            EngineLoop.Frame();
+            AbilityItem transformAbility = abilities.subAbilityContainer.GetComponentsInChildren<AbilityItem>()[1];
+            Assert.True(UICamera.Tap(transformAbility.gameObject));
+            Assert.Equal(14, abilities.currentAbility.heroAbilityID);
+            Assert.True(UICamera.Tap(abilities.tranformopenbt));
+            EngineLoop.Frame();
+            TransFormController picker = abilities.transformControler;
+            Assert.True(picker.gameObject.activeSelf);
+            TransFormItem[] slots = picker.GetComponentsInChildren<TransFormItem>();
+            Assert.Equal(new[] { 10400, 10401, 0 }, Array.ConvertAll(slots, s => s.transformID)[0..3]);
+            Assert.True(slots[0].equipTrans.gameObject.activeSelf);
 
             Assert.True(UICamera.Tap(slots[1].gameObject));
-            Assert.Equal(10401, TempleData.Instance.selectedTransformID);
+            Assert.True(picker.equipButton.isEnabled);
+            Assert.True(UICamera.Tap(picker.equipButton.gameObject));
             Assert.Equal(10401, PlayerPrefs.GetInt(Const.SELECT_TRANSFORM_ID));
-            Assert.True(slots[1].checkIcon.enabled);
-            Assert.False(slots[0].checkIcon.enabled);
+            Assert.True(slots[1].equipTrans.gameObject.activeSelf);
+            Assert.False(slots[0].equipTrans.gameObject.activeSelf);
         }
     }
 }
