@@ -150,5 +150,26 @@ namespace Game.Tests
             Assert.False(TrainingManager.Instance.hasTraining);
             Assert.Equal(1, LearnedLevel(1));
         }
+
+        [Fact]
+        public void TheHerosWeaponIsLevelledUpWithCoinsOnItsPanelAndSaved()
+        {
+            GameRun.NewPlayer();
+            HeroInfoController info = HeroScreen().heroInfoController;
+            Assert.Equal("equip_101_1", info.weaponSprite.normalSprite);
+            Assert.True(UICamera.Tap(info.weaponObj));
+            HeroEquipInfoShowController weapon = info.heroEquipinfoSC;
+            Assert.True(weapon.gameObject.activeSelf);
+            Assert.Equal("Lv. 1/10", weapon.Level.text);
+            int coins = TempleData.Instance.GetCoins();
+
+            Assert.True(UICamera.Tap(weapon.leveUpBt));
+            Assert.Equal(coins - 100, TempleData.Instance.GetCoins());
+            Assert.Equal("Lv. 2/10", weapon.Level.text);
+            DataBaseManager.instance.OpenDB();
+            List<DBHeroEquipmentData> saved = DataBaseManager.instance.LoadHeroEquipmentTableData();
+            DataBaseManager.instance.CloseDB();
+            Assert.Equal(2, saved.Find(e => e.id == 101).level);
+        }
     }
 }
