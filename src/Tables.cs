@@ -21,9 +21,10 @@ public class Tables
     }
 
     /// <summary>
-    /// The ids of the cards the player can put in a deck.
+    /// The ids of the cards the player can put in a deck: the player's cards as NetPlayer keeps them
+    /// (PlayerCardsInfo.defenceCards).
     /// </summary>
-    public List<int> myCardList = new List<int>();
+    public List<int> myCardList = new List<int>(NetPlayer.Instance.GetPlayerCardsInfo().defenceCards);
 
     /// <summary>
     /// A new card for each call, so a fight's damage never reaches the table or another card.

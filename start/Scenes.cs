@@ -21,6 +21,7 @@ namespace Start
             new KeyValuePair<string, Type>("TableMD5ErrorScene", typeof(TableMD5ErrorControl)),
             new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
             new KeyValuePair<string, Type>("Temple", typeof(NewTempleViewController)),
+            new KeyValuePair<string, Type>("CardBattle", typeof(BeatLogic)),
         };
 
         // The first scene: GameUpdate_Main's, which goes on to "Welcome".
