@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,24 @@ namespace Game.Tests
         {
             Assert.True(UICamera.Tap(go));
             EngineLoop.Frame();
+        }
+
+        // The CardBattle scene's layout (the two sides' card controllers with their hero, assault and structure places)
+        // under its BeatLogic, then the fight run to its reward view; the two sides' hero cards.
+        static NetCard[] Fight()
+        {
+            BeatLogic fight = Object.FindObjectOfType<BeatLogic>();
+            FightCardsController[] sides = new[] { "SelfCardController", "EnemyCardController" }.Select(name =>
+            {
+                GameObject side = new GameObject(name);
+                side.transform.parent = fight.transform;
+                foreach (string place in new[] { "HeroCard", "AssaultCards", "StructureCards" })
+                    new GameObject(place).transform.parent = side.transform;
+                return GameRun.AddTo<FightCardsController>(side);
+            }).ToArray();
+            for (int i = 0; i < 60000 && Object.FindObjectOfType<CardRewardView>() == null; i++) EngineLoop.Frame();
+            Assert.NotNull(Object.FindObjectOfType<CardRewardView>());
+            return sides.Select(side => side.transform.Find("HeroCard/Hero").GetComponent<NetCardView>().getNetCard()).ToArray();
         }
 
         [Fact]
@@ -55,27 +74,26 @@ namespace Game.Tests
             Tap(panel.transform.Find("OK").gameObject);
             Assert.Equal("CardBattle", Application.loadedLevelName);
             Assert.Equal(new[] { 2, 3, 6, 13, 17 }, TempleData.Instance.targetCardList);
-            // The scene's layout: the two sides' card controllers with their hero, assault and structure places.
-            BeatLogic fight = Object.FindObjectOfType<BeatLogic>();
-            FightCardsController[] sides = new[] { "SelfCardController", "EnemyCardController" }.Select(name =>
-            {
-                GameObject side = new GameObject(name);
-                side.transform.parent = fight.transform;
-                foreach (string place in new[] { "HeroCard", "AssaultCards", "StructureCards" })
-                    new GameObject(place).transform.parent = side.transform;
-                return GameRun.AddTo<FightCardsController>(side);
-            }).ToArray();
-
-            for (int i = 0; i < 60000 && Object.FindObjectOfType<CardRewardView>() == null; i++) EngineLoop.Frame();
+            NetCard[] heroes = Fight();
             CardRewardView reward = Object.FindObjectOfType<CardRewardView>();
-            Assert.NotNull(reward);
-            Assert.StartsWith("Round ", fight.roundNumLabel.text);
-            NetCard self = sides[0].transform.Find("HeroCard/Hero").GetComponent<NetCardView>().getNetCard();
-            NetCard enemy = sides[1].transform.Find("HeroCard/Hero").GetComponent<NetCardView>().getNetCard();
-            Assert.Equal(new[] { 1, 8 }, new[] { self.cardID, enemy.cardID });
-            Assert.Equal(enemy.hp <= 0 ? "victory" : "you-lose", reward.contantSprite.spriteName);
+            Assert.Equal(new[] { 1, 8 }, heroes.Select(h => h.cardID));
+            Assert.Equal(heroes[1].hp <= 0 ? "victory" : "you-lose", reward.contantSprite.spriteName);
             Tap(reward.transform.Find("Button").gameObject);
             Assert.Equal("Temple", Application.loadedLevelName);
+        }
+
+        // Decks with no card that attacks: no hero falls, and past the round cap the fight is the player's loss.
+        [Fact]
+        public void AFightNoHeroLosesEndsAfterFortyOneRoundsAsTheLocalPlayersLoss()
+        {
+            GameRun.NewPlayer();
+            TempleData.Instance.myCardList = new List<int> { 3 };
+            TempleData.Instance.targetCardList = new List<int> { 5, 7 };
+            GameRun.LoadScene("CardBattle");
+            NetCard[] heroes = Fight();
+            Assert.True(heroes.All(h => h.hp > 0));
+            Assert.Equal("Round 41", Object.FindObjectOfType<BeatLogic>().roundNumLabel.text);
+            Assert.Equal("you-lose", Object.FindObjectOfType<CardRewardView>().contantSprite.spriteName);
         }
     }
 }
