@@ -22,6 +22,7 @@ namespace Start
             new KeyValuePair<string, Type>("SigCheckError", typeof(SigErrorSceneMgr)),
             new KeyValuePair<string, Type>("Temple", typeof(NewTempleViewController)),
             new KeyValuePair<string, Type>("cutescene00", typeof(CutSceneController)),
+            new KeyValuePair<string, Type>("CardBattle", typeof(BeatLogic)),
         };
 
         // The scenes the code loads by build index (Application.LoadLevel(int)), at that index of the build order:

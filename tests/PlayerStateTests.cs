@@ -449,7 +449,7 @@ namespace Game.Tests
         [Fact]
         public void TheAllyTowersTakenIntoALevelAreTheSlotsSaved()
         {
-            GameRun.Boot();
+            GameRun.NewPlayer();
             // The ally selection saves a tower id for each slot, 0 when the slot is empty.
             PlayerPrefs.SetInt("allytower0", 20100);
             PlayerPrefs.SetInt("allytower1", 0);
