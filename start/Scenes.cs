@@ -104,12 +104,13 @@ namespace Start
             if (welcome != null)
             {
                 // The start button, hidden until the screen shows it; the Facebook login button, hidden until the
-                // loading is done; the update dialog with its own parts.
+                // loading is done; the update dialog with its own parts, hidden until the server's version check shows it.
                 welcome.startButton.SetActive(false);
                 EventDelegate.Add(welcome.startButton.AddComponent<UIButton>().onClick, welcome.StartButtonOnClick);
                 welcome.loginFacebookButton.SetActive(false);
                 EventDelegate.Add(welcome.loginFacebookButton.AddComponent<UIButton>().onClick, welcome.LoginFacebookButtonOnClick);
                 Prefabs.FillSerializedFields(welcome.checkVersionFromServerController);
+                ((GameObject)typeof(CheckVersionFromServerController).GetField("gobj_Dialog", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(welcome.checkVersionFromServerController)).SetActive(false);
             }
             // The temple's menu with its grid and the parents of its buttons and of the chosen item's content.
             NewTempleViewController temple = script as NewTempleViewController;

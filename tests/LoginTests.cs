@@ -106,5 +106,25 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(options.transform.Find("SecondFloor/4_About_Button").gameObject));
             Assert.True(options.thirdFloorOptionPage.activeSelf);
         }
+
+        // With a newer app published on the server, the welcome screen's version check opens the update dialog with the
+        // server's title; the update isn't required, so it can be put off.
+        [Fact]
+        public void WelcomeScreenOffersANewerAppThatCanWait()
+        {
+            GameRun.Boot();
+            GameRun.NewProcess();
+            string server = GameServer.GameServerStub.Start();
+            GameServer.GameServerStub.PublishApp(server, "1.1.0");
+            PlayerPrefs.SetString("ServerUrl", server);
+            GameRun.LoadScene("Welcome");
+            CheckVersionFromServerController update = Object.FindObjectOfType<WelcomeController>().checkVersionFromServerController;
+            GameObject dialog = (GameObject)GameRun.Field(update, "gobj_Dialog");
+            GameRun.RunFramesUntil(() => dialog.activeSelf);
+            Assert.Equal("New version", ((UILabel)GameRun.Field(update, "label_Title")).text);
+
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(update, "gobj_ButtonCancel")));
+            Assert.False(dialog.activeSelf);
+        }
     }
 }

@@ -7,8 +7,10 @@
 // publishes it: the update config (?act=update.config, the XML that GameUpdate_Main reads) names its version, file,
 // address (/download/<file>, served) and MD5. The IAP config (?act=iap.conf) lists the products this server sells
 // through the store, in the order the client reads them (the limited gift bag, the gem packs, then the double-coins
-// and remove-ads upgrades, which this server doesn't sell: their ids are empty). Anything else (version check,
-// friend lists) is not served: 404.
+// and remove-ads upgrades, which this server doesn't sell: their ids are empty). The version check (?act=version.check)
+// tells an app older than the newest one published with PublishApp(address, version) that it may update (ret 1,
+// update level 0, the download page under /download/), any other app that it is up to date (ret 0). Anything else
+// (friend lists) is not served: 404.
 // The server keeps the time of its machine; PassTime(address, seconds) moves a server's clock on, as the hours a player
 // waits between two visits.
 using System;
@@ -106,6 +108,31 @@ namespace GameServer
             GameServerStub server;
             lock (started) server = started[url];
             Interlocked.Add(ref server.clockShift, seconds);
+        }
+
+        // Publishes a newer version of the app on the server started at the address: older apps are asked to update.
+        public static void PublishApp(string url, string version)
+        {
+            GameServerStub server;
+            lock (started) server = started[url];
+            lock (server.gate) server.appVersion = version;
+        }
+
+        string appVersion;
+
+        string VersionCheck(string version)
+        {
+            bool older = appVersion != null && new Version(version).CompareTo(new Version(appVersion)) < 0;
+            return Reply(new UpdateVersionToMsg
+            {
+                return_code = "0",
+                version = older ? appVersion : version,
+                ret = older ? 1 : 0,
+                update_level = 0,
+                title = older ? "New version" : "",
+                desc = older ? "Version " + appVersion + " is out." : "",
+                scanning = url + "download/app",
+            });
         }
 
         GameServerStub(string updatePackage)
@@ -254,6 +281,7 @@ namespace GameServer
                         return Command(cmd, request.RootElement, now);
                 }
                 if (path == "/" && Field(fields, "act") == "update.config") return UpdateConfig();
+                if (path == "/" && Field(fields, "act") == "version.check") return VersionCheck(Field(fields, "version"));
                 if (path == "/" && Field(fields, "act") == "iap.conf") return Reply(new IapConf { product_id = Products });
                 if (path == "/center/init")
                     return Reply(new InitCenterServerToMsg
