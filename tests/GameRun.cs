@@ -19,12 +19,13 @@ namespace Game.Tests
         }
 
         // A new launch of the game in this process: the statics a launch starts afresh (the run state worked out from
-        // the last version run, the welcome screen's load flag, the config read at the start).
+        // the last version run, the welcome screen's load flag, the config read at the start, the sound bank's load).
         public static void NewProcess()
         {
             typeof(GameVersionManager).GetField("_instance", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, null);
             WelcomeController.isBegainLoadData = false;
             TempleData.Instance.configINI = null;
+            typeof(GameManager).Assembly.GetType("AudioManager").GetField("isInit").SetValue(null, false);
         }
 
         public static void LoadScene(string scene)

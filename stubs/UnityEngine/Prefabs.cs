@@ -9,7 +9,8 @@
 // A GameObject or Component field (or an item of an array or list of them) may instead name an object of the same
 // prefab by its path from the prefab's root ("." is the root), as a prefab's references to its own parts:
 // "fields": { "target": ".", "okButton": "Panel/OK", "buttons": ["Bar/B0", "Bar/B1"] }.
-// A field described as null is left unset (null), as an unset reference is.
+// A field described as null is left unset (null), as an unset reference is. An asset field that is not a scene
+// object (an AudioClip, a Texture) described by a string gets a blank asset of that name.
 // "animations": ["idle", "walk"] gives the object an Animation holding a clip of each name, as a model's animation component holds its clips.
 // An asset bundle's assets are described the same way, in a bundle file that is a JSON object: { "<asset>": { ... } }.
 // A serialized field that the description doesn't name gets what the engine's load gives an unset one here:
@@ -210,6 +211,13 @@ namespace UnityEngine
                     references.Add(root => made[p.Key] = AsFieldValue(element, Part(root, p.Value)));
                 }
                 return made;
+            }
+            // An asset that isn't an object of the scene (a clip, a texture), named: a blank one of that name, as missing art is.
+            if (desc.ValueKind == JsonValueKind.String && typeof(Object).IsAssignableFrom(type) && !IsObjectType(type))
+            {
+                Object asset = (Object)Activator.CreateInstance(type);
+                asset.name = desc.GetString();
+                return asset;
             }
             if (type.IsEnum) return Enum.Parse(type, desc.ToString());
             if (type == typeof(string)) return desc.GetString();
