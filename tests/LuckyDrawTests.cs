@@ -24,7 +24,7 @@ namespace Game.Tests
             return own;
         }
 
-        static Dictionary<string, int> SavedResources()
+        internal static Dictionary<string, int> SavedResources()
         {
             DataBaseManager.instance.OpenDB();
             Dictionary<string, int> resources = DataBaseManager.instance.GetAllResource();

@@ -110,14 +110,6 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(redeem.redeemButton));
         }
 
-        static Dictionary<string, int> SavedResources()
-        {
-            DataBaseManager.instance.OpenDB();
-            Dictionary<string, int> resources = DataBaseManager.instance.GetAllResource();
-            DataBaseManager.instance.CloseDB();
-            return resources;
-        }
-
         // Cooperator 7's options offer the gift code: a valid code shows its gift, whose OK saves its gems and coins
         // and records the code; the same code again, or an unknown one, is refused with its message and no gift.
         [Fact]
@@ -130,7 +122,7 @@ namespace Game.Tests
                 OptionController options = OptionsScreen();
                 GiftRedeemScript redeem = RedeemPanel(options);
                 Assert.True(options.redeemButton.activeSelf);
-                Dictionary<string, int> before = SavedResources();
+                Dictionary<string, int> before = LuckyDrawTests.SavedResources();
 
                 Redeem(redeem, options, " WELCOME ");
                 Assert.False(redeem.gameObject.activeSelf);
@@ -139,7 +131,7 @@ namespace Game.Tests
                 EngineLoop.Frame();
                 Assert.True(UICamera.Tap(gift.OKButton));
                 Assert.Empty(PopupLayer.Instance.modelViewList);
-                Dictionary<string, int> after = SavedResources();
+                Dictionary<string, int> after = LuckyDrawTests.SavedResources();
                 Assert.Equal(before[PlayerResource.GemName] + 10, after[PlayerResource.GemName]);
                 Assert.Equal(before[PlayerResource.coinName] + 500, after[PlayerResource.coinName]);
 
@@ -149,7 +141,7 @@ namespace Game.Tests
                 Redeem(redeem, options, "NOPE");
                 Assert.Equal(Localization.Get("Tuto_InvalidCode_Action"), redeem.errorLabel.text);
                 Assert.Empty(PopupLayer.Instance.modelViewList);
-                Assert.Equal(after, SavedResources());
+                Assert.Equal(after, LuckyDrawTests.SavedResources());
             }
             finally
             {
