@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // The temple's allies panel: the collected allies shown, one chosen and upgraded with coins.
+    // The temple's allies panel: the collected allies shown, one chosen and upgraded with coins, starred up with soul stones.
     public class AlliesTests
     {
         // The temple's allies entrance as the temple opens it: the entrance's id, the resource bar, and the panel
@@ -73,6 +73,30 @@ namespace Game.Tests
             CollectedAllyManager.InitAllyData();
             table.UpdateAlliesLevelData(CollectedAllyManager.GetCollectedAllyDic());
             Assert.Equal(2, table.allTableDic[23500].level);
+        }
+
+        [Fact]
+        public void AnAllyIsStarredUpWithSoulStonesBoughtWithGemsAndItsStarSaved()
+        {
+            GameRun.NewPlayer();
+            AllyManagementUiControl panel = AlliesPanel();
+            PotionTable potions = (PotionTable)Configurations.Instance.GetTabelByTabelType(ConfigType.PotionTable);
+            Assert.Equal(20100, panel.curMonsterDefault.monsterID);
+            int gems = TempleData.Instance.GetGems();
+
+            // Without the 10 soul stones the star costs, the gem button buys them (2 gems each); then they star it up.
+            Assert.False(panel.starUpbyMate.activeSelf);
+            Assert.Equal("20", panel.upStarNeedGem.text);
+            Assert.True(UICamera.Tap(panel.starUpbyGem));
+            Assert.Equal(gems - 20, TempleData.Instance.GetGems());
+            Assert.Equal(10, potions.GetPotionOwn(3002));
+            Assert.True(panel.starUpbyMate.activeSelf);
+
+            Assert.True(UICamera.Tap(panel.starUpbyMate));
+            Assert.Equal(0, potions.GetPotionOwn(3002));
+            DataBaseManager.instance.OpenDB();
+            Assert.Equal(2, DataBaseManager.instance.GetCollectedAllyDic()[20100].star);
+            DataBaseManager.instance.CloseDB();
         }
 
         [Fact]

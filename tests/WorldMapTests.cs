@@ -94,6 +94,16 @@ namespace Game.Tests
             GameRun.RunFramesUntil(() => !fly.isFlying);
             Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
             Assert.False(second.allyTower.inUse);
+            // Clicked again, it flies back up into the free slot, which plays its effect; the slot is saved on landing.
+            Assert.True(UICamera.Tap(second.gameObject));
+            GameRun.RunFramesUntil(() => !fly.isFlying);
+            Assert.Equal(23500, PlayerPrefs.GetInt("allytower1"));
+            Assert.Equal(23500, slots.GetAllyInSlot(1).towerID);
+            Assert.True(((GameObject)Field(slots.GetComponentsInChildren<AllySelect_AllySlotCtrl>()[1], "gobj_UseAllyEffect")).GetComponent<ParticleSystem>().isPlaying);
+            // A slot clicked sends its ally back down.
+            Assert.True(UICamera.Tap((GameObject)Field(slots.GetComponentsInChildren<AllySelect_AllySlotCtrl>()[1], "gobj_ClickTrigger")));
+            GameRun.RunFramesUntil(() => !fly.isFlying);
+            Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
 
             Assert.True(UICamera.Tap((GameObject)Field(allies, "gobj_Button_Play")));
             Assert.Equal(29, EnergyManager.Instance.GetEnergyOwn());
@@ -107,6 +117,37 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
             EnergyTable energy = (EnergyTable)Configurations.Instance.GetTabelByTabelType(ConfigType.EnergyTable);
             Assert.Equal(29, energy.GetEnergyByID(EnergyManager.id).own);
+        }
+
+        [Fact]
+        public void TheFourthAllySlotIsBoughtWithGemsThroughTheGemConfirmOrShowsTheNotEnoughPopup()
+        {
+            GameRun.NewPlayer(() => WonLevel(0));
+            Assert.True(UICamera.Tap(WorldMap().levelsDic[1].gameObject));
+            Assert.True(UICamera.Tap(Find<LevelEntryPanelController>().nextButton));
+            EngineLoop.Frame();
+            AllySelect_MainCtrl allies = Find<AllySelect_MainCtrl>();
+            AllySelect_SlotUnlock unlock = (AllySelect_SlotUnlock)Field(allies, "csSlotUnlock");
+            GameObject button = (GameObject)Field(unlock, "gobj_Button_Unlock");
+            Assert.Equal("120", ((UILabel)Field(unlock, "label_Cost")).text);
+
+            // The new player's 20 gems are too few: the not-enough popup, nothing taken; its Cancel closes it.
+            Assert.True(UICamera.Tap(button));
+            PopupNotEnoughDialog popup = Find<PopupNotEnoughDialog>();
+            Assert.Equal(TextLocalization.GetText("UI_Genaric_Desc_Need_More_Gem_String"), ((UILabel)Field(popup, "label_Content")).text);
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)Field(popup, "gobj_ButtonCancel")));
+            EngineLoop.Frame();
+            Assert.Equal(20, TempleData.Instance.GetGems());
+
+            TempleData.Instance.AddResource(StoreType.Gem, 100);
+            Assert.True(UICamera.Tap(button));
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)Field(Find<Popup_UseGemConfirmDlg>(), "gobj_BtnOK")));
+            Assert.Equal(0, TempleData.Instance.GetGems());
+            Assert.Equal(4, allies.slotsNum);
+            Assert.False(unlock.gameObject.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt(Const.NewAllyTowerSlot));
         }
     }
 }
