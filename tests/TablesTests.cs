@@ -40,8 +40,8 @@ namespace Game.Tests
             Assert.Equal(1f, level.mapTextureUVRect.width);
             Assert.Null(table.GetLevelConfigByLevelID(99));
 
-            Assert.Equal(new int[] { 3 }, LevelConfigTable.startLevelsInEachSection);
-            Assert.Equal(new int[] { 2 }, LevelConfigTable.needKeyInEachSection);
+            Assert.Equal(new int[] { 3, 4 }, LevelConfigTable.startLevelsInEachSection);
+            Assert.Equal(new int[] { 2, 4 }, LevelConfigTable.needKeyInEachSection);
         }
 
         [Fact]

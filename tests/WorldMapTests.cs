@@ -149,5 +149,72 @@ namespace Game.Tests
             Assert.False(unlock.gameObject.activeSelf);
             Assert.Equal(1, PlayerPrefs.GetInt(Const.NewAllyTowerSlot));
         }
+
+        static SectionUnLockDialogController SectionUnlockDialog(WorldMapController map)
+        {
+            Assert.True(UICamera.Tap(map.sectionLockViews[0].unlockButton.gameObject));
+            EngineLoop.Frame();
+            return Find<SectionUnLockDialogController>();
+        }
+
+        static string SavedSections()
+        {
+            DataBaseManager.instance.OpenDB();
+            string sections = DataBaseManager.instance.SelectTaskTable(1);
+            DataBaseManager.instance.CloseDB();
+            return sections;
+        }
+
+        [Fact]
+        public void ASectionReachedIsOpenedWithItsKeysFromTheUnlockDialog()
+        {
+            GameRun.NewPlayer(() =>
+            {
+                for (int levelID = 0; levelID < 3; levelID++) WonLevel(levelID);
+                DataBaseManager.instance.OpenDB();
+                DataBaseManager.instance.SavePotionData(SectionUnLockDialogController.keyPotionId, 2);
+                DataBaseManager.instance.CloseDB();
+            });
+            WorldMapController map = WorldMap();
+            SectionUnLockDialogController dialog = SectionUnlockDialog(map);
+            Assert.Equal(TextLocalization.GetText("UI_Enough_Material_String", 2, 2), dialog.progressLabel.text);
+            Assert.False(dialog.unlockByGemsButton.gameObject.activeSelf);
+
+            Assert.True(UICamera.Tap(dialog.unlockButton.gameObject));
+            EngineLoop.Frame();
+            Assert.Equal(1, LevelConfigTable.hasUnlockedSection);
+            Assert.Equal("1", SavedSections());
+            Assert.False(map.sectionLockViews[0].gameObject.activeSelf);
+            Assert.Null(Find<SectionUnLockDialogController>());
+        }
+
+        [Fact]
+        public void TheTutorialsSectionIsOpenedWithGemsForItsKeyOrShowsTheNotEnoughPopup()
+        {
+            GameRun.NewPlayer(() => WonLevel(0));
+            PlayerPrefs.SetInt("Tutorial_Play_1stMap_Win", 1);
+            WorldMapController map = WorldMap();
+            SectionUnLockDialogController dialog = SectionUnlockDialog(map);
+            Assert.False(dialog.unlockButton.gameObject.activeSelf);
+            Assert.Equal("10", dialog.unlockByGemsButtonCostLabel.text);
+
+            // With 5 gems: the not-enough popup, the section still locked; its Cancel goes back to the dialog.
+            TempleData.Instance.CostResource(StoreType.Gem, 15);
+            Assert.True(UICamera.Tap(dialog.unlockByGemsButton.gameObject));
+            PopupNotEnoughDialog popup = Find<PopupNotEnoughDialog>();
+            Assert.NotNull(popup);
+            Assert.Equal(0, LevelConfigTable.hasUnlockedSection);
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)Field(popup, "gobj_ButtonCancel")));
+            EngineLoop.Frame();
+
+            TempleData.Instance.AddResource(StoreType.Gem, 5);
+            Assert.True(UICamera.Tap(dialog.unlockByGemsButton.gameObject));
+            EngineLoop.Frame();
+            Assert.Equal(0, TempleData.Instance.GetGems());
+            Assert.Equal("1", SavedSections());
+            Assert.False(map.sectionLockViews[0].gameObject.activeSelf);
+            Assert.Equal(2, PlayerPrefs.GetInt("Tutorial_Play_1stMap_Win"));
+        }
     }
 }
