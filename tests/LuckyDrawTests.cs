@@ -77,6 +77,35 @@ namespace Game.Tests
             Assert.Equal(0, grid.childCount);
         }
 
+        // An ally drawn that the player has already is turned into a soul stone: its dialog shows over the rewards, and
+        // its OK lets the reward screen's buttons come in.
+        [Fact]
+        public void AnAllyDrawnAgainBecomesASoulStoneShownInItsDialog()
+        {
+            GameRun.NewPlayer(() =>
+            {
+                DataBaseManager.instance.OpenDB();
+                DataBaseManager.instance.SaveCollectedAlly(new DBCollectedAllyData { allyID = 23600, monsterID = 23600, collectedNum = 1, level = 1, star = 3 });
+                DataBaseManager.instance.SavePotionData(2002, 1);
+                DataBaseManager.instance.CloseDB();
+            });
+            LuckyDrawController screen = LuckyDrawScreen();
+            LuckyDrawRewardCtrl rewards = (LuckyDrawRewardCtrl)GameRun.Field(screen, "csRewardCtrl");
+            UIAllyToSoulStone_Manager dialog = (UIAllyToSoulStone_Manager)GameRun.Field(rewards, "csAllyToSoulDlgMgr");
+
+            // With this seed the gold draw gives the ally 23600.
+            UnityEngine.Random.seed = 2;
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field((LuckyDraw2DCtrl)GameRun.Field(screen, "cs2DCtrl"), "btn_GoldOne")));
+            GameRun.RunFramesUntil(() => dialog.gameObject.activeSelf);
+            Assert.Equal("1", ((UILabel)GameRun.Field(dialog, "label_SoulStoneNum")).text);
+            Assert.Equal(1, SavedPotion(3002));
+
+            Assert.True(UICamera.Tap(dialog.transform.Find("Button_OK").gameObject));
+            EngineLoop.RunFrames(60);
+            Assert.False(dialog.gameObject.activeSelf);
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(rewards, "btn_OK")));
+        }
+
         // Too few gems for the missing sticks: the popup's OK opens the store where gems are sold, nothing is taken.
         [Fact]
         public void TooFewGemsForTheMissingSticksOpenTheGemStore()

@@ -27,7 +27,7 @@ namespace Game.Tests
             root.SetActive(false);
             root.transform.parent = camera.transform;
             WorldMapController map = root.AddComponent<WorldMapController>();
-            for (int levelID = 0; levelID < 4; levelID++)
+            for (int levelID = 0; levelID < 5; levelID++)
             {
                 GameObject button = new GameObject("Level" + levelID, typeof(BoxCollider));
                 button.transform.parent = root.transform;
