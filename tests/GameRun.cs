@@ -16,6 +16,8 @@ namespace Game.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
             Start.Scenes.Boot(folder);
+            // A new process has unlocked no bomb yet (the set is static; an earlier test's wins would stay in it).
+            BombTable.unlockBombIDSet.Clear();
         }
 
         // A new launch of the game in this process: the statics a launch starts afresh (the run state worked out from
