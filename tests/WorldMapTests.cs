@@ -27,7 +27,7 @@ namespace Game.Tests
             root.SetActive(false);
             root.transform.parent = camera.transform;
             WorldMapController map = root.AddComponent<WorldMapController>();
-            for (int levelID = 0; levelID < 4; levelID++)
+            for (int levelID = 0; levelID < 5; levelID++)
             {
                 GameObject button = new GameObject("Level" + levelID, typeof(BoxCollider));
                 button.transform.parent = root.transform;
@@ -94,6 +94,16 @@ namespace Game.Tests
             GameRun.RunFramesUntil(() => !fly.isFlying);
             Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
             Assert.False(second.allyTower.inUse);
+            // Clicked again, it flies back up into the free slot, which plays its effect; the slot is saved on landing.
+            Assert.True(UICamera.Tap(second.gameObject));
+            GameRun.RunFramesUntil(() => !fly.isFlying);
+            Assert.Equal(23500, PlayerPrefs.GetInt("allytower1"));
+            Assert.Equal(23500, slots.GetAllyInSlot(1).towerID);
+            Assert.True(((GameObject)Field(slots.GetComponentsInChildren<AllySelect_AllySlotCtrl>()[1], "gobj_UseAllyEffect")).GetComponent<ParticleSystem>().isPlaying);
+            // A slot clicked sends its ally back down.
+            Assert.True(UICamera.Tap((GameObject)Field(slots.GetComponentsInChildren<AllySelect_AllySlotCtrl>()[1], "gobj_ClickTrigger")));
+            GameRun.RunFramesUntil(() => !fly.isFlying);
+            Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
 
             Assert.True(UICamera.Tap((GameObject)Field(allies, "gobj_Button_Play")));
             Assert.Equal(29, EnergyManager.Instance.GetEnergyOwn());
@@ -107,6 +117,104 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
             EnergyTable energy = (EnergyTable)Configurations.Instance.GetTabelByTabelType(ConfigType.EnergyTable);
             Assert.Equal(29, energy.GetEnergyByID(EnergyManager.id).own);
+        }
+
+        [Fact]
+        public void TheFourthAllySlotIsBoughtWithGemsThroughTheGemConfirmOrShowsTheNotEnoughPopup()
+        {
+            GameRun.NewPlayer(() => WonLevel(0));
+            Assert.True(UICamera.Tap(WorldMap().levelsDic[1].gameObject));
+            Assert.True(UICamera.Tap(Find<LevelEntryPanelController>().nextButton));
+            EngineLoop.Frame();
+            AllySelect_MainCtrl allies = Find<AllySelect_MainCtrl>();
+            AllySelect_SlotUnlock unlock = (AllySelect_SlotUnlock)Field(allies, "csSlotUnlock");
+            GameObject button = (GameObject)Field(unlock, "gobj_Button_Unlock");
+            Assert.Equal("120", ((UILabel)Field(unlock, "label_Cost")).text);
+
+            // The new player's 20 gems are too few: the not-enough popup, nothing taken; its Cancel closes it.
+            Assert.True(UICamera.Tap(button));
+            PopupNotEnoughDialog popup = Find<PopupNotEnoughDialog>();
+            Assert.Equal(TextLocalization.GetText("UI_Genaric_Desc_Need_More_Gem_String"), ((UILabel)Field(popup, "label_Content")).text);
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)Field(popup, "gobj_ButtonCancel")));
+            EngineLoop.Frame();
+            Assert.Equal(20, TempleData.Instance.GetGems());
+
+            TempleData.Instance.AddResource(StoreType.Gem, 100);
+            Assert.True(UICamera.Tap(button));
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)Field(Find<Popup_UseGemConfirmDlg>(), "gobj_BtnOK")));
+            Assert.Equal(0, TempleData.Instance.GetGems());
+            Assert.Equal(4, allies.slotsNum);
+            Assert.False(unlock.gameObject.activeSelf);
+            Assert.Equal(1, PlayerPrefs.GetInt(Const.NewAllyTowerSlot));
+        }
+
+        static SectionUnLockDialogController SectionUnlockDialog(WorldMapController map)
+        {
+            Assert.True(UICamera.Tap(map.sectionLockViews[0].unlockButton.gameObject));
+            EngineLoop.Frame();
+            return Find<SectionUnLockDialogController>();
+        }
+
+        static string SavedSections()
+        {
+            DataBaseManager.instance.OpenDB();
+            string sections = DataBaseManager.instance.SelectTaskTable(1);
+            DataBaseManager.instance.CloseDB();
+            return sections;
+        }
+
+        [Fact]
+        public void ASectionReachedIsOpenedWithItsKeysFromTheUnlockDialog()
+        {
+            GameRun.NewPlayer(() =>
+            {
+                for (int levelID = 0; levelID < 3; levelID++) WonLevel(levelID);
+                DataBaseManager.instance.OpenDB();
+                DataBaseManager.instance.SavePotionData(SectionUnLockDialogController.keyPotionId, 2);
+                DataBaseManager.instance.CloseDB();
+            });
+            WorldMapController map = WorldMap();
+            SectionUnLockDialogController dialog = SectionUnlockDialog(map);
+            Assert.Equal(TextLocalization.GetText("UI_Enough_Material_String", 2, 2), dialog.progressLabel.text);
+            Assert.False(dialog.unlockByGemsButton.gameObject.activeSelf);
+
+            Assert.True(UICamera.Tap(dialog.unlockButton.gameObject));
+            EngineLoop.Frame();
+            Assert.Equal(1, LevelConfigTable.hasUnlockedSection);
+            Assert.Equal("1", SavedSections());
+            Assert.False(map.sectionLockViews[0].gameObject.activeSelf);
+            Assert.Null(Find<SectionUnLockDialogController>());
+        }
+
+        [Fact]
+        public void TheTutorialsSectionIsOpenedWithGemsForItsKeyOrShowsTheNotEnoughPopup()
+        {
+            GameRun.NewPlayer(() => WonLevel(0));
+            PlayerPrefs.SetInt("Tutorial_Play_1stMap_Win", 1);
+            WorldMapController map = WorldMap();
+            SectionUnLockDialogController dialog = SectionUnlockDialog(map);
+            Assert.False(dialog.unlockButton.gameObject.activeSelf);
+            Assert.Equal("10", dialog.unlockByGemsButtonCostLabel.text);
+
+            // With 5 gems: the not-enough popup, the section still locked; its Cancel goes back to the dialog.
+            TempleData.Instance.CostResource(StoreType.Gem, 15);
+            Assert.True(UICamera.Tap(dialog.unlockByGemsButton.gameObject));
+            PopupNotEnoughDialog popup = Find<PopupNotEnoughDialog>();
+            Assert.NotNull(popup);
+            Assert.Equal(0, LevelConfigTable.hasUnlockedSection);
+            EngineLoop.Frame();
+            Assert.True(UICamera.Tap((GameObject)Field(popup, "gobj_ButtonCancel")));
+            EngineLoop.Frame();
+
+            TempleData.Instance.AddResource(StoreType.Gem, 5);
+            Assert.True(UICamera.Tap(dialog.unlockByGemsButton.gameObject));
+            EngineLoop.Frame();
+            Assert.Equal(0, TempleData.Instance.GetGems());
+            Assert.Equal("1", SavedSections());
+            Assert.False(map.sectionLockViews[0].gameObject.activeSelf);
+            Assert.Equal(2, PlayerPrefs.GetInt("Tutorial_Play_1stMap_Win"));
         }
     }
 }
