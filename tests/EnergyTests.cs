@@ -9,13 +9,13 @@ namespace Game.Tests
     // own DateTime), the refill dialog offered from the bar when it is not full.
     public class EnergyTests
     {
-        // Three energy, one back each second (ten gems a point, as shipped): the row's rules on a clock a test can wait
-        // for, set in the loaded table before the player's energy is read.
+        // Three energy, one back every two seconds (ten gems a point, as shipped): the row's rules on a clock a test can
+        // wait for, set in the loaded table before the player's energy is read.
         static void QuickEnergy()
         {
             Energy energy = ((EnergyTable)Configurations.Instance.GetTabelByTabelType(ConfigType.EnergyTable)).GetEnergyByID(EnergyManager.id);
             energy.max = 3;
-            energy.regen = 1;
+            energy.regen = 2;
         }
 
         static object Field(object script, string field)
@@ -70,7 +70,7 @@ namespace Game.Tests
             EngineLoop.Frame();
             EngineLoop.Frame();
             Assert.Equal("0 / 3", count.text);
-            Assert.Equal("00:00", ((UILabel)Field(bar, "label_TimeRemain")).text);
+            Assert.Contains(((UILabel)Field(bar, "label_TimeRemain")).text, new[] { "00:01", "00:02" });
             Assert.Equal(30, EnergyManager.Instance.GetGemsNeed());
             Assert.True(add.isEnabled);
 
@@ -87,13 +87,13 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.True(dialog == null);
 
-            // The energy comes back, one a second, until full.
+            // The energy comes back, one every two seconds, until full.
             int added = 0;
             EnergyManager.Instance.onEnergyAdd = () => added++;
-            Thread.Sleep(1100);
+            Thread.Sleep(2100);
             EngineLoop.Frame();
             Assert.InRange(EnergyManager.Instance.num, 1, 3);
-            Thread.Sleep(2100);
+            Thread.Sleep(4100);
             EngineLoop.Frame();
             EngineLoop.Frame();
             Assert.Equal("3 / 3", count.text);
