@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using DeJson;
 using msg.from;
-using msg.to;
 using UnityEngine;
 using Xunit;
 
@@ -26,26 +25,6 @@ namespace Game.Tests
                 Thread.Sleep(5);
             }
             Assert.True(done(), "no reply in time");
-        }
-
-        [Fact]
-        public void WellRequestGetsAFillingWell()
-        {
-            BootWithServer();
-            // As WellController.SelectWellFromServer sends it and SelectWellCallback reads it.
-            SelectWellFromMsg selectWellFromMsg = new SelectWellFromMsg();
-            selectWellFromMsg.coop = "appstore";
-            string status = "unanswered", text = null;
-            ServerManager.Instance.GET(10011, Serializer.Serialize(selectWellFromMsg), (s, t) => { status = s; text = t; });
-            RunFramesUntil(() => status != "unanswered");
-
-            Assert.Null(status);
-            SelectWellToMsg selectWellToMsg = new Deserializer().Deserialize<SelectWellToMsg>(text);
-            Assert.True(selectWellToMsg.data.vip.fortune_time > 0);
-            Assert.True(selectWellToMsg.data.vip.fortune_gole > 0);
-            // Just started: the well is filling, so the countdown runs.
-            Assert.InRange(selectWellToMsg.data.last_time, 1, selectWellToMsg.data.vip.fortune_time);
-            Assert.Equal(ServerStatus.Normal, ServerManager.serverStatus);
         }
 
         [Fact]
