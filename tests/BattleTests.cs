@@ -349,6 +349,9 @@ namespace Game.Tests
             Assert.Equal("dying", hero.LogicState);
             Assert.Equal(1, anchor.childCount);
             Assert.InRange(anchor.GetChild(0).GetComponent<UISlider>().value, 0.45f, 0.55f);
+            // The bar stands over the fallen hero as the level's camera shows him.
+            Vector3 shown = IsoManager.Instance.IsoCamera.WorldToScreenPoint(Object.FindObjectOfType<HeroReviveFXCtrl>().transform.position) * (720f / Screen.height);
+            Assert.Equal(new Vector3(shown.x, shown.y, 0f), anchor.GetChild(0).localPosition);
 
             Assert.True(FramesUntil(() => hero.LogicState == "idle", 30 * 6) > 0, "the hero did not come back");
             EngineLoop.Frame();

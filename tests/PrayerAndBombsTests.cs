@@ -39,7 +39,7 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(bomb.openSelectFriendsViewButton));
             EngineLoop.RunFrames(2);
             SelectFriendsPrayViewCtl picker = UnityEngine.Object.FindObjectOfType<SelectFriendsPrayViewCtl>();
-            FriendView tile = Array.Find(picker.GetComponentsInChildren<FriendView>(), t => t.name.text == friendID);
+            FriendView tile = Array.Find(picker.GetComponentsInChildren<FriendView>(), t => GameRun.Field(t, "player") == PrayManager.Instance.prayPlayersDic[friendID]);
             Assert.True(UICamera.Tap(tile.gameObject));
             Assert.True(UICamera.Tap(picker.startPrayButton.gameObject));
             GameRun.RunFramesUntil(() => bomb.remainTime > 0);
@@ -71,8 +71,10 @@ namespace Game.Tests
             OpenTemple();
             BombView1 fire = Bomb(0);
             Assert.Equal(11100, fire.bombID);
+            Assert.True(Bomb(1).lockSprite.enabled);
             Pray(fire, "MK");
             Assert.True(fire.prayingInfoLabel.activeSelf);
+            Assert.Equal("hero-img21a", fire.npcIconList[0].spriteName);
             Assert.False(fire.collectButton.activeSelf);
             Assert.Equal(3600, fire.remainTime);
 
@@ -107,7 +109,45 @@ namespace Game.Tests
             Assert.Equal(gems - cost, TempleData.Instance.GetGems());
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
         }
-    
+
+        [Fact]
+        public void FreeFriendsComeFirstInThePickerAndAFriendsRestCountsDown()
+        {
+            string cooperator = ServerManager.cooperatorID;
+            try
+            {
+                // The heroes the player has met pray with the Monkey King on this platform.
+                ServerManager.cooperatorID = "3";
+                GameRun.NewPlayerServed(WonFirstLevel);
+                PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
+                OpenTemple();
+                Assert.Equal(new[] { "MK", "10400", "10100", "10200" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
+
+                BombView1 fire = Bomb(0);
+                Pray(fire, "10100");
+                // The seats of a bomb being prayed for open the picker for more friends.
+                Assert.True(UICamera.Tap(fire.seats));
+                Assert.Equal(new[] { "MK", "10400", "10200", "10100" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
+
+                PrayPlayer praying = PrayManager.Instance.prayPlayersDic["10100"];
+                int left = praying.remainTime;
+                EngineLoop.RunFrames(31);
+                Assert.Equal(left - 1, praying.remainTime);
+                Assert.Equal(0, PrayManager.Instance.prayPlayersDic["MK"].remainTime);
+
+                // One second of rest left, as the server may answer it.
+                praying.use_status = 2;
+                praying.remainTime = 1;
+                EngineLoop.RunFrames(31);
+                Assert.Equal(0, praying.use_status);
+                Assert.Equal(0, praying.remainTime);
+            }
+            finally
+            {
+                ServerManager.cooperatorID = cooperator;
+            }
+        }
+
         [Fact]
         public void ABombUsedInALevelCastsItsSkillAndLeavesOneFewerInTheSave()
         {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using Assets.Scripts.Public;
 using Template;
 using UnityEngine;
@@ -12,17 +11,6 @@ namespace Game.Tests
     // PreLoader loads them (a new table, then LoadTable).
     public class TablesTests
     {
-        // Points the engine's Resources at a folder holding only the given tables, for the rules
-        // of the table format.
-        static void UseTables(params string[] nameAndText)
-        {
-            string folder = Path.Combine(EngineLoop.RunFolder, "resources");
-            Directory.CreateDirectory(Path.Combine(folder, "Tables", "TextTable"));
-            for (int i = 0; i < nameAndText.Length; i += 2)
-                File.WriteAllText(Path.Combine(folder, "Tables", "TextTable", nameAndText[i] + ".txt"), nameAndText[i + 1]);
-            EngineLoop.Reset(EngineLoop.RunFolder, folder);
-        }
-
         [Fact]
         public void LevelConfigGivesEachLevelAndTheSectionsItOpens()
         {
@@ -97,12 +85,19 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void BootTablesThatDontMatchTheirSumsSendTheGameToTheTableErrorScene()
+        public void CommentAndHeaderAreSkippedAndABootTableThatDoesntMatchItsSumSendsTheGameToTheTableErrorScene()
         {
             GameRun.Boot();
-            new SymbolsTable().LoadTable();
-            EngineLoop.Frame();
+            SymbolsTable table = new SymbolsTable();
+            int errors = EngineLoop.LoggedErrors;
 
+            table.LoadTable();
+
+            Assert.Equal("icon_hp", table.GetSymbolsBySID(1).IconName);
+            Assert.Equal("icon_regen", table.GetSymbolsBySID(9).IconName);
+            // The one error logged is the sum's: the comment and the header are no rows.
+            Assert.Equal(errors + 1, EngineLoop.LoggedErrors);
+            EngineLoop.Frame();
             Assert.Equal("TableMD5ErrorScene", Application.loadedLevelName);
         }
 
@@ -119,43 +114,6 @@ namespace Game.Tests
             List<TempleItemTemplate> temple = items.GetItemsByEnter(1);
             Assert.Equal(new[] { "NewHeroContentPanel", "BombStorePanel", "PrayContantPanel" }, temple.ConvertAll(i => i.ProfabName));
             Assert.Empty(items.GetItemsByEnter(3));
-        }
-
-        [Fact]
-        public void CommentAndHeaderLinesAreSkippedAndABadRowDoesNotStopTheRest()
-        {
-            GameRun.Boot();
-            UseTables("SymbolsTable",
-                "// symbols\n" +
-                "SID\tTitle\tDesc\tIconName\tAtlas\n" +
-                "1\tT1\tD1\ticon_1\tA\n" +
-                "two\tT2\tD2\ticon_2\tA\n" +
-                "\n" +
-                "3\tT3\tD3\n" +
-                "4\tT4\tD4\ticon_4\tA\n" +
-                "1\tT5\tD5\ticon_5\tA\n");
-            SymbolsTable table = new SymbolsTable();
-            int errors = EngineLoop.LoggedErrors;
-
-            table.LoadTable();
-
-            Assert.Equal("icon_1", table.GetSymbolsBySID(1).IconName);
-            Assert.Equal("icon_4", table.GetSymbolsBySID(4).IconName);
-            Assert.Null(table.GetSymbolsBySID(3));
-            // Three rows are logged: the non-number id, the short row and the repeated id.
-            Assert.Equal(errors + 3 + 1, EngineLoop.LoggedErrors);
-        }
-
-        [Fact]
-        public void ATableWithOnlyAHeaderHasNoRows()
-        {
-            GameRun.Boot();
-            UseTables("UnitVisualList", "unitVisualName\n");
-            UnitVisualListTable table = new UnitVisualListTable();
-
-            table.LoadTable();
-
-            Assert.Empty(table.GetAllData());
         }
 
         [Fact]

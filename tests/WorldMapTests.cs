@@ -57,9 +57,14 @@ namespace Game.Tests
             GameRun.NewPlayer(() => WonLevel(0));
             WorldMapController map = WorldMap();
 
-            // Level 2 is still locked: its button takes no touch.
+            // Level 1, the next, is marked; level 2 is still locked: its button takes no touch. The section isn't
+            // reached: its lock shows, with no unlock.
+            Assert.True(map.levelsDic[1].chaGo.activeSelf);
+            Assert.False(map.levelsDic[0].chaGo.activeSelf);
             Assert.False(UICamera.Tap(map.levelsDic[2].gameObject));
             Assert.Null(Find<LevelEntryPanelController>());
+            Assert.True(map.sectionLockViews[0].lockNodeGO.activeSelf);
+            Assert.False(map.sectionLockViews[0].unlockButton.gameObject.activeSelf);
 
             Assert.True(UICamera.Tap(map.levelsDic[1].gameObject));
             LevelEntryPanelController panel = Find<LevelEntryPanelController>();
@@ -176,6 +181,9 @@ namespace Game.Tests
                 DataBaseManager.instance.CloseDB();
             });
             WorldMapController map = WorldMap();
+            // The section's first level waits for the keys: all are held.
+            Assert.False(map.levelsDic[3].GetComponent<BoxCollider>().enabled);
+            Assert.Equal(1f, map.sectionLockViews[0].progressSlider.value);
             SectionUnLockDialogController dialog = SectionUnlockDialog(map);
             Assert.Equal(TextLocalization.GetText("UI_Enough_Material_String", 2, 2), dialog.progressLabel.text);
             Assert.False(dialog.unlockByGemsButton.gameObject.activeSelf);
