@@ -77,7 +77,13 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.True(offer == null);
             Assert.True(scene.ui.lostPanel.gameObject.activeSelf);
-            GameRun.RunFramesUntil(() => scene.ui.lostPanel.loseDirector.continueObj.activeSelf);
+            // The defeat's pieces come back one after another: the Monkey King first, while the board still waits.
+            LoseDirector defeat = scene.ui.lostPanel.loseDirector;
+            Transform mk = ((GameObject)GameRun.Field(defeat, "gobj_MK")).transform, board = ((GameObject)GameRun.Field(defeat, "gobj_LoseBoard")).transform;
+            GameRun.RunFramesUntil(() => mk.localPosition.y != 10000f);
+            Assert.Equal(10000f, board.localPosition.y);
+            GameRun.RunFramesUntil(() => defeat.continueObj.activeSelf);
+            Assert.NotEqual(10000f, board.localPosition.y);
             DataBaseManager.instance.OpenDB();
             Assert.Equal(0, DataBaseManager.instance.GetMaxStarAtLevel(1));
             DataBaseManager.instance.CloseDB();
@@ -112,19 +118,18 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.True(SkillButtonManager.instance.GetSkillInfo(10141).curCD > 0f);
 
-            BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
-            bombs.GetBombByID(11100).own = 1;
+            // The second bomb, one in the save: its button casts the bomb unit's second command skill.
+            ((BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable)).SaveBomb(11200, 1);
             BombView bar = BombView.Instance;
             EngineLoop.Frame();
-            Assert.True(UICamera.Tap(bar.bombBtns[0]));
-            Assert.Equal(0, bombs.GetBombByID(11100).own);
-            DataBaseManager.instance.OpenDB();
-            DataBaseManager.instance.LoadBombOwn();
-            DataBaseManager.instance.CloseDB();
-            Assert.Equal(0, bombs.GetBombByID(11100).own);
-            Assert.Equal("skillCasting", UnitManager.GetUnitByTypeID(11000).LogicState);
+            Assert.True(UICamera.Tap(bar.bombBtns[1]));
+            Unit bombUnit = UnitManager.GetUnitByTypeID(11000);
+            Assert.Equal("skillCasting", bombUnit.LogicState);
+            Assert.Equal(11200, bombUnit.skillCaster.CurrentUsing().TypeID);
+            Assert.Equal(0, BombManager.getCount(11200));
+            Assert.Equal(0, PrayerAndBombsTests.SavedBombs(11200));
             EngineLoop.Frame();
-            Assert.False(UICamera.Tap(bar.bombBtns[0]));
+            Assert.False(UICamera.Tap(bar.bombBtns[1]));
         }
 
         // The hero picked by his icon walks to where the player's finger touches the ground.
@@ -166,8 +171,17 @@ namespace Game.Tests
             Assert.True(scene.ui.towerSkillBtns[0].gameObject.activeSelf && scene.ui.towerSkillBtns[1].gameObject.activeSelf);
             Assert.False(scene.ui.towerSkillBtns[2].gameObject.activeSelf);
 
+            // A button on cooldown takes no tap until the cooldown has run out, its cover shrinking meanwhile.
+            SkillButtonController build = scene.ui.towerSkillBtns[1];
+            UISprite cover = (UISprite)GameRun.Field(build, "sprite_CDCover");
+            build.SetupBtn(((UISprite)GameRun.Field(build, "sprite_Icon")).spriteName, 12f, 1f, 2f);
+            Assert.Equal(0.5f, cover.fillAmount, 3);
+            Assert.False(UICamera.Tap(build.gameObject));
+            EngineLoop.RunFrames(31);
+            Assert.Equal(0f, cover.fillAmount);
+
             float orbs = scene.game.Gold;
-            Assert.True(UICamera.Tap(scene.ui.towerSkillBtns[1].gameObject));
+            Assert.True(UICamera.Tap(build.gameObject));
             EngineLoop.RunFrames(2);
             Unit tower = UnitManager.GetUnitByTypeID(23500);
             Assert.NotNull(tower);

@@ -1,24 +1,13 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     // The temple's bombs: friends the server knows pray for a bomb, its charge ends (as time passes, or at once for
-    // gems) and the bomb goes into the player's bombs in the save; in a level, a bomb used is one fewer.
+    // gems) and the bomb goes into the player's bombs in the save (a bomb used in a level: LevelResultTests).
     public class PrayerAndBombsTests
     {
-        // The first level won with three stars, kept and signed as the game keeps its rows: the bombs it unlocks open.
-        static void WonFirstLevel()
-        {
-            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
-            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
-            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", 0), UUID.getUUID());
-            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, 0);
-            DataBaseManager.instance.CloseDB();
-        }
-
         // The temple's bomb store (the Temple entrance's second item) entered from the world map, once the server has
         // answered its friends and prayers.
         static void OpenTemple()
@@ -63,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void ABombPrayedForIsCollectedWhenChargedOrAtOnceForGems()
         {
-            GameRun.NewPlayerServed(WonFirstLevel);
+            GameRun.NewPlayerServed(() => WorldMapTests.WonLevel(0));
             string server = PlayerPrefs.GetString("ServerUrl");
             PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
             int owned = Owned(11100);
@@ -94,7 +83,7 @@ namespace Game.Tests
             // The popup shows the bomb collected; its OK asks the server for the prayers again.
             EngineLoop.Frame();
             NewSimpleDialog collected = UnityEngine.Object.FindObjectOfType<NewSimpleDialog>();
-            Assert.True(UICamera.Tap((GameObject)typeof(NewSimpleDialog).GetField("gobj_ButtonOK", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collected)));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(collected, "gobj_ButtonOK")));
             GameRun.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<LoadingAndMask>() == null);
 
             // Prayed for again, the bomb is finished at once for the gems the time left costs.
@@ -118,7 +107,7 @@ namespace Game.Tests
             {
                 // The heroes the player has met pray with the Monkey King on this platform.
                 ServerManager.cooperatorID = "3";
-                GameRun.NewPlayerServed(WonFirstLevel);
+                GameRun.NewPlayerServed(() => WorldMapTests.WonLevel(0));
                 PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
                 OpenTemple();
                 Assert.Equal(new[] { "MK", "10400", "10100", "10200" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
@@ -146,24 +135,6 @@ namespace Game.Tests
             {
                 ServerManager.cooperatorID = cooperator;
             }
-        }
-
-        [Fact]
-        public void ABombUsedInALevelCastsItsSkillAndLeavesOneFewerInTheSave()
-        {
-            BattleTests.EnterLevelOne();
-            BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
-            bombs.SaveBomb(11200, 2);
-            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
-            Unit bombUnit = null;
-            GameRun.RunFramesUntil(() => (bombUnit = Array.Find(UnitManager.SearchUnit(Vector3.zero, 0), u => u.TypeID == 11000)) != null && scene.level.TangShen != null);
-
-            // The second bomb of the table is the bomb unit's second command skill.
-            BombManager.Use(11200);
-            Assert.Equal(11200, bombUnit.skillCaster.CurrentUsing().TypeID);
-            Assert.Equal(1, BombManager.getCount(11200));
-            Assert.Equal(1, SavedBombs(11200));
-            Assert.Equal(0, BombManager.getCount(11100));
         }
     }
 }

@@ -15,27 +15,21 @@ namespace Game.Tests
             public LevelUnlock_RateUs rateUs;
         }
 
-        // The level as the win screen leaves it: its UI camera, the level camera's control, and the win screen's
-        // LevelUnlock_RateUs asking for a rating when level 2 or 4 is unlocked. The game has written its version.
+        // A level as the win screen finds it: its UI (Profabs/InGameUI) with the win screen's LevelUnlock_RateUs, which
+        // asks for a rating when level 2 or 4 is unlocked, and the level camera's control. The game has written its
+        // version.
         static Level WonLevel()
         {
+            BattleTests.EnterLevelOne();
             PlayerPrefs.SetString("GameVersion", GameVersionManager.Instance.version);
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, false);
+            EngineLoop.RunFrames(2);
+            InGameUIManager ui = scene.ui;
             Level level = new Level();
-            // The level camera's control, which its Start makes CameraControl.Instance; the level itself isn't laid out
-            // here (the control follows its game), so the camera's object stays inactive.
-            GameObject isoCamera = new GameObject("IsoCamera", typeof(Camera), typeof(Animation));
-            isoCamera.SetActive(false);
-            level.camera = isoCamera.AddComponent<CameraControl>();
-            CameraControl.Instance = level.camera;
-            level.uiCamera = new GameObject("UI Camera", typeof(UICamera)).GetComponent<UICamera>();
-            GameObject winScreen = new GameObject("WinDirector");
-            winScreen.transform.parent = level.uiCamera.transform;
-            level.rateUs = winScreen.AddComponent<LevelUnlock_RateUs>();
-            FieldInfo levels = typeof(LevelUnlock_RateUs).GetField("rateUsLevelIDs", BindingFlags.Instance | BindingFlags.NonPublic);
-            levels.SetValue(level.rateUs, new[] { 2, 4 });
-            typeof(LevelUnlock_RateUs).GetField("uiCamera", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(level.rateUs, level.uiCamera);
+            level.camera = CameraControl.Instance;
+            level.uiCamera = ui.inGameCamera;
+            level.rateUs = ui.winPanel.winDirector.csLevelUnlockRateUs;
             LevelUnlock_RateUs.rateUsState = false;
-            EngineLoop.Frame();
             return level;
         }
 
@@ -57,7 +51,6 @@ namespace Game.Tests
         [Fact]
         public void UnlockingAChosenLevelAsksForARatingOnce()
         {
-            GameRun.Boot();
             Level level = WonLevel();
 
             level.rateUs.OnLevelUnlocked(2);
@@ -91,7 +84,6 @@ namespace Game.Tests
         [Fact]
         public void NextTimeAsksAgainNoThanksWaitsForANewVersion()
         {
-            GameRun.Boot();
             Level level = WonLevel();
 
             level.rateUs.OnLevelUnlocked(3);

@@ -97,6 +97,12 @@ namespace Game.Tests
             Assert.Equal("20", ((UILabel)GameRun.Field(failed, "label_HaveNum")).text);
             EngineLoop.Frame();
 
+            // Its Cancel only hides it; asked again, its OK goes to the gem tab.
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(failed, "obj_CancelButton")));
+            Assert.False(failed.gameObject.activeSelf);
+            Assert.Equal(StoreDialogMgr.StoreTabEnum.Coin, store.currentTab);
+            Assert.True(UICamera.Tap(Slot(store, StoreDialogMgr.StoreTabEnum.Coin, 2).obj_ItemBtn));
+            EngineLoop.Frame();
             Assert.True(UICamera.Tap((GameObject)GameRun.Field(failed, "obj_OKButton")));
             Assert.False(failed.gameObject.activeSelf);
             Assert.Equal(StoreDialogMgr.StoreTabEnum.Gem, store.currentTab);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,11 +10,6 @@ namespace Game.Tests
     // hold them, touched through the UI camera as a finger would.
     public class UiPiecesTests
     {
-        static UICamera UiCamera(string name)
-        {
-            return new GameObject(name, typeof(UICamera)).GetComponent<UICamera>();
-        }
-
         static GameObject Part(Component screen, string field)
         {
             return screen.transform.Find(field).gameObject;
@@ -26,31 +20,25 @@ namespace Game.Tests
             return Part(screen, field).GetComponent<UILabel>().text;
         }
 
-        static void SetField(object script, string field, object value)
-        {
-            script.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(script, value);
-        }
-
-        // The popup layer as its prefab holds it: its own UI camera and two slots for modal views, kept across levels.
+        // The popup layer, made from its prefab the first time the game asks for it.
         static PopupLayer PopupLayerWithSlots()
         {
-            GameObject root = new GameObject("PopUpLayer", typeof(UICamera));
-            PopupLayer layer = root.AddComponent<PopupLayer>();
-            Prefabs.FillSerializedFields(layer);
-            for (int i = 0; i < 2; i++)
-            {
-                GameObject slot = new GameObject("Slot" + i, typeof(BoxCollider));
-                slot.transform.parent = root.transform;
-                layer.modelViewParentList.Add(slot.transform);
-            }
-            UnityEngine.Object.DontDestroyOnLoad(root);
+            PopupLayer layer = PopupLayer.Instance;
             EngineLoop.Frame();
             return layer;
         }
 
+        // A prefab of the game's views, made as the game makes it.
+        static T View<T>(string path) where T : Component
+        {
+            return ((GameObject)UnityEngine.Object.Instantiate(Resources.Load(path))).GetComponent<T>();
+        }
+
         static SimpleDialog NewSimpleDialog()
         {
-            return GameRun.Load<SimpleDialog>();
+            SimpleDialog dialog = View<SimpleDialog>(Const.popUplayerCellPath + Const.SimpleDialogName);
+            EngineLoop.Frame();
+            return dialog;
         }
 
         [Fact]
@@ -91,7 +79,7 @@ namespace Game.Tests
         public void RewardItemKeepsItsNameHiddenWhenTheScreenHidItBeforeSettingIt()
         {
             GameRun.Boot();
-            FeedBackItemCtrl item = GameRun.Load<FeedBackItemCtrl>();
+            FeedBackItemCtrl item = View<FeedBackItemCtrl>("Profabs/InGame/Reward_Item");
 
             item.ShowNameLabel(false);
             item.SetItem(new RewardItem { itemName = "Coins", spriteName = "item_coin01", num = 10, rarity = 5 });
@@ -107,7 +95,7 @@ namespace Game.Tests
         public void DialogOkClosesTheModalViewAndGivesTheScreenItsCameraBack()
         {
             GameRun.Boot();
-            UICamera screenCamera = UiCamera("Screen Camera");
+            UICamera screenCamera = GameRun.UiCamera("Screen Camera");
             PopupLayer layer = PopupLayerWithSlots();
             SimpleDialog dialog = NewSimpleDialog();
             int closed = 0;
@@ -131,7 +119,7 @@ namespace Game.Tests
         public void DialogPlacedInAScreenOnlyHidesSoTheScreenCanShowItAgain()
         {
             GameRun.Boot();
-            UiCamera("UI Camera");
+            GameRun.UiCamera("UI Camera");
             PopupLayer layer = PopupLayerWithSlots();
             SimpleDialog dialog = NewSimpleDialog();
 
@@ -148,11 +136,8 @@ namespace Game.Tests
         {
             GameRun.Boot();
             PopupLayer layer = PopupLayerWithSlots();
-            GameObject root = new GameObject("LoadingAndMask");
-            root.SetActive(false);
-            LoadingAndMask mask = GameRun.AddTo<LoadingAndMask>(root);
-            SimpleDialog dialog = GameRun.AddTo<SimpleDialog>(mask.simpleDialog);
-            root.SetActive(true);
+            LoadingAndMask mask = View<LoadingAndMask>(Const.popUplayerCellPath + Const.LoadingAndMask);
+            SimpleDialog dialog = mask.simpleDialog.GetComponent<SimpleDialog>();
 
             // As the waiting scripts do: into the layer, then the wait and the error text.
             layer.PopupModelView(null, mask.transform, true);
@@ -180,7 +165,7 @@ namespace Game.Tests
         {
             GameRun.Boot();
             PopupLayer layer = PopupLayerWithSlots();
-            LoadingView view = GameRun.Load<LoadingView>();
+            LoadingView view = View<LoadingView>(Const.LoadingPath + Const.LoadingName);
             layer.PopupModelView(view.transform);
             UISlider bar = Part(view, "prograssBar").GetComponent<UISlider>();
 
@@ -196,60 +181,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void LoseScreenBringsEachParkedPieceBackAsItFadesInOneAfterAnother()
-        {
-            GameRun.Boot();
-            LoseDirector screen = GameRun.Load<LoseDirector>();
-            SetField(Part(screen, "csLightingCtrl").GetComponent<LoseLightingsCtrl>(), "lightings", new[] { new GameObject("Lighting") });
-            Part(screen, "sprite_BGMask").AddComponent<TweenAlpha>().enabled = false;
-            GameObject[] pieces = { Part(screen, "gobj_MK"), Part(screen, "gobj_LoseBoard"), Part(screen, "gobj_LoseTitle") };
-            foreach (GameObject piece in pieces)
-            {
-                piece.transform.localPosition = new Vector3(0f, 120f, 0f);
-                piece.AddComponent<UISprite>();
-                piece.AddComponent<UIFadeAnimation>();
-            }
-            TweenPosition drop = pieces[0].AddComponent<TweenPosition>();
-            drop.enabled = false;
-            drop.from = drop.to = new Vector3(0f, 120f, 0f);
-
-            screen.StartPlay(false);
-            foreach (GameObject piece in pieces) Assert.Equal(10000f, piece.transform.localPosition.y);
-            Assert.False(screen.continueObj.activeSelf);
-
-            // After the mask's half second the character is back and fading in; the board still waits.
-            EngineLoop.RunFrames(18);
-            Assert.Equal(120f, pieces[0].transform.localPosition.y);
-            float alpha = pieces[0].GetComponent<UISprite>().alpha;
-            Assert.InRange(alpha, 0.01f, 0.99f);
-            Assert.Equal(10000f, pieces[1].transform.localPosition.y);
-            Assert.Equal(10000f, pieces[2].transform.localPosition.y);
-
-            EngineLoop.RunFrames(60);
-            foreach (GameObject piece in pieces)
-            {
-                Assert.Equal(120f, piece.transform.localPosition.y);
-                Assert.Equal(1f, piece.GetComponent<UISprite>().alpha);
-            }
-            Assert.True(screen.continueObj.activeSelf);
-        }
-
-        [Fact]
         public void GateResultHoldsTheGameWhileItWaitsThenShowsOnce()
         {
-            GameRun.Boot();
-            GateResultPanel panel = GameRun.Load<GateResultPanel>();
-            panel.gobj_Panel.SetActive(false);
+            BattleTests.EnterLevelOne();
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, false);
+            EngineLoop.RunFrames(2);
+            InGameUIManager ui = scene.ui;
+            GateResultPanel panel = ui.gateWinResultPanel;
 
             panel.showPanel(true);
             panel.showPanel(false);
-            Assert.True(panel.isWaitingShowPanel);
+            Assert.True(ui.isWaitingGateResult);
             EngineLoop.RunFrames(20);
-            Assert.True(panel.isWaitingShowPanel);
+            Assert.True(ui.isWaitingGateResult);
             Assert.False(panel.gobj_Panel.activeSelf);
 
             EngineLoop.RunFrames(20);
-            Assert.False(panel.isWaitingShowPanel);
+            Assert.False(ui.isWaitingGateResult);
             Assert.True(panel.gobj_Panel.activeSelf);
             Assert.True(panel.gobj_WinTitle.activeSelf);
             Assert.False(panel.gobj_LoseTitle.activeSelf);
@@ -301,34 +249,10 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SkillButtonTakesClicksOnlyOnceItsCooldownHasRunOut()
-        {
-            GameRun.Boot();
-            UiCamera("UI Camera");
-            SkillButtonController button = GameRun.Load<SkillButtonController>();
-            UISprite cover = Part(button, "sprite_CDCover").GetComponent<UISprite>();
-            UIButton uiButton = Part(button, "csUIButton").GetComponent<UIButton>();
-
-            button.SetupBtn("skill_fire", 30f, 1f, 2f);
-            Assert.Equal("skill_fire", Part(button, "sprite_Icon").GetComponent<UISprite>().spriteName);
-            Assert.Equal("30", Text(button, "label_Cost"));
-            Assert.Equal(0.5f, cover.fillAmount, 3);
-            Assert.False(uiButton.isEnabled);
-
-            EngineLoop.RunFrames(15);
-            Assert.InRange(cover.fillAmount, 0.2f, 0.3f);
-            Assert.False(uiButton.isEnabled);
-
-            EngineLoop.RunFrames(16);
-            Assert.Equal(0f, cover.fillAmount);
-            Assert.True(uiButton.isEnabled);
-        }
-
-        [Fact]
         public void RequiredUpdateDialogHasNoCancelAndStaysAfterUpdate()
         {
             GameRun.Boot();
-            UiCamera("UI Camera");
+            GameRun.UiCamera("UI Camera");
             CheckVersionFromServerController check = GameRun.Load<CheckVersionFromServerController>();
             GameObject dialog = Part(check, "gobj_Dialog");
             dialog.SetActive(false);
