@@ -8,28 +8,12 @@ namespace Game.Tests
     // The temple's allies panel: the collected allies shown, one chosen and upgraded with coins, starred up with soul stones.
     public class AlliesTests
     {
-        // The temple's allies entrance as the temple opens it: the entrance's id, the resource bar, and the panel
-        // from its prefab (the one TempleItemTable names for the entrance) under the temple's content.
+        // The temple's allies entrance tapped on the world map: the temple opens with the panel TempleItemTable names
+        // for it.
         static AllyManagementUiControl AlliesPanel()
         {
-            TempleData.Instance.templeEnterID = 4;
-            GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
-            GameObject bar = new GameObject("ResourcesView");
-            bar.SetActive(false);
-            bar.transform.parent = camera.transform;
-            ResourcesView resources = bar.AddComponent<ResourcesView>();
-            GameRun.FillParts(bar);
-            resources.soulLabel.text = "0";
-            foreach (UILabel label in new[] { resources.soulLabel, resources.coinLabel, resources.gemsLabel }) label.gameObject.AddComponent<NumberAnimator>();
-            bar.SetActive(true);
-            Transform content = new GameObject("Content").transform;
-            content.parent = camera.transform;
-            TempleItemTable items = (TempleItemTable)Configurations.Instance.GetTabelByTabelType(ConfigType.TempleItemTable);
-            string prefab = items.GetItemsByEnter(TempleData.Instance.templeEnterID)[0].ProfabName;
-            GameObject panel = UnityEngine.Object.Instantiate(Resources.Load(Const.TempleContantsProfabPath + prefab)) as GameObject;
-            panel.transform.parent = content;
-            EngineLoop.Frame();
-            return panel.GetComponent<AllyManagementUiControl>();
+            GameRun.EnterTemple(4);
+            return UnityEngine.Object.FindObjectOfType<AllyManagementUiControl>();
         }
 
         static int SavedLevel(int allyID)

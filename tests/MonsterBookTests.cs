@@ -8,18 +8,12 @@ namespace Game.Tests
     // The temple's monster book: the monsters the player has seen listed first, a seen one's details shown.
     public class MonsterBookTests
     {
-        // The temple's monster book entrance as the temple opens it: the entrance's id and the panel from the prefab
-        // TempleItemTable names for it.
+        // The temple's monster book entrance tapped on the world map: the temple opens with the panel TempleItemTable
+        // names for it.
         static MonsterViewController MonsterBook()
         {
-            TempleData.Instance.templeEnterID = 2;
-            GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
-            TempleItemTable items = (TempleItemTable)Configurations.Instance.GetTabelByTabelType(ConfigType.TempleItemTable);
-            string prefab = items.GetItemsByEnter(TempleData.Instance.templeEnterID)[0].ProfabName;
-            GameObject panel = UnityEngine.Object.Instantiate(Resources.Load(Const.TempleContantsProfabPath + prefab)) as GameObject;
-            panel.transform.parent = camera.transform;
-            EngineLoop.Frame();
-            return panel.GetComponent<MonsterViewController>();
+            GameRun.EnterTemple(2);
+            return UnityEngine.Object.FindObjectOfType<MonsterViewController>();
         }
 
         static int ViewState(int monsterID)
