@@ -1,24 +1,13 @@
 using System;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
 {
     // The temple's bombs: friends the server knows pray for a bomb, its charge ends (as time passes, or at once for
-    // gems) and the bomb goes into the player's bombs in the save; in a level, a bomb used is one fewer.
+    // gems) and the bomb goes into the player's bombs in the save (a bomb used in a level: LevelResultTests).
     public class PrayerAndBombsTests
     {
-        // The first level won with three stars, kept and signed as the game keeps its rows: the bombs it unlocks open.
-        static void WonFirstLevel()
-        {
-            DbAccess save = DataBaseManager.instance.OpenAndReturnDB();
-            save.ExecuteQuery("INSERT INTO playerLevelTable (levelID, levelModel, star, score, shareState) VALUES (@p0, @p1, @p2, @p3, @p4)", 0, (int)LevelModelType.NormalMode0, 3, 900, 0);
-            string sig = UserDataUpdater.instance.CalcSigString(save.ExecuteQuery("SELECT * FROM playerLevelTable WHERE levelID = @p0", 0), UUID.getUUID());
-            save.ExecuteQuery("UPDATE playerLevelTable SET sig = @p0 WHERE levelID = @p1", sig, 0);
-            DataBaseManager.instance.CloseDB();
-        }
-
         // The temple's bomb store (the Temple entrance's second item) entered from the world map, once the server has
         // answered its friends and prayers.
         static void OpenTemple()
@@ -39,7 +28,7 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(bomb.openSelectFriendsViewButton));
             EngineLoop.RunFrames(2);
             SelectFriendsPrayViewCtl picker = UnityEngine.Object.FindObjectOfType<SelectFriendsPrayViewCtl>();
-            FriendView tile = Array.Find(picker.GetComponentsInChildren<FriendView>(), t => t.name.text == friendID);
+            FriendView tile = Array.Find(picker.GetComponentsInChildren<FriendView>(), t => GameRun.Field(t, "player") == PrayManager.Instance.prayPlayersDic[friendID]);
             Assert.True(UICamera.Tap(tile.gameObject));
             Assert.True(UICamera.Tap(picker.startPrayButton.gameObject));
             GameRun.RunFramesUntil(() => bomb.remainTime > 0);
@@ -63,7 +52,7 @@ namespace Game.Tests
         [Fact]
         public void ABombPrayedForIsCollectedWhenChargedOrAtOnceForGems()
         {
-            GameRun.NewPlayerServed(WonFirstLevel);
+            GameRun.NewPlayerServed(() => WorldMapTests.WonLevel(0));
             string server = PlayerPrefs.GetString("ServerUrl");
             PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
             int owned = Owned(11100);
@@ -71,8 +60,10 @@ namespace Game.Tests
             OpenTemple();
             BombView1 fire = Bomb(0);
             Assert.Equal(11100, fire.bombID);
+            Assert.True(Bomb(1).lockSprite.enabled);
             Pray(fire, "MK");
             Assert.True(fire.prayingInfoLabel.activeSelf);
+            Assert.Equal("hero-img21a", fire.npcIconList[0].spriteName);
             Assert.False(fire.collectButton.activeSelf);
             Assert.Equal(3600, fire.remainTime);
 
@@ -92,7 +83,7 @@ namespace Game.Tests
             // The popup shows the bomb collected; its OK asks the server for the prayers again.
             EngineLoop.Frame();
             NewSimpleDialog collected = UnityEngine.Object.FindObjectOfType<NewSimpleDialog>();
-            Assert.True(UICamera.Tap((GameObject)typeof(NewSimpleDialog).GetField("gobj_ButtonOK", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(collected)));
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(collected, "gobj_ButtonOK")));
             GameRun.RunFramesUntil(() => UnityEngine.Object.FindObjectOfType<LoadingAndMask>() == null);
 
             // Prayed for again, the bomb is finished at once for the gems the time left costs.
@@ -107,23 +98,43 @@ namespace Game.Tests
             Assert.Equal(gems - cost, TempleData.Instance.GetGems());
             Assert.True(fire.openSelectFriendsViewButton.activeSelf);
         }
-    
-        [Fact]
-        public void ABombUsedInALevelCastsItsSkillAndLeavesOneFewerInTheSave()
-        {
-            BattleTests.EnterLevelOne();
-            BombTable bombs = (BombTable)Configurations.Instance.GetTabelByTabelType(ConfigType.BombTable);
-            bombs.SaveBomb(11200, 2);
-            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
-            Unit bombUnit = null;
-            GameRun.RunFramesUntil(() => (bombUnit = Array.Find(UnitManager.SearchUnit(Vector3.zero, 0), u => u.TypeID == 11000)) != null && scene.level.TangShen != null);
 
-            // The second bomb of the table is the bomb unit's second command skill.
-            BombManager.Use(11200);
-            Assert.Equal(11200, bombUnit.skillCaster.CurrentUsing().TypeID);
-            Assert.Equal(1, BombManager.getCount(11200));
-            Assert.Equal(1, SavedBombs(11200));
-            Assert.Equal(0, BombManager.getCount(11100));
+        [Fact]
+        public void FreeFriendsComeFirstInThePickerAndAFriendsRestCountsDown()
+        {
+            string cooperator = ServerManager.cooperatorID;
+            try
+            {
+                // The heroes the player has met pray with the Monkey King on this platform.
+                ServerManager.cooperatorID = "3";
+                GameRun.NewPlayerServed(() => WorldMapTests.WonLevel(0));
+                PlayerPrefs.SetInt("IsFirstEnterTemple", 1);
+                OpenTemple();
+                Assert.Equal(new[] { "MK", "10400", "10100", "10200" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
+
+                BombView1 fire = Bomb(0);
+                Pray(fire, "10100");
+                // The seats of a bomb being prayed for open the picker for more friends.
+                Assert.True(UICamera.Tap(fire.seats));
+                Assert.Equal(new[] { "MK", "10400", "10200", "10100" }, PrayManager.Instance.prayPlayersList.ConvertAll(p => p.id).ToArray());
+
+                PrayPlayer praying = PrayManager.Instance.prayPlayersDic["10100"];
+                int left = praying.remainTime;
+                EngineLoop.RunFrames(31);
+                Assert.Equal(left - 1, praying.remainTime);
+                Assert.Equal(0, PrayManager.Instance.prayPlayersDic["MK"].remainTime);
+
+                // One second of rest left, as the server may answer it.
+                praying.use_status = 2;
+                praying.remainTime = 1;
+                EngineLoop.RunFrames(31);
+                Assert.Equal(0, praying.use_status);
+                Assert.Equal(0, praying.remainTime);
+            }
+            finally
+            {
+                ServerManager.cooperatorID = cooperator;
+            }
         }
     }
 }
