@@ -89,6 +89,26 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
         }
 
+        // With the gems for it, the revive takes them and Tang Seng stands again with his full health: the level goes on.
+        [Fact]
+        public void ARevivePaidInGemsBringsTangSengBack()
+        {
+            BattleTests.Level scene = EnterLevel(BattleTests.OneWave, false);
+            TempleData.Instance.AddResource(StoreType.Gem, 30);
+            int gems = TempleData.Instance.GetPlayerReceourcesDict()[PlayerResource.GemName];
+            GameRun.RunFramesUntil(() => Object.FindObjectOfType<ReviveTsUIController>() != null);
+            ReviveTsUIController offer = Object.FindObjectOfType<ReviveTsUIController>();
+
+            Assert.True(UICamera.Tap((GameObject)GameRun.Field(offer, "gobj_ButtonRevive")));
+            EngineLoop.Frame();
+            Assert.True(offer == null);
+            Assert.Equal(gems - 30, TempleData.Instance.GetPlayerReceourcesDict()[PlayerResource.GemName]);
+            Assert.False(scene.game.GameEnd);
+            Assert.Equal(60f, scene.level.TangShen.HP);
+            Assert.Equal(1, scene.game.reviveCount);
+            Assert.False(scene.ui.lostPanel.gameObject.activeSelf);
+        }
+
         // Pause and resume. The hero picked by his icon shows his skill buttons; one casts his skill and starts its
         // cooldown. A bomb button casts the bomb's skill and one fewer bomb is saved; with none left it takes no tap.
         [Fact]
