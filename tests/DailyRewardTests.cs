@@ -45,14 +45,6 @@ namespace Game.Tests
             return panel.uiGrid.transform.GetChild(day - 1).GetComponent<DailyRewardView>();
         }
 
-        static int SavedCoins()
-        {
-            DataBaseManager.instance.OpenDB();
-            int coins = DataBaseManager.instance.GetAllResource()[PlayerResource.coinName];
-            DataBaseManager.instance.CloseDB();
-            return coins;
-        }
-
         [Fact]
         public void TheDaysRewardIsClaimedOnceThenThePanelCountsDownToTheNext()
         {
@@ -72,7 +64,7 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(panel.getButton));
             GameRun.RunFramesUntil(() => panel.rewardPopUpPanel.activeSelf);
             Assert.Equal(coins + 100, TempleData.Instance.GetCoins());
-            Assert.Equal(coins + 100, SavedCoins());
+            Assert.Equal(coins + 100, LuckyDrawTests.SavedResources()[PlayerResource.coinName]);
             Assert.StartsWith("100 ", panel.rewardContentLabel.text);
             Assert.False(panel.getButton.activeSelf);
             DailyRewardTable table = (DailyRewardTable)Configurations.Instance.GetTabelByTabelType(ConfigType.DailyReward);
@@ -88,7 +80,7 @@ namespace Game.Tests
             Assert.False(panel.getButton.activeSelf);
             Assert.True(panel.remainTimeLabel.transform.parent.gameObject.activeSelf);
             Assert.Equal("23h 59m", panel.remainTimeLabel.text);
-            Assert.Equal(coins + 100, SavedCoins());
+            Assert.Equal(coins + 100, LuckyDrawTests.SavedResources()[PlayerResource.coinName]);
         }
     }
 }

@@ -22,14 +22,6 @@ namespace Game.Tests
             return well;
         }
 
-        static int SavedCoins()
-        {
-            DataBaseManager.instance.OpenDB();
-            int coins = DataBaseManager.instance.GetAllResource()[PlayerResource.coinName];
-            DataBaseManager.instance.CloseDB();
-            return coins;
-        }
-
         [Fact]
         public void TheWellFillsOverTimeAndItsCoinsAreCollectedThroughTheServer()
         {
@@ -60,7 +52,7 @@ namespace Game.Tests
             Assert.True(UICamera.Tap(well.collectButton.gameObject));
             GameRun.RunFramesUntil(() => TempleData.Instance.GetCoins() != coins);
             Assert.Equal(coins + 125, TempleData.Instance.GetCoins());
-            Assert.Equal(coins + 125, SavedCoins());
+            Assert.Equal(coins + 125, LuckyDrawTests.SavedResources()[PlayerResource.coinName]);
             NewSimpleDialog shown = UnityEngine.Object.FindObjectOfType<NewSimpleDialog>();
             Assert.StartsWith("125 ", ((UILabel)typeof(NewSimpleDialog).GetField("label_Content", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(shown)).text);
             Assert.False(well.dialog.activeSelf);
