@@ -152,6 +152,29 @@ namespace Game.Tests
             Assert.False(UICamera.Tap(bar.bombBtns[1]));
         }
 
+        // The hero switch has a button for each hero on the field (Wukong alone here); a tap on his selects him and shows
+        // the hero's HP.
+        [Fact]
+        public void AHeroSwitchButtonSelectsItsHero()
+        {
+            BattleTests.EnterLevelOne();
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
+            EngineLoop.RunFrames(2);
+            HeroSwitchCtrl heroSwitch = scene.ui.GetComponentInChildren<HeroSwitchCtrl>();
+            HeroSwitchButton[] buttons = (HeroSwitchButton[])GameRun.Field(heroSwitch, "csButtons");
+            Assert.Equal(10100, buttons[0].heroID);
+            Assert.Equal("skill_10100", ((UISprite)GameRun.Field(buttons[0], "sprite_Icon")).spriteName);
+            Assert.False(buttons[1].gameObject.activeSelf || buttons[2].gameObject.activeSelf);
+            GameObject hp = (GameObject)GameRun.Field(heroSwitch, "gobj_HeroHP");
+            Assert.False(hp.activeSelf);
+
+            Assert.True(UICamera.Tap(buttons[0].gameObject));
+            EngineLoop.Frame();
+            Assert.Same(scene.level.Wukong, UnitCommander.Selection);
+            Assert.True(hp.activeSelf);
+            Assert.Equal(Vector3.one * 1.25f, buttons[0].transform.localScale);
+        }
+
         // The hero picked by his icon walks to where the player's finger touches the ground.
         [Fact]
         public void AHeroWalksToTheGroundPointTouched()

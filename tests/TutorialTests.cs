@@ -29,24 +29,29 @@ namespace Game.Tests
             return step;
         }
 
-        // The welcome scene's TutorialManager with the tutorial's last steps: tapping the close button (its checkpoint
-        // is the end mark), the end mark shown on the world map, and the end.
-        static TutorialManager WelcomeSceneTutorial()
+        // The welcome scene's TutorialManager with the given steps (key, next key, checkpoint to save; the first is the
+        // tutorial's first, the last its last).
+        static TutorialManager SceneTutorial(params string[] steps)
         {
             GameObject root = new GameObject("TutorialManager");
             root.SetActive(false);
             TutorialManager tutorial = root.AddComponent<TutorialManager>();
             tutorial.tutorialActionViewsParentNode = new GameObject("TutorialActionViews").transform;
             tutorial.tutorialActionViewsParentNode.parent = root.transform;
-            Step(tutorial.tutorialActionViewsParentNode, TapClose, EndMark, EndMark);
-            Step(tutorial.tutorialActionViewsParentNode, EndMark, End, string.Empty);
-            Step(tutorial.tutorialActionViewsParentNode, End, string.Empty, string.Empty);
-            tutorial.firstActionKey = TapClose;
-            tutorial.lastActionKey = End;
+            for (int i = 0; i < steps.Length; i += 3) Step(tutorial.tutorialActionViewsParentNode, steps[i], steps[i + 1], steps[i + 2]);
+            tutorial.firstActionKey = steps[0];
+            tutorial.lastActionKey = steps[steps.Length - 3];
             tutorial.presetMask = new GameObject("Mask", typeof(BoxCollider));
             tutorial.presetMask.transform.parent = root.transform;
             root.SetActive(true);
             return tutorial;
+        }
+
+        // The tutorial's last steps: tapping the close button (its checkpoint is the end mark), the end mark shown on the
+        // world map, and the end.
+        static TutorialManager WelcomeSceneTutorial()
+        {
+            return SceneTutorial(TapClose, EndMark, EndMark, EndMark, End, string.Empty, End, string.Empty, string.Empty);
         }
 
         // A launch (the update scene caching the package's bundles) to the welcome screen, its tutorial in the scene, and the player tapping start once it shows.
@@ -109,6 +114,29 @@ namespace Game.Tests
             Assert.Equal(5, LuckyDrawTests.SavedPotion(1001));
             Assert.Equal(5, PrayerAndBombsTests.SavedBombs(11100));
             Assert.Equal(2, PrayerAndBombsTests.SavedBombs(11400));
+        }
+
+        // The tutorial's first step, its goal told in the tutorial's level (Level_tuto, where the cut scene goes on to): once
+        // the level shows, its view comes up with the level's pause button turned off and the hero skills hidden.
+        [Fact]
+        public void TheFirstStepInTheTutorialsLevelTurnsOffPauseAndHidesTheSkills()
+        {
+            GameRun.NewPlayer();
+            TutorialManager tutorial = SceneTutorial("Tutorial_Action_Dialogue_introGoal", "Tutorial_Action_Tap_1stwave", string.Empty,
+                "Tutorial_Action_Tap_1stwave", string.Empty, string.Empty);
+            tutorial.Init(); // as the welcome screen's start button starts it
+
+            Application.LoadLevel(38);
+            EngineLoop.Frame();
+            Assert.Equal("Level_tuto", Application.loadedLevelName);
+            InitLevelInfo.levelID = 0;
+            InitLevelInfo.levelModel = LevelModelType.NormalMode0;
+            BattleTests.Level scene = BattleTests.LayOutLevel(BattleTests.WaveLater, true);
+            GameRun.RunFramesUntil(() => View(tutorial, tutorial.firstActionKey).activeSelf);
+
+            Assert.False(scene.ui.transform.Find("PauseButton").GetComponent<UIButton>().isEnabled);
+            Assert.False(scene.ui.transform.Find("HeroSkills").gameObject.activeSelf);
+            Assert.False(tutorial.presetMask.activeSelf);
         }
 
         // The first step shows once start is tapped; the player's tap on its button ends it: its checkpoint is saved,
