@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The world map scene: its level buttons (by level id) and the locks of its sections, set up from
+/// The world map scene: its level buttons (by level id), its gates and the locks of its sections, set up from
 /// the level table and the player's progress, and the level the player picks there. The picked
 /// level (selectLevelConfig) and the ally towers (LoadTowerConfig) go on into the level scene.
 /// </summary>
@@ -25,6 +25,7 @@ public class WorldMapController : MonoBehaviour
         AchievementManager.Instance.ResetData(AchievementResetTime.WorldMapStart);
         InitSection();
         InitLevelButtons();
+        InitGateButtons();
     }
 
     /// <summary>
@@ -55,6 +56,17 @@ public class WorldMapController : MonoBehaviour
             levelsDic[levelButton.levelID] = levelButton;
             levelButton.InitLevelButtons(levelConfig, maxUnlockMapLevel);
             UIEventListener.Get(levelButton.gameObject).onClick = LevelButtonOnClick;
+        }
+    }
+
+    /// <summary>
+    /// Makes a click on each gate under the map open the gate's entry panel.
+    /// </summary>
+    public void InitGateButtons()
+    {
+        foreach (WorldGateScript gate in GetComponentsInChildren<WorldGateScript>(true))
+        {
+            UIEventListener.Get(gate.gameObject).onClick = GateButtonOnClick;
         }
     }
 
@@ -112,5 +124,15 @@ public class WorldMapController : MonoBehaviour
         GameObject panel = Instantiate(Resources.Load(Const.popUplayerCellPath + Const.LevelEntryPanelName)) as GameObject;
         PopupLayer.Instance.PopupModelView(NGUITools.FindInParents<UICamera>(gameObject), panel.transform, true);
         panel.GetComponent<LevelEntryPanelController>().InitLevelEntryPanel(levelConfigTable, selectLevelConfig);
+    }
+
+    /// <summary>
+    /// Opens the gate's entry panel, where its allies are chosen, its progress reset or its endless mode started.
+    /// </summary>
+    void GateButtonOnClick(GameObject button)
+    {
+        GameObject panel = Instantiate(Resources.Load(Const.WorldMapPath + "GateEntryPanel")) as GameObject;
+        PopupLayer.Instance.PopupModelView(NGUITools.FindInParents<UICamera>(gameObject), panel.transform, true);
+        panel.GetComponent<GateEntryController>().InitGateEntryPanel(button.GetComponent<WorldGateScript>().gateID);
     }
 }

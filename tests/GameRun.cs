@@ -56,7 +56,7 @@ namespace Game.Tests
         // save), Configurations started, every table of PreLoader's list loaded by PreLoader (behind the table check,
         // which sends the game to TableMD5ErrorScene), then PreLoader's units, sounds, buffs and models, at whose end
         // Configurations reads the player's data from the save, and the new player's defaults (resources, allies,
-        // transform, energy) set as WelcomeController sets them then. beforeLoad changes the save or the tables before
+        // transform, energy) and the level it picks set as WelcomeController sets them then. beforeLoad changes the save or the tables before
         // the player's data is read.
         public static void NewPlayer(Action beforeLoad = null)
         {
@@ -84,6 +84,9 @@ namespace Game.Tests
             ((DefaultDataTable)Configurations.Instance.GetTabelByTabelType(ConfigType.DefaultDataTable)).InitDefaultData();
             Configurations.Instance.InitPrefsData();
             UserDataUpdater.instance.initDBComplete = true;
+            // The level the welcome screen's completion picks (the first, in its first mode) before the map shows.
+            InitLevelInfo.levelModel = LevelModelType.NormalMode0;
+            WorldMapController.selectLevelConfig = ((LevelConfigTable)Configurations.Instance.GetTabelByTabelType(ConfigType.LevelConfig)).GetLevelConfigByLevelID(0);
             EngineLoop.Frame();
         }
 

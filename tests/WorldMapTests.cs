@@ -19,7 +19,8 @@ namespace Game.Tests
             DataBaseManager.instance.CloseDB();
         }
 
-        // The world map scene as it is laid out: its UI camera, a button for each level of the table, and its script.
+        // The world map scene as it is laid out: its UI camera, a button for each level of the table, the forest gate
+        // (gate 0), and its script.
         internal static WorldMapController WorldMap()
         {
             GameObject camera = new GameObject("Camera", typeof(Camera), typeof(UICamera));
@@ -33,6 +34,9 @@ namespace Game.Tests
                 button.transform.parent = root.transform;
                 button.AddComponent<LevelButtonView>().levelID = levelID;
             }
+            GameObject gate = new GameObject("Gate0", typeof(BoxCollider));
+            gate.transform.parent = root.transform;
+            gate.AddComponent<WorldGateScript>().gateID = 0;
             map.sectionLockViews = new SectionLockView[] { new GameObject("Section0").AddComponent<SectionLockView>() };
             map.sectionLockViews[0].transform.parent = root.transform;
             GameRun.FillParts(root);
