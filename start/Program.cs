@@ -12,6 +12,14 @@ namespace Start
         {
             int limit = args.Length > 0 ? int.Parse(args[0]) : 900;
             Scenes.Boot(Path.Combine(Scenes.RepoRoot(), ".run"));
+            Run(limit);
+            return 0;
+        }
+
+        // The run on the booted engine: the game's server, the first scene, then frames until Application.Quit or the
+        // frame limit. Returns the frames run.
+        public static int Run(int limit)
+        {
             // The game's server: the stand-in on this machine, publishing the update package that the player ships.
             PlayerPrefs.SetString("ServerUrl", GameServer.GameServerStub.Start(Application.streamingAssetsPath + "/Android.zip"));
             Application.LoadLevel(Scenes.First);
@@ -31,7 +39,7 @@ namespace Start
             }
             Console.WriteLine("[start] stopped after " + frames + " frames in scene '" + Application.loadedLevelName + "'"
                 + (EngineLoop.QuitRequested ? " (Application.Quit)" : " (frame limit)"));
-            return 0;
+            return frames;
         }
     }
 }

@@ -107,6 +107,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName, object value)
         {
+            CheckAlive();
             IEnumerator routine = EngineLoop.InvokeByName(this, methodName, value) as IEnumerator;
             if (routine == null)
             {
@@ -118,8 +119,15 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartRoutine(routine, null); }
 
+        // A destroyed script can't start a coroutine or an Invoke: the engine throws.
+        void CheckAlive()
+        {
+            if (destroyed) throw new MissingReferenceException("The object of type '" + GetType().Name + "' has been destroyed but you are still trying to access it.");
+        }
+
         Coroutine StartRoutine(IEnumerator routine, string methodName)
         {
+            CheckAlive();
             if (routine == null) throw new NullReferenceException("routine is null");
             if (!gameObject.activeInHierarchy)
             {
@@ -163,11 +171,13 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time)
         {
+            CheckAlive();
             invokes.Add(new EngineLoop.PendingInvoke(methodName, Time.time + time, -1f));
         }
 
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
+            CheckAlive();
             invokes.Add(new EngineLoop.PendingInvoke(methodName, Time.time + time, repeatRate));
         }
 

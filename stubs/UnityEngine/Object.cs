@@ -122,6 +122,13 @@ namespace UnityEngine
         internal virtual void OnDestroyed() { }
     }
 
+    // Thrown when a destroyed object is used, as the engine does.
+    public class MissingReferenceException : SystemException
+    {
+        public MissingReferenceException() { }
+        public MissingReferenceException(string message) : base(message) { }
+    }
+
     [Flags]
     public enum HideFlags
     {
