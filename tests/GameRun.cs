@@ -56,8 +56,8 @@ namespace Game.Tests
         // save), Configurations started, every table of PreLoader's list loaded by PreLoader (behind the table check,
         // which sends the game to TableMD5ErrorScene), then PreLoader's units, sounds, buffs and models, at whose end
         // Configurations reads the player's data from the save, and the new player's defaults (resources, allies,
-        // transform, energy) and the level it picks set as WelcomeController sets them then. beforeLoad changes the save or the tables before
-        // the player's data is read.
+        // transform, energy) and the level it picks set as WelcomeController sets them then. beforeLoad changes the
+        // save or the tables before the player's data is read.
         public static void NewPlayer(Action beforeLoad = null)
         {
             Boot();
