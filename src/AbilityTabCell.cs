@@ -79,6 +79,7 @@ public class AbilityTabCell : MonoBehaviour , IComparable {
 			isAnyLock = isAnyLock || (ahry.isUnlock && !ahry.isFTUE && (abData.abilityLevel < abData.max_AbilityLevel));
 		}
         bool isTraining = TrainingManager.Instance.isHeroTraining(hero.heroTowerID, this.typeID);
+        this.timingSprite.SetActive(isTraining);
 
 		   // labelTxt is set to null in Start, so the forced "new" label shows only if something
 		   // sets labelTxt later.
