@@ -243,6 +243,7 @@ public class AggresiveUnit : Unit
             {
                 target.props.SetProp<int>(UnitProperty.UnitBlock, target.props.GetProp<int>(UnitProperty.UnitBlock) + 1);
             }
+            TargetUnit = null;
             return "idle";
         }
 
