@@ -478,7 +478,7 @@ public class AllySelect_MainCtrl : MonoBehaviour
                         clickState = false;
                     }
                 }
-                else
+                else if (clickState)
                 {
                     // Slots are saved and tower config reloaded before energy is spent, so the
                     // level reads the current choice.
@@ -486,6 +486,7 @@ public class AllySelect_MainCtrl : MonoBehaviour
                     WorldMapController.LoadTowerConfig();
                     if (EnergyManager.Instance.EnergyUse())
                     {
+                        clickState = false;
                         StartCoroutine(DoEnterGamePlay());
                     }
                 }

@@ -114,7 +114,9 @@ namespace Game.Tests
             GameRun.RunFramesUntil(() => !fly.isFlying);
             Assert.Equal(0, PlayerPrefs.GetInt("allytower1"));
 
+            // Play tapped twice before the level loads spends the energy once.
             Assert.True(UICamera.Tap((GameObject)Field(allies, "gobj_Button_Play")));
+            UICamera.Tap((GameObject)Field(allies, "gobj_Button_Play"));
             Assert.Equal(29, EnergyManager.Instance.GetEnergyOwn());
             Assert.Equal(new[] { 20100, 0, 0 }, AllyTowerConfiger.AllyTowers.ToArray());
             GameRun.RunFramesUntil(() => Find<LoadingView>() != null);
