@@ -53,10 +53,10 @@ public class Buff
         {
             case StackType.TimePlus://延长时间
                 buffData.Value = newBuff.buffData.Value;
-                // Permanent buffs stretch each period. Timed buffs gain the new buff's remaining
-                // count.
-                if (buffData.Permanent) { buffData.LastTime += newBuff.buffData.LastTime; }
-                else { remainEffectTimes += newBuff.remainEffectTimes; }
+                // Permanent buffs gain the new buff's remaining count. Timed buffs extend their
+                // duration.
+                if (buffData.Permanent) { remainEffectTimes += newBuff.remainEffectTimes; }
+                else { buffData.LastTime += newBuff.buffData.LastTime; }
                 break;
             case StackType.TimeRefresh://刷新时间、次数
                 buffData.Value = newBuff.buffData.Value;
