@@ -1300,7 +1300,7 @@ public partial class BuffsData
 	InsertBuffPair ("Permanent",true);
 	InsertBuffPair ("BuffSfx","Gameplay_Generic_Stun");
 	InsertBuffPair ("SfxMixID",-1);
-	InsertBuffPair ("ChildBuffID",140);
+	InsertBuffPair ("ChildBuffID",141);
 	 CloseBuff ();
 	 CreateBuff ();
 	 InsertBuffPair ("ID",141);
