@@ -63,6 +63,13 @@ public class CameraControl : MonoBehaviour
 	{
 		// Stops any running lerp so two moves don't fight over the transform.
 		StopAllCoroutines();
+		// A camera event cut off here must not leave input locked or its clip playing.
+		if ( inCameraEvt )
+		{
+			animation.Stop();
+			timeScale = 1.0f;
+			inCameraEvt = false;
+		}
 		StartCoroutine( LerpCamera( ResticCameraPos( pos, size ), size, time ) );
 	}
 	#endregion
