@@ -62,10 +62,9 @@ public class CardAndAbilityTable
                     cardAbility.cardID = int.Parse(paraValues[1]);
                     cardAbility.abilityID = int.Parse(paraValues[2]);
                     cardAbility.level = int.Parse(paraValues[3]);
-                    // The dictionary is keyed by abilityID, not cardAndAbilityID, so a second row
-                    // with the same abilityID throws, is logged, and is dropped. One ability then
-                    // maps to only one card.
-                    atableDic.Add(cardAbility.abilityID, cardAbility);
+                    // The dictionary is keyed by cardAndAbilityID, so one ability may map to
+                    // several cards.
+                    atableDic.Add(cardAbility.cardAndAbilityID, cardAbility);
                 }
                 catch
                 {
