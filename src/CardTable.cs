@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -101,9 +102,9 @@ public class CardTable
                     card.atlasName = paraValues[7];
                     card.modelID = int.Parse(paraValues[8]);
                     card.animationName = paraValues[9];
-                    // float.Parse follows the current culture, so a decimal comma or dot in the
-                    // file must match the device locale.
-                    card.animationEfectTime = float.Parse(paraValues[10]);
+                    // float.Parse uses the invariant culture, so decimals in the file use a dot
+                    // whatever the device locale.
+                    card.animationEfectTime = float.Parse(paraValues[10], CultureInfo.InvariantCulture);
                     allCardDic.Add(card.cardId, card);
                 }
                 catch
