@@ -69,7 +69,7 @@ public class DBFileConvert : MonoBehaviour {
             FileStreamTemp.Close();
 
             sBase64 = Convert.ToBase64String(bytes);
-            FileStreamTemp = File.OpenWrite(txtPath);
+            FileStreamTemp = File.Create(txtPath);
             bytes = System.Text.Encoding.Default.GetBytes(sBase64);
             FileStreamTemp.Write(bytes, 0, bytes.Length);
             FileStreamTemp.Flush();
@@ -98,11 +98,12 @@ public class DBFileConvert : MonoBehaviour {
             FileStream FileStreamTemp = File.OpenRead(txtPath);
             byte[] bytes = new byte[FileStreamTemp.Length];
             FileStreamTemp.Read(bytes, 0, (int)FileStreamTemp.Length);
+            FileStreamTemp.Close();
 
             string sTemp = System.Text.Encoding.Default.GetString(bytes);
             bytes = Convert.FromBase64String(sTemp);
 
-            FileStreamTemp = File.OpenWrite(dbPath);
+            FileStreamTemp = File.Create(dbPath);
             FileStreamTemp.Write(bytes, 0, bytes.Length);
             FileStreamTemp.Close();
         }
