@@ -432,9 +432,13 @@ public class DailyRewardController : MonoBehaviour
             {
                 Messenger.Broadcast("CheckRewards");
                 PopupLayer.Instance.ClosePopupModelView();
-                // This branch calls ShowNewUnlock with no null check, unlike the Close branch, so
-                // it expects the world map unlock manager to exist in the scene.
-                FindObjectOfType<WorldMap_NewUnlockTipsMgr>().ShowNewUnlock();
+                // Like the Close branch, ShowNewUnlock runs only when the world map unlock manager
+                // exists in the scene.
+                WorldMap_NewUnlockTipsMgr worldMapUnLock = FindObjectOfType<WorldMap_NewUnlockTipsMgr>();
+                if (worldMapUnLock != null)
+                {
+                    worldMapUnLock.ShowNewUnlock();
+                }
             }
         }
     }
