@@ -72,6 +72,7 @@ public class DailyRewardManager : MonoBehaviour
 				Deserializer selectDailyRewardTableDeserializer = new Deserializer ();				
 				SelectDailyRewardToMsg selectDailyRewardTable = selectDailyRewardTableDeserializer.Deserialize<SelectDailyRewardToMsg> (text);
 				allData = selectDailyRewardTable.data.all_data;
+				dailyRewardTable.SetAllDailyRewards(allData);
 				last_time = selectDailyRewardTable.data.last_time;
 				login_day = selectDailyRewardTable.data.login_day;
 
