@@ -103,9 +103,8 @@ public class GatchaRewardView : MonoBehaviour {
         }
         else if (gatcha.gatchaType == GatchaType.LuckTaken)
         {
-            // This branch always credits exactly one gem, whatever gatcha.qty holds; the label
-            // text does show qty.
-            TempleData.Instance.AddResource(StoreType.Gem, 1);
+            // This branch credits gatcha.qty gems, matching the quantity shown in the label.
+            TempleData.Instance.AddResource(StoreType.Gem, gatcha.qty);
             label.text = gatcha.qty + "LuckTaken";
             sprite.atlas = Resources.Load(Const.AtlasPath + "OutGmameUIAtlas", typeof(UIAtlas)) as UIAtlas;
             sprite.spriteName = "temple-img25";
