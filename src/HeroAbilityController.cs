@@ -826,6 +826,7 @@ public class HeroAbilityController : MonoBehaviour {
 				gemUnlockAbilityConfirm = false;
 				if(TempleData.Instance.CostResource(StoreType.Gem, payGems))
 				{
+					potionTable.SavePotion(potion.potionID, 0, true);
 					
 					LevelUpEffect levelEffect = FindObjectOfType(typeof(LevelUpEffect)) as LevelUpEffect;
 					if(levelEffect!=null)
