@@ -411,6 +411,11 @@ public class HeroAbilityInfoView : MonoBehaviour {
                 alertLabel.enabled = true;
                 alertLabel.text = "Locked until reach Level " + (heroAbilityInfo.learnedLevel + 1);
             }
+            else
+            {
+                alertView.SetActive(false);
+                alertLabel.enabled = false;
+            }
 
 
         }
