@@ -194,7 +194,7 @@ public class HeroAbilityTable
                     {
                         // Level 0 text is the level 1 description without its next-level part and
                         // with line breaks removed.
-                        lastAbility.Descreption = nextAbility.Descreption.Replace(nextAbility.DescreptionNext, string.Empty);
+                        lastAbility.Descreption = string.IsNullOrEmpty(nextAbility.DescreptionNext) ? nextAbility.Descreption : nextAbility.Descreption.Replace(nextAbility.DescreptionNext, string.Empty);
                         lastAbility.Descreption = lastAbility.Descreption.Replace("\n", string.Empty);
                     }
                 }
