@@ -142,8 +142,8 @@ public class MainHero : HeroBase
 
         Transform modelTransform;
 
-        // Only these four model IDs set the equipment ID; any other keeps the value from the
-        // previous call, or 0 on the first call.
+        // Only these four model IDs set the equipment ID; any other uses the model without an
+        // equipment star.
         switch (curModelID)
         {
             case 10100://monkeykin
@@ -158,6 +158,8 @@ public class MainHero : HeroBase
             case 10500://speshailizt
                 heroEquipmentId = 204;
                 break;
+            default:
+                return UnitManager.GetModelPrefabeOfVisual(curModelID);
         }
         //作战装备DBC文件
         heroEquipmentTable = (HeroEquipmentTable)Configurations.Instance.GetTabelByTabelType(ConfigType.HeroEquipmentTable);
