@@ -97,10 +97,14 @@ public class HeroInfoController:MonoBehaviour {
     }
 
     /// <summary>
-    /// Unity calls OnDestroy, not Destroy, so this runs only when something calls it directly.
+    /// Unity calls OnDestroy, not Destroy, so OnDestroy calls this unsubscription.
     /// </summary>
     void Destroy() {
         TrainingManager.Instance.trainDelegate -= HasAbilityTrainFinished;
+    }
+
+    void OnDestroy() {
+        Destroy();
     }
 
 
@@ -135,8 +139,8 @@ public class HeroInfoController:MonoBehaviour {
             Destroy(child.gameObject);
         }
         Debug.Log(hero.heroName);
+        nowHeroId = hero.modelID;
         if (heroName != null) {
-            nowHeroId = hero.modelID;
             // Model IDs not listed here leave the previous name text in the label.
             switch (hero.modelID) {
                 case 10100:
