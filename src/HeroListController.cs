@@ -21,21 +21,27 @@ public class HeroListController : MonoBehaviour {
 
     public void InitView(List<HeroBase> heros) {
         GetLinkView();
+        bool[] owned = new bool[heroViews.Length];
         for (int i = 0; i < heros.Count; i++) {
             if (heros[i].modelID == 10100) {
                 heroViews[0].InitViewUseHero(heros[i]);
+                owned[0] = true;
             } else if (heros[i].modelID == 10200) {
                 heroViews[1].InitViewUseHero(heros[i]);
+                owned[1] = true;
             } else if (heros[i].modelID == 10300) {
                 heroViews[2].InitViewUseHero(heros[i]);
+                owned[2] = true;
             } else if (heros[i].modelID == 10500) {
                 heroViews[3].InitViewUseHero(heros[i]);
+                owned[3] = true;
             }
         }
-        // With fewer heroes than slots, the trailing slots are marked not owned. This fits only
-        // when owned heroes fill the leading slots.
-        for (int i = heros.Count; i < heroViews.Length; i++) {
-            heroViews[i].NotHaveHero();
+        // Slots that received no hero above are marked not owned.
+        for (int i = 0; i < heroViews.Length; i++) {
+            if (!owned[i]) {
+                heroViews[i].NotHaveHero();
+            }
         }
         if (gridContainer != null) {
             gridContainer.repositionNow = true;
