@@ -50,8 +50,8 @@ public class HeroSkillsManager
         for (int i = 0; i < heroIDs.Length; i++)
         {
             HeroBase hero = heroTable.GetHeroBaseByHeroID(heroIDs[i]);
-            // visualId is declared outside the hero loop, so a hero with no mapped equipment keeps
-            // the visual found for the hero before it.
+            // visualId is reset for each hero, so a hero with no mapped equipment keeps its own visual.
+            visualId = -1;
             foreach (KeyValuePair<int, HeroAbilityInfo> info in hero.abilityDic)
             {
                 //这个技能已经被学习
