@@ -48,11 +48,15 @@ public class HeroTowerInfo : MonoBehaviour {
 	}
 
     /// <summary>
-    /// Unity never calls a method named Destroy as a lifecycle message, so this unsubscription only
-    /// runs if called explicitly.
+    /// Unity never calls a method named Destroy as a lifecycle message, so OnDestroy calls this
+    /// unsubscription.
     /// </summary>
     void Destroy() {
         TrainingManager.Instance.trainDelegate -= HasAbilityTrainFinished;
+    }
+
+    void OnDestroy() {
+        Destroy();
     }
 
 	// Update is called once per frame
