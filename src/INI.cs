@@ -54,9 +54,13 @@ public class INI : UnityEngine.MonoBehaviour
             WWW www;
             www = new WWW(Const.streamingAssetsPath + fileName);
             yield return www;
-            // On a copy failure the coroutine ends without calling finishCallBack.
+            // On a copy failure finishCallBack receives null.
             if (!string.IsNullOrEmpty(www.error))
+            {
+                if (finishCallBack != null)
+                    finishCallBack(null);
                 yield break;
+            }
             // OpenWrite does not truncate, but the file was just deleted so no old bytes remain.
             FileStream fs = File.OpenWrite(Application.temporaryCachePath + "/" + fileName);
             fs.Write(www.bytes, 0, www.bytes.Length);
