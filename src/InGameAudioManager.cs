@@ -17,6 +17,10 @@ public class InGameAudioManager : MonoBehaviour
 					go = new GameObject("InGameAudioManager");
 					instance = go.AddComponent<InGameAudioManager>();
 				}
+				else
+				{
+					instance = go.GetComponent<InGameAudioManager>();
+				}
 			}
 			return instance;
 		}
