@@ -85,9 +85,11 @@ public class InGame_UIScrollShow : MonoBehaviour
 			if ( mCurTime > totalTime )
 			{
 				mPlaying = false ;
-				if ( mFinishCallback != null )
+				boolDelegate finishCallback = mFinishCallback ;
+				mFinishCallback = null ;
+				if ( finishCallback != null )
 				{
-					mFinishCallback.Invoke( true ) ;
+					finishCallback.Invoke( true ) ;
 				}
 			}
 		}
