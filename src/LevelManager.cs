@@ -266,7 +266,8 @@ public class LevelManager : MonoBehaviour
             return;
 
         string indentity = string.Format(GateHeroPositionStringFormat, GateEntryController.selectedGateName, hero.Name);
-        PlayerPrefs.SetString(indentity, hero.Position.ToString());
+        PlayerPrefs.SetString(indentity, string.Format(System.Globalization.CultureInfo.InvariantCulture,
+            "({0:F1}, {1:F1}, {2:F1})", hero.Position.x, hero.Position.y, hero.Position.z));
     }
 
     //把英雄位置字符串格式转化为Vector3的格式
@@ -275,9 +276,9 @@ public class LevelManager : MonoBehaviour
         string[] coords = str.Substring(1, str.Length - 2).Split(',');
         return new Vector3()
         {
-            x = float.Parse(coords[0]),
-            y = float.Parse(coords[1]),
-            z = float.Parse(coords[2])
+            x = float.Parse(coords[0], System.Globalization.CultureInfo.InvariantCulture),
+            y = float.Parse(coords[1], System.Globalization.CultureInfo.InvariantCulture),
+            z = float.Parse(coords[2], System.Globalization.CultureInfo.InvariantCulture)
         };
     }
 
