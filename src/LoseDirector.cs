@@ -62,7 +62,7 @@ public class LoseDirector : MonoBehaviour
 		gobj_LoseBoard.transform.localPosition = new Vector3(0, 10000f, 0) ;
 		gobj_LoseTitle.transform.localPosition = new Vector3(0, 10000f, 0) ;
 		
-		if( IsShowRetryButton )
+		if( !IsShowRetryButton )
 		{
 			RetryObj.SetActive(false);
 			RecoveryTryObj.SetActive(false);

@@ -59,8 +59,9 @@ public class RewardViewController : MonoBehaviour
 		}
 		else
 		{
-			// The tutorial keeps the player in the level, as the pause panel does.
-			loseDirector.StartPlay(TutorialManager.Instance != null);
+			// Retry shows outside the tutorial, which keeps the player in the level as the pause
+			// panel does.
+			loseDirector.StartPlay(TutorialManager.Instance == null);
 		}
 	}
 
