@@ -74,7 +74,7 @@ public class Mover
         ownerPos.y = 0;
         targetPos.y = 0;
         
-        float dist = Vector3.Distance(targetPos, owner.Position);
+        float dist = Vector3.Distance(targetPos, ownerPos);
         float dt = owner.Speed * Time.deltaTime;
         if (dt < dist)
         {
