@@ -23,11 +23,11 @@ public class NetPlayer : MonoBehaviour
 	private HeroLevelProperty pigsyKingNowProperty = new HeroLevelProperty();
 	private HeroLevelProperty sandyKingNowProperty = new HeroLevelProperty();
 	/// <summary>
-	/// Loaded while the component is constructed. InitTestData reloads it if it is still null when
-	/// test data is built.
+	/// Not loaded while the component is constructed. InitTestData loads it if it is still null
+	/// when test data is built.
 	/// </summary>
-	private HeorProperty heroPropertyTable = Resources.Load("Tables/HeroPropertyTable") as HeorProperty;
-	private HeroTowerDate heroTowerDate = Resources.Load("Tables/HeroTowerDate") as HeroTowerDate;
+	private HeorProperty heroPropertyTable = null;
+	private HeroTowerDate heroTowerDate = null;
 	
 	private List<int> equipMentIDList = new List<int>();
 	private List<int> fragmentIDList = new List<int>();
