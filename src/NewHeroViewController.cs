@@ -40,6 +40,11 @@ public class NewHeroViewController: MonoBehaviour {
         
     }
 
+    void OnDestroy() {
+        TrainingManager.Instance.trainStart -= trainStarting;
+        TrainingManager.Instance.trainDelegate -= onTrainChangeHandler;
+    }
+
     public IEnumerator Init() {
         // Yielding an int waits one frame only, not 60, so linked views finish their Start first.
         yield return 60;
@@ -67,11 +72,13 @@ public class NewHeroViewController: MonoBehaviour {
     }
 
     int compareFn(HeroBase a, HeroBase b) {
-        // Never returns 0, even for equal IDs, so List.Sort can throw or misorder when IDs repeat.
-        if (a.heroTowerID <= b.heroTowerID) {
+        // Orders by heroTowerID ascending; equal IDs compare as 0.
+        if (a.heroTowerID < b.heroTowerID) {
             return -1;
-        } else {
+        } else if (a.heroTowerID > b.heroTowerID) {
             return 1;
+        } else {
+            return 0;
         }
     }
 
