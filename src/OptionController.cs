@@ -134,10 +134,12 @@ public class OptionController : MonoBehaviour
         Credits_Key = cData.Credits_String;
         About_Key = cData.About_String;
 
-        // Cooperator "3" also loads the EULA URL and swaps the positions of the Privacy and
-        // Credits buttons; for other cooperators ZalrizoEULA_Url stays null.
-        if (ServerManager.cooperatorID == "3") {
+        // Cooperators "3" and "7" load the EULA URL, and cooperator "3" also swaps the positions
+        // of the Privacy and Credits buttons; for other cooperators ZalrizoEULA_Url stays null.
+        if (ServerManager.cooperatorID == "3" || ServerManager.cooperatorID == "7") {
             ZalrizoEULA_Url = string.Format(TextLocalization.GetText (cData.Other_URL),new object[]{});
+        }
+        if (ServerManager.cooperatorID == "3") {
             Vector3 local = PrivacyTerms_Button_2.transform.localPosition;
             PrivacyTerms_Button_2.transform.localPosition = Credits_Button_3.transform.localPosition;
             Credits_Button_3.transform.localPosition = local;
