@@ -44,6 +44,7 @@ public class PraySit : MonoBehaviour
 	
 	public void SitDown(string uuid, string name)
 	{
+		GetLink();
 		
 		// Both branches set the same sprite.
 		if(uuid.Equals(NetPlayer.Instance.GetPlayerUUID ()))
