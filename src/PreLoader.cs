@@ -271,6 +271,7 @@ public class PreLoader : MonoBehaviour
         List<UnitVisualCell> uvModelsList = uvListTable.GetAllData();
 
         // The bundle arrives through a callback; the loop below waits on the flag it sets.
+        isLoadUnitVisualsAssetBundleComplete = false;
         LoadAssetBundle.Instance.LoadAssetBundleAsyncFromCache("UnitVisuals", LoadUnitVisualsAssetBundleComplete, null);
 
         while (!isLoadUnitVisualsAssetBundleComplete)
