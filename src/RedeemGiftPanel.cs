@@ -53,6 +53,10 @@ public class RedeemGiftPanel : MonoBehaviour
 
         foreach (RedeemItem item in items)
         {
+            if (item == null)
+            {
+                continue;
+            }
             if (item.itemType == RedeemItemType.Gem)
             {
                 TempleData.Instance.AddResource(StoreType.Gem, item.num, false);
@@ -131,6 +135,10 @@ public class RedeemGiftPanel : MonoBehaviour
         GameObject feedBackItem = Resources.Load("Profabs/InGame/Reward_Item") as GameObject;
         foreach (RedeemItem item in gift.redeemItems)
         {
+            if (item == null)
+            {
+                continue;
+            }
             GameObject gb = NGUITools.AddChild(grid.gameObject, feedBackItem);
             FeedBackItemCtrl fbController = gb.GetComponent<FeedBackItemCtrl>();
             fbController.SetItem(item);
