@@ -166,18 +166,20 @@ public class Skill:Unit {
 			// Spawned units start at the owner's pose and inherit its AttackBonus only when both
 			// already define it.
 			Unit newUnit=UnitManager.CreateUnit(props.GetProp<int>(UnitProperty.SpawnUnit,false));
-			newUnit.Position=Owner.Position;
-			newUnit.Rotation=Owner.Rotation;
-			if(newUnit.props.HaveProp(UnitProperty.AttackBonus,false)
-			&& Owner.props.HaveProp(UnitProperty.AttackBonus,false)) {
-				newUnit.props.SetProp<float>(UnitProperty.AttackBonus,
-				                             Owner.props.GetProp<float>(UnitProperty.AttackBonus,false),
-				                             false);
+			if(Owner!=null) {
+				newUnit.Position=Owner.Position;
+				newUnit.Rotation=Owner.Rotation;
+				if(newUnit.props.HaveProp(UnitProperty.AttackBonus,false)
+				&& Owner.props.HaveProp(UnitProperty.AttackBonus,false)) {
+					newUnit.props.SetProp<float>(UnitProperty.AttackBonus,
+					                             Owner.props.GetProp<float>(UnitProperty.AttackBonus,false),
+					                             false);
+				}
 			}
 			if(GameManager.Instance.isGateMode) {
 				// In gate mode the towerOrder is carried between a tower and the unit it spawns,
 				// in either direction; for a tower owner this applies only to type 20000.
-				if(newUnit is Tower) {
+				if(newUnit is Tower && Owner!=null) {
 					Tower tNewUinit=newUnit as Tower;
 					AggresiveUnit tOwner=Owner as AggresiveUnit;		
 					tNewUinit.towerOrder=tOwner.towerOrder;
