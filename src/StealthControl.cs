@@ -29,6 +29,8 @@ public class StealthControl : MonoBehaviour {
 	}
 	
 	void Update () {
+        if(isoRenderObj == null)
+            return;
         bool visible = Camps.IsLayerCompatible(visual.unit.Camp, "Invisible") 
             || Camps.IsLayerCompatible(visual.unit.Camp, "HeroInvisible");
         if(visible)
