@@ -831,10 +831,9 @@ public class GateTable:TableBase
 					gateConfig.NotifyText = words[9];
 					gateConfig.TextureName = words[10];
 
-                    // Columns 11 to 14 are x, y, width and height. float.Parse uses the current
-                    // culture, so under a culture with comma decimals a value like "0.5" fails and
-                    // the row is dropped.
-                    gateConfig.textureUV = new Rect(float.Parse(words[11]), float.Parse(words[12]), float.Parse(words[13]), float.Parse(words[14]));
+                    // Columns 11 to 14 are x, y, width and height, with '.' as the decimal point
+                    // whatever the device's culture.
+                    gateConfig.textureUV = new Rect(ParseFloat(words[11]), ParseFloat(words[12]), ParseFloat(words[13]), ParseFloat(words[14]));
 
                     // Columns 15 to 19 are not read here.
                     gateConfig.Achievement_Icons = words[20].Split(new char[]{','});
