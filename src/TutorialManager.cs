@@ -468,11 +468,11 @@ public class TutorialManager : MonoBehaviour {
 		// saves this key as the checkpoint.
 		currentTutorialActionView.saveActionKey = gamekey;
 
-		// These calls each pass a new iterator object rather than the running one.
-		StopCoroutine(Tutorial_Action_Tap_Level00_1stwave());
-		StopCoroutine(Tutorial_Action_Tap_Mkicon());
-		StopCoroutine(Tutorial_Action_Tap_Mkskill());
-		StopCoroutine(Tutorial_Action_Tap_HP_Potion());
+		// These calls stop the steps by name, matching how ExecuteActionCommonPartOfFinish starts them.
+		StopCoroutine("Tutorial_Action_Tap_Level00_1stwave");
+		StopCoroutine("Tutorial_Action_Tap_Mkicon");
+		StopCoroutine("Tutorial_Action_Tap_Mkskill");
+		StopCoroutine("Tutorial_Action_Tap_HP_Potion");
 		
 		StartCoroutine("ExecuteActionCommonPartOfFinish");
 	}
@@ -1543,7 +1543,7 @@ public class TutorialManager : MonoBehaviour {
 		ExecuteActionCommonPartOfBeginning();
 		while(currentActionKey == markActionKey)
 		{
-			if(!gosInfoForTutorialDic.ContainsKey("Popup_SelectAllyDialo_3DModel_2"))
+			if(gosInfoForTutorialDic.ContainsKey("Popup_SelectAllyDialo_3DModel_2"))
 			{
 				if(!hasBeenInitedForBeginning)
 				{
