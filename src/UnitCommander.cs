@@ -182,8 +182,8 @@ public class UnitCommander : MonoBehaviour
 		props = UnitManager.GetOrigProps(skill.props.GetProp<int>(UnitProperty.SpawnUnit));
 		float height;
 		height = props.GetProp<float>(UnitProperty.Range);
-		// Range drives both x and y because the decal lies flat with its up along world up.
-		RangeDecal.localScale = new Vector3 (height, height, 1f);
+		// Range drives both x and z because the decal lies flat with its up along world up.
+		RangeDecal.localScale = new Vector3 (height, 1f, height);
 	}
 
 }
