@@ -189,7 +189,7 @@ public class UnitManager
 
             default:
                 OutLog.Instance.LogError("Don't have script for " + scriptName);
-                break;
+                return null;
         }
 
         unit.props = new Props(typeProps);
