@@ -77,6 +77,9 @@ public class UnitVisual : MonoBehaviour
         bool applied = false;
         foreach (MoveVisualInfo info in moveModifiers)
         {
+            if (info.decalRender == null)
+                continue;
+
             info.decalRender.enabled = applied ? false : PathFind.IsPositionValide(pos2D, info.showMask);
 
             if (info.decalRender.enabled == true)
