@@ -278,7 +278,7 @@ public class UserDataUpdater : MonoBehaviour
 			}
 		}
 		
-		userDataDBInfo = GetDBInfo(dbPathPrefix + dbPath + dbDefFileName);
+		userDataDBInfo = GetDBInfo(dbPathPrefix + dbPath + dbUserFileName);
 
 	}
 
@@ -389,7 +389,7 @@ public class UserDataUpdater : MonoBehaviour
 		dbAccessUser.CloseSqlConnection();
 		dbAccessDef.CloseSqlConnection();
 		
-		userDataDBInfo = GetDBInfo(dbPathPrefix + dbPath + dbDefFileName);
+		userDataDBInfo = GetDBInfo(dbPathPrefix + dbPath + dbUserFileName);
 	}
 	
 	/// <summary>
