@@ -50,12 +50,16 @@ public class WavesViewController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Unity calls OnDestroy, not a method named Destory, so this unsubscribe only happens if
-    /// something calls it directly.
+    /// Unity calls OnDestroy, not a method named Destory, so OnDestroy forwards to it.
     /// </summary>
     private void Destory()
     {
         UIManager.enterLevelEvent -= EnterLevel;
+    }
+
+    void OnDestroy()
+    {
+        Destory();
     }
 
 
