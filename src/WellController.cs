@@ -37,7 +37,7 @@ public class WellController : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         uibt = collectButton.GetComponent<UIButton>();
-        // clickState blocks repeat collect requests and is set back to true only here in Start.
+        // clickState blocks repeat collect requests and is set back to true when a collect reply arrives.
         clickState = true;
 
         openDialogButton.gameObject.SetActive(false);
@@ -171,6 +171,7 @@ public class WellController : MonoBehaviour {
     private void GetWellCallback(string status, string text)
     {
         OutLog.Instance.printf("WellController-------------GetWellCallback-------------text:" + text);
+        clickState = true;
         if (status == null)
         {
             Deserializer deserializer = new Deserializer();
@@ -214,6 +215,10 @@ public class WellController : MonoBehaviour {
             SelectWellFromServer();
 
             DataAnalysisManager.Instance.OnCollectCoin(collectCoin);
+        }
+        else
+        {
+            collectButton.isEnabled = true;
         }
     }
 }

@@ -62,6 +62,15 @@ namespace Game.Tests
             EngineLoop.Frame();
             Assert.Equal("0/1000", well.collectTotalLabel.text);
             Assert.False(well.collectButton.isEnabled);
+
+            // An hour on, with the well still open and the popup closed, it is collected again.
+            shown.SendMessage("OnButtonClick", shown.gameObject);
+            GameServer.GameServerStub.PassTime(server, 3600);
+            EngineLoop.RunFrames(30 * 30);
+            Assert.True(well.collectButton.isEnabled);
+            Assert.True(UICamera.Tap(well.openDialogButton.gameObject));
+            Assert.True(UICamera.Tap(well.collectButton.gameObject));
+            GameRun.RunFramesUntil(() => TempleData.Instance.GetCoins() > coins + 125);
         }
     }
 }
