@@ -104,9 +104,9 @@ public class Wukong:Hero
 			}
 			break;
 		case JumpState.Down:
-			// The lerp factor is (timer-0.9)/0.2, so it starts near 1 when Down is entered at 1.1
-			// and the descent is almost immediate.
-			Position=Vector3.Lerp(jumpTarget+Vector3.up*flySpeed*0.2f,jumpTarget,(cloudJumpTimer-0.4f-jumpFloatTime)/jumpDownTime);
+			// The lerp factor is (timer-1.1)/0.2, so it starts near 0 when Down is entered at 1.1
+			// and the descent takes jumpDownTime.
+			Position=Vector3.Lerp(jumpTarget+Vector3.up*flySpeed*0.2f,jumpTarget,(cloudJumpTimer-prepareTime-0.4f-jumpFloatTime)/jumpDownTime);
 			if(Position.y<30) {
 				Animation="jumpend";			
 			} else {
