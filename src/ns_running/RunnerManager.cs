@@ -33,10 +33,7 @@ namespace ns_running
 
 		public static void delOne( RunnerManager i )
 		{
-			if( instList == null )
-				return;
-
-			if( instList.Contains( i.gameObject ) )
+			if( instList != null && instList.Contains( i.gameObject ) )
 				instList.Remove( i.gameObject );
 
 			GameObject.Destroy( i.gameObject );
