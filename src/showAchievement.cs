@@ -17,8 +17,8 @@ public class showAchievement : MonoBehaviour
 	
 	void DisplayPoint()
 	{
-		// Type lists are never cleared, so each call adds the whole achievement list again to the
-		// per-type counts. Received-entry matching uses these counts.
+		// Type lists are rebuilt on each call, so the per-type counts follow the current
+		// achievement list. Received-entry matching uses these counts.
 		GetachievementType();
 		GetDisplayAchievementList();
 
@@ -82,6 +82,8 @@ public class showAchievement : MonoBehaviour
 	private void GetachievementType()
 	{
 		int value = 0;
+		achievementTypeList.Clear();
+		completeAllAchievement.Clear();
 		foreach(AchievementData item in AchievementTable.achievementList)
 		{
 			if(!achievementTypeList.Contains(item.type))
@@ -92,8 +94,7 @@ public class showAchievement : MonoBehaviour
 			}
 			else
 			{
-				value ++;
-				completeAllAchievement[item.type] = value;
+				completeAllAchievement[item.type] = completeAllAchievement[item.type] + 1;
 			}
 		}
 	}
