@@ -112,9 +112,9 @@ public class shownew : MonoBehaviour {
             }
         }
         //以下判断针对商店的新icon
-        if (tempname.buttomId == 0)
+        if (tempname.buttomId == 0 && !gameObject.activeSelf)
         {
-            // For tab 0, this runs last and overrides the decisions made above.
+            // For tab 0, this runs last and shows the badge for potions when nothing above did.
             RefreshNewPoint();        
         }
 	}
