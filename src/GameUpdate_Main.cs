@@ -121,7 +121,7 @@ public class GameUpdate_Main : MonoBehaviour
                 Debug.Log("------------------------------" + zipPath + "------------------------------");
 
 
-                FileStream fsw = File.OpenWrite(zipPath);
+                FileStream fsw = File.Create(zipPath);
                 WWW www_ = new WWW(Const.streamingAssetsPath + updateCfgInfo.fileName);
                 yield return www_;
                 fsw.Write(www_.bytes, 0, www_.bytes.Length);
