@@ -155,8 +155,8 @@ public class AchievementTable : TableBase
                     ad.name = values[2];
                     ad.description = values[3];
                     ad.resetTime = (AchievementResetTime)System.Enum.Parse(typeof(AchievementResetTime), values[4]);
-                    ad.defaultValue = float.Parse(values[5]);
-                    ad.targetValue = float.Parse(values[6]);
+                    ad.defaultValue = ParseFloat(values[5]);
+                    ad.targetValue = ParseFloat(values[6]);
                     ad.objectType = (AchievementObjectType)System.Enum.Parse(typeof(AchievementObjectType), values[7]);
                     ad.actionType = (AchievementActionType)System.Enum.Parse(typeof(AchievementActionType), values[8]);
                     ad.rewardType = values[9];

@@ -873,7 +873,7 @@ public class HeroEquipmentTable : TableBase
         float[] tmp = new float[ss.Length];
         for (int i = 0; i < ss.Length; i++)
         {
-            tmp[i] = float.Parse(ss[i]);
+            tmp[i] = ParseFloat(ss[i]);
         }
         return tmp;
     }
@@ -952,8 +952,8 @@ public class HeroEquipmentTable : TableBase
                         // Enum.Parse is case-sensitive, so the name column must match HP, ATK or
                         // REGEN exactly or the whole row is logged and dropped.
                         lup.type = (LevelUpProperty.PropertyType)System.Enum.Parse(typeof(LevelUpProperty.PropertyType), split[i]);
-                        lup.basicValue = float.Parse(split[i + 1]);
-                        lup.basicGrow = float.Parse(split[i + 2]);
+                        lup.basicValue = ParseFloat(split[i + 1]);
+                        lup.basicGrow = ParseFloat(split[i + 2]);
                         lup.growZoomByStar = ToFloatArray(split[i + 3]);
                         lv.propertyList.Add(lup);
                     }

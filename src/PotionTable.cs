@@ -257,7 +257,7 @@ public class PotionTable : TableBase
                     potuonData.potionAtlasName = item[4];
                     potuonData.effectValue = int.Parse(item[5]);
                     potuonData.costGem = int.Parse(item[6]);
-                    potuonData.cd = float.Parse(item[7]);
+                    potuonData.cd = ParseFloat(item[7]);
                     potuonData.skillType = int.Parse(item[8]);
                     potuonData.unlockAtLevel = int.Parse(item[9]);
                     potuonData.rarity = int.Parse(item[10]);
