@@ -1,890 +1,539 @@
 using System;
 using System.Collections.Generic;
-using System.Collections;
 using UnityEngine;
 
-public class DefaultDataTemplate {
-    public defaultDataEnume dataType;
-    public string id;
-    public string value;
+public class TempleData {
+    //外部进入的artifact碎片
+    public int wantRomFragmentID=1;
+
+    //进入门或VistorCenter
+    public int templeEnterID= -1;
+
+    public int levelScore;
+
+    public string targetUUID = "testuser";
+
+    public string targetCards;
+
+    /*你拥有的卡*/
+    public List<int> myCardList = new List<int>();
+
+    /*对方拥有的卡*/
+    public List<int> targetCardList = new List<int>();
+
+    //如果是删除好友按钮，用这个参数
+    public string lastButtonName;
+
+    private TransformTable transformTable = null;
+
+    private MonsterTable monsterTable = null;
+
+    public Dictionary<int, TransFormTemplate> allTransformDic
+        = new Dictionary<int, TransFormTemplate>();
+
+
+    public int selectedTransformID = -1;
+
+    /** 是否加载全部的怪兽碎片数据 */
+    private bool isLoadTransform = false;
+
+    public delegate void voidToVoid();
+
+    //货币变化时，从这个委托，更新显示的货币值
+    public voidToVoid resourceChanged;
+
+    private Dictionary<string, int> playerReceourcesDict =
+        new Dictionary<string, int>();
+
+    /** 已经发现的monster */
+    private HashSet<int> identifyMonsters;
+
+    /**DB里没存，从服务器上获取的数据 */
+    public INIData configINI;
+
+    private int costGems;
+
+    public List<string> appFriendID_List = new List<string>();
+
+    /**该APP版本号　*/
+    public int appVersion = -1;
+
+    /** 已收集的朋友 */
+    private HashSet<int> identifyAlly;
+
+    #region 增加货币
+
     /// <summary>
-    /// Opens the database for this one row and closes it at the end. A parse failure in between
-    /// throws before CloseDB. id 0 sets coins and id 1 sets gems.
+    /// 增加货币
+    /// 加货币的时候要加在玩家拥有的货币上
     /// </summary>
-    public void InitData() {
-        DataBaseManager.instance.OpenDB();
-        if (dataType == defaultDataEnume.Resource) {
-            if (int.Parse(id) == 0) {
-                TempleData.Instance.SetResource(StoreType.Coin, int.Parse(value));
-            } else if (int.Parse(id) == 1) {
-                TempleData.Instance.SetResource(StoreType.Gem, int.Parse(value));
-            } else {
-                OutLog.Instance.LogError("id:" + id);
-            }
+    /// <param name="type"></param>
+    /// <param name="num"></param>
+    public void AddResource(StoreType type, int num, bool needOpenDB = true) {
+        if (type == StoreType.Coin) {
+            // The indexer throws if the coin or gem key is missing, so LoadPlayerResources must
+            // run first. Example: coins 100, num 50 gives 150.
+            int plus = playerReceourcesDict[PlayerResource.coinName];
+            plus += num;
+            playerReceourcesDict[PlayerResource.coinName] = plus;
 
-        } else if (dataType == defaultDataEnume.Monster) {
+            // Only coin gains are reported to achievements. Gem gains skip this.
+            AchievementCondition coin = new AchievementCondition(
+              AchievementConditionType.SubType, "Coin");
+            List<AchievementCondition> conditions =
+                new List<AchievementCondition>();
+            conditions.Add(coin);
 
-            MonsterTable table = (MonsterTable)Configurations.Instance.GetTabelByTabelType(ConfigType.MonsterTable);
-            Monster monster = table.GetMonsterByid(int.Parse(id));
-            // Sets the in-memory count and records the same id and count in the database.
-            monster.collectNum = int.Parse(value);
-            Dictionary<int, int> dataDic = new Dictionary<int, int>();
-            dataDic.Add(int.Parse(id), int.Parse(value));
-            DataBaseManager.instance.CollectedMonster(dataDic);
+            AchievementManager.Instance.SubmitAchievementAddEvent(
+                AchievementObjectType.Item, AchievementActionType.Get,
+                num, conditions, true);
         }
+        else {
+            int plus = playerReceourcesDict[PlayerResource.GemName];
+            plus += num;
+            playerReceourcesDict[PlayerResource.GemName] = plus;
+        }
+
+        // The amount is also applied under the enum-name key, which starts at 0 when it is absent.
+        string name = Enum.GetName(typeof(StoreType), type);
+        int item = !playerReceourcesDict.ContainsKey(name) ? 0 : playerReceourcesDict[name];
+        item += num;
+        playerReceourcesDict[name] = item;
+
+        //货币更改后，通知更新货币显示
+        if (resourceChanged != null) {
+            resourceChanged();
+        }
+
+        //保存货币
+        SaveResources();
+    }
+
+    /** 收获钻石　*/
+    public void RewardGem(int quantity, string reason) {
+        AddResource(StoreType.Gem, quantity);
+        DataAnalysisManager.Instance.OnCurrencyReward(quantity, reason);
+    }
+
+    public void RewardCoin(int quantity, string reason) {
+        AddResource(StoreType.Coin, quantity);
+        DataAnalysisManager.Instance.OnCurrencyReward(quantity, reason);
+    }
+
+    #endregion
+
+    #region 货币设置
+
+    /// <summary>
+    /// 货币设置
+    /// 不是加，而是设置货币值
+    /// </summary>
+    /// <param name="type"></param>
+    /// <param name="num"></param>
+    public void SetResource(StoreType type, int num) {
+        if (type == StoreType.Coin) {
+            playerReceourcesDict[PlayerResource.coinName] = num;
+        }
+        else {
+            playerReceourcesDict[PlayerResource.GemName] = num;
+        }
+
+        // This overwrites the enum-name key as well, so both keys hold num afterwards.
+        playerReceourcesDict[Enum.GetName(typeof(StoreType), type)] = num;
+
+        //货币更改后，通知更新货币显示
+        if (resourceChanged != null) {
+            resourceChanged();
+        }
+
+        //保存货币
+        SaveResources();
+    }
+
+    #endregion
+
+    #region 货币是否够用
+
+    /// <summary>
+    /// 货币是否够用
+    /// </summary>
+    /// <param name="type"></param>
+    /// <param name="num"></param>
+    public bool IsEnoughResource(StoreType type, int num) {
+        if (type == StoreType.Coin) {
+            int coin = playerReceourcesDict[PlayerResource.coinName];
+            // An amount equal to the balance counts as enough. A zero or negative num always
+            // passes once the key exists.
+            if (coin >= num) {
+                return true;
+            }
+        }
+        else {
+            int gems = playerReceourcesDict[PlayerResource.GemName];
+            if (gems >= num) {
+                return true;
+            }
+        }
+        return false;
+    }
+
+    #endregion
+
+    #region 扣除货币
+
+    /// <summary>
+    /// 扣除货币
+    /// </summary>
+    /// <param name="type"></param>
+    /// <param name="num"></param>
+    public bool CostResource(StoreType type, int num) {
+        bool ret = false;
+
+        if (type == StoreType.Coin) {
+            int coin = playerReceourcesDict[PlayerResource.coinName];
+            // The balance is recorded before any deduction, even when the spend is refused.
+            ResourcesView.priorCoin = coin;
+            // With 30 gems and num 50, nothing is deducted and priorGems stays 30.
+            if (coin >= num) {
+                coin -= num;
+                playerReceourcesDict[PlayerResource.coinName] = coin;
+
+                ret = true;
+            }
+        }
+        else {
+            int gems = playerReceourcesDict[PlayerResource.GemName];
+            ResourcesView.priorGems = gems;
+            if (gems >= num) {
+                gems -= num;
+                playerReceourcesDict[PlayerResource.GemName] = gems;
+
+                ret = true;
+            }
+        }
+
+        // The result is true if either this check or the one above deducted.
+        string resource = Enum.GetName(typeof(StoreType), type);
+        int item = !playerReceourcesDict.ContainsKey(resource) ? 0 : playerReceourcesDict[resource];
+        if (item >= num) {
+            item -= num;
+            playerReceourcesDict[resource] = item;
+
+            ret = true;
+        }
+
+        //货币更改后，通知更新货币显示
+        if (resourceChanged != null) {
+            resourceChanged();
+        }
+
+        //保存货币
+        SaveResources();
+        return ret;
+    }
+
+    #endregion
+
+    #region 计算总计消费多少钻石
+
+    /// <summary>
+    /// 计算总计消费多少钻石
+    /// </summary>
+    /// <returns></returns>
+    public int GetCostGems() {
+        return this.costGems;
+    }
+
+    /** 记录购买钻石的数量　*/
+    public void BuyGemsLog(int num) {
+        this.costGems += num;
+        // This always opens and closes the database itself. Do not call it while a caller holds
+        // the connection open.
+        DataBaseManager.instance.OpenDB();
+        DataBaseManager.instance.BuyGems(num);
         DataBaseManager.instance.CloseDB();
     }
-}
 
-public class DefaultDataTable:TableBase {
-   private  List<DefaultDataTemplate> defaultDataList=new List<DefaultDataTemplate>();
-   /// <summary>
-   /// Each row opens and closes the database on its own.
-   /// </summary>
-   public void InitDefaultData(){ 
-        foreach(DefaultDataTemplate template in defaultDataList){
-              template.InitData();
-        }
-   }
+    #endregion
 
-   public override void LoadTable(){
-        tableName="DefaultDataTable";
-        string tablePath = Const.TextTableConfigPath+tableName;
-        TextAsset text = (TextAsset)Resources.Load(tablePath,typeof(TextAsset));
-        string allText = text.text;
-        UserDataUpdater.instance.JumpTableMD5Error(tableName,allText);
-        using (System.IO.StringReader reader = new System.IO.StringReader(allText))
-        {
-            string line = null;
-            bool isHeadLine = true;
-            int lineNum = 0;
-
-
-            while ((line = reader.ReadLine()) != null)
-            {
-                DefaultDataTemplate defaultData = new DefaultDataTemplate();
-                lineNum++;
-                try
-                {
-
-                    // Lines starting with "//" are skipped.
-                    if (line.StartsWith("//"))
-                        continue;
-                    string[] splits = line.Split(new string[] { "\t" }, StringSplitOptions.None);
-                    isHeadLine = false;
-                    if (isHeadLine)
-                    {
-                        isHeadLine = false;
-                        continue;
-                    }
-                    // Column 0 is the data kind as an int. id and value stay strings and are only
-                    // parsed in InitData, so a bad number there shows up later, not while loading.
-                    defaultData.dataType = (defaultDataEnume)int.Parse(splits[0]);
-                    defaultData.id = splits[1];
-                    defaultData.value = splits[2];
-
-                        defaultDataList.Add(defaultData);
-
-                }
-                catch
-                {
-                    // The partly filled row is not added.
-                    OutLog.Instance.LogError(tableName + " has exception Id" + defaultData.dataType + "," + defaultData.id);
-                }
-
-            }
-        }
-   }
-}
-
-public struct RoleSpriteInfo
-{
-	public DialogRole role;
-	public string roleSpriteName;
-	public string roleFaceName;
-	/// <summary>
-	/// roleString is "role" or "role,face". Both are indexes into the static name arrays of
-	/// DialogTable, so an index past an array's end throws and DialogTable drops the whole line. An
-	/// empty or null string gives Nobody with empty names.
-	/// </summary>
-	public RoleSpriteInfo(string roleString)
-	{
-		role = DialogRole.Nobody;
-		roleSpriteName = string.Empty;
-		roleFaceName = string.Empty;
-		if(!string.IsNullOrEmpty(roleString))
-		{
-			string[] split = roleString.Split(new char[]{','});
-			int roleIndex = int.Parse(split[0]);
-			role = (DialogRole)roleIndex;
-			roleSpriteName = DialogTable.roleSpriteNames[roleIndex];
-			if(split.Length == 2)
-			{
-				int faceIndex = int.Parse(split[1]);
-				// Face index 0 means no face sprite. Only WuKong and Pigsy have face arrays, and
-				// any other role ignores the face value.
-				if(faceIndex != 0)
-				{
-					if(role == DialogRole.WuKong)
-						roleFaceName = DialogTable.WukongFaceSpriteNames[faceIndex];
-					else if(role == DialogRole.Pigsy)
-						roleFaceName = DialogTable.PigsyFaceSpriteNames[faceIndex];
-
-				}
-			}
-
-		}
-	}
-}
-
-public class GateDialogDict
-{
-	public Dictionary<int,List<DialogContent>> wavesDialogDict = new Dictionary<int, List<DialogContent>>();
-	
-	/// <summary>
-	/// Returns a new array each call, so callers cannot change the stored list through it. Returns
-	/// null when the wave has no dialog.
-	/// </summary>
-	public DialogContent[] getDialogArray(int wave)
-	{
-		if(wavesDialogDict.ContainsKey(wave))
-		{
-			return wavesDialogDict[wave].ToArray();
-		}
-		else
-		{
-			return null;
-		}
-	}
-
-}
-
-public class DialogContent
-{
-	public int id;
-	public string gateName;
-	public int waveNum;
-	public string titleText;
-
-	public RoleSpriteInfo[] roleInfos = new RoleSpriteInfo[2];
-
-	public DialogDirection direction;
-	public string dialogText;
-	
-}
-
-
-
-public class DialogTable:TableBase
-{
-	private Dictionary<string,GateDialogDict> allDialogDict = new Dictionary<string, GateDialogDict>();
-	
-	public static string[] roleSpriteNames = new string[] {string.Empty,"cut_MK0","bajie01","shaseng01","cut_sanzang0","guanyin"};
-	public static string[] WukongFaceSpriteNames = new string[] {string.Empty,"cut_MK1","cut_MK2"};
-	public static string[] PigsyFaceSpriteNames = new string[] {string.Empty,"bajie02","bajie03"};
-
-    public GateDialogDict getGateDialogs(string gateName)
-    {
-        if (allDialogDict.ContainsKey(gateName))
-        {
-            return allDialogDict[gateName];
-        }
-        else
-        {
-            return null;
-        }
-    }
-    public override void LoadTable()
-    {
-        tableName = "MKDialogue";
-        string tablePath = Const.TextTableConfigPath + tableName;
-        TextAsset text = (TextAsset)Resources.Load(tablePath, typeof(TextAsset));
-        string allText = text.text;
-        UserDataUpdater.instance.JumpTableMD5Error(tableName, allText);
-        using (System.IO.StringReader reader = new System.IO.StringReader(allText))
-        {
-            string line = null;
-            bool isHeadLine = true;
-            // The first line is a header and is always skipped, even if it starts with a comment.
-            while ((line = reader.ReadLine()) != null)
-            {
-                if (isHeadLine)
-                {
-                    isHeadLine = false;
-                    continue;
-                }
-                DialogContent dialog = new DialogContent();
-                try
-                {
-                    Debug.LogWarning("line " + line);
-                    string[] words = line.Split(new string[] { "\t" }, StringSplitOptions.None);
-
-                    dialog.id = int.Parse(words[0]);
-                    dialog.gateName = words[1];
-                    dialog.waveNum = int.Parse(words[2]);
-                    dialog.titleText = words[3];
-
-                    RoleSpriteInfo roleInfo1 = new RoleSpriteInfo(words[4]);
-                    RoleSpriteInfo roleInfo2 = new RoleSpriteInfo(words[5]);
-                    // A role column resolving to Nobody leaves that slot at its default value.
-                    if (roleInfo1.role != DialogRole.Nobody)
-                        dialog.roleInfos[0] = roleInfo1;
-                    if (roleInfo2.role != DialogRole.Nobody)
-                        dialog.roleInfos[1] = roleInfo2;
-                    dialog.direction = (DialogDirection)(int.Parse(words[6]));
-
-                    dialog.dialogText = words[7];
-
-                    AddDialog(dialog.gateName, dialog.waveNum, dialog);
-                }
-                catch
-                {
-                    Debug.LogError("load Dialog Table Error");
-                }
-
-
-            }
-        }
-    }
-	/// <summary>
-	/// Groups dialogs by gate, then by wave. Within one wave they keep file order.
-	/// </summary>
-	private void AddDialog(string gateName,int wave,DialogContent dialog)
-	{
-		if(!allDialogDict.ContainsKey(gateName))
-		{
-			allDialogDict.Add(gateName,new GateDialogDict());
-		}
-		
-		if(!allDialogDict[gateName].wavesDialogDict.ContainsKey(wave))
-		{
-			allDialogDict[gateName].wavesDialogDict.Add(wave,new List<DialogContent>());
-		}
-		allDialogDict[gateName].wavesDialogDict[wave].Add(dialog);
-		
-	}
-	
-}
-public class EquipMentTable : ScriptableObject
-{
-    public List<EquipMentTableCell> equipMentList;
-    public List<Fragment> fragmentList;
+    #region 货币操作
 
     /// <summary>
-    /// Linear search. Logs and returns null when no equipment has this id.
+    /// This returns the live dictionary. Edits made through it skip resourceChanged and are not
+    /// saved.
     /// </summary>
-    public EquipMentTableCell GetEquipMentByID(int equipid)
-    {
-        foreach (EquipMentTableCell each in equipMentList)
-        {
+    public Dictionary<string, int> GetPlayerReceourcesDict() {
+        return playerReceourcesDict;
+    }
 
-            if (each.eid == equipid)
-            {
-                return each;
+    /**加载玩家资源　*/
+    public void LoadPlayerResources() {
+        playerReceourcesDict = DataBaseManager.instance.GetAllResource();
+        // If the database returns null, the dictionary stays null. Otherwise the coin and gem keys
+        // are guaranteed to exist at 0.
+        if (playerReceourcesDict != null) {
+            if (!playerReceourcesDict.ContainsKey(PlayerResource.coinName)) {
+                playerReceourcesDict.Add(PlayerResource.coinName, 0);
+            }
+
+            if (!playerReceourcesDict.ContainsKey(PlayerResource.GemName)) {
+                playerReceourcesDict.Add(PlayerResource.GemName, 0);
             }
         }
-        OutLog.Instance.LogError("not find equipment by id : " + equipid);
-        return null;
+
+        // costGems starts from the stored transaction total, and BuyGemsLog adds to it afterwards.
+        costGems = DataBaseManager.instance.GetSumOfTransactionGems();
     }
 
-    public List<EquipMentTableCell> GetAllEquipMents()
-    {
-        return equipMentList;
-    }
-
-    /// <summary>
-    /// Returns a new list, empty when no fragment belongs to this equipment.
-    /// </summary>
-    public List<Fragment> GetAllFragmentByEquipID(int eid)
-    {
-        List<Fragment> returnList = new List<Fragment>();
-        foreach (Fragment fragment in fragmentList)
-        {
-            if (fragment.eid == eid)
-            {
-                returnList.Add(fragment);
-            }
+    /** 保存玩家资源　*/
+    private void SaveResources() {
+        //根据数据库状态决定操作
+        bool needCloseDB = !DataBaseManager.IsDBOpened;
+        // The connection is closed only if this method opened it, so a caller that already opened
+        // it keeps it open.
+        if (needCloseDB) {
+            DataBaseManager.instance.OpenDB();
+            DataBaseManager.instance.SavePlayerResource(playerReceourcesDict);
+            DataBaseManager.instance.CloseDB();
         }
-        return returnList;
+        else {
+            DataBaseManager.instance.SavePlayerResource(playerReceourcesDict);
+        }
     }
 
-    public List<Fragment> GetFragmentsByEquipmentID(int eid)
-    {
-        List<Fragment> returnList = new List<Fragment>();
-        foreach (Fragment fragment in fragmentList)
-        {
-            if (fragment.eid == eid)
-                returnList.Add(fragment);
+    public int GetCoins() {
+        if (playerReceourcesDict.ContainsKey(PlayerResource.coinName)) {
+            return playerReceourcesDict[PlayerResource.coinName];
         }
-        return returnList;
-    }
 
-    /// <summary>
-    /// Returns 0 when no fragment matches. With several fragments of the same id, the first one
-    /// wins.
-    /// </summary>
-    public int GetEquipmentByFragmentId(int fragmentId)
-    {
-        foreach (Fragment each in fragmentList)
-        {
-            if (each.fragmentid == fragmentId)
-            {
-                return each.eid;
-            }
-        }
-        OutLog.Instance.LogError("have not find this fragment id:" + fragmentId);
+        // A missing key is logged and reads as 0 rather than throwing.
+        OutLog.Instance.LogError("playerReceourcesDict not have key " + PlayerResource.coinName);
         return 0;
     }
-}
-public class ExperienceAndLevel
-{
-    public int id;
-    public int level;
-    public int experience;
-}
-public class ExperienceAndLevelTable
-{
-    private string tableName = "ExperienceAndLevel";
-    private Dictionary<int, ExperienceAndLevel> allTablecellDic = new Dictionary<int, ExperienceAndLevel>();
-    /// <summary>
-    /// The dictionary is keyed by the level column, not by id. A missing level logs and returns 0.
-    /// </summary>
-    public int GetExperienceByLevel(int level)
-    {
-        int experience = 0;
-        try
-        {
-            experience = allTablecellDic[level].experience;
+
+    public int GetGems() {
+        if (playerReceourcesDict.ContainsKey(PlayerResource.GemName)) {
+            return playerReceourcesDict[PlayerResource.GemName];
         }
-        catch
-        {
-            OutLog.Instance.LogError("table error " + tableName + ", level:" + level);
-            experience = 0;
-        }
-        return experience;
+        OutLog.Instance.LogError("playerReceourcesDict not have key " + PlayerResource.GemName);
+        return 0;
     }
-    public void LoadTable()
-    {
-        string tablePath = Const.TextTableConfigPath + tableName;
-        TextAsset text = (TextAsset)Resources.Load(tablePath, typeof(TextAsset));
-        string allText = text.text;
-        UserDataUpdater.instance.JumpTableMD5Error(tableName, allText);
-        using (System.IO.StringReader reader = new System.IO.StringReader(allText))
-        {
-            string line = null;
-            bool isHeadLine = false;
 
-            while ((line = reader.ReadLine()) != null)
-            {
-                ExperienceAndLevel data = new ExperienceAndLevel();
-                try
-                {
-                    string[] splits = line.Split(new string[] { "\t" }, StringSplitOptions.None);
-                    if (isHeadLine)
-                    {
-                        isHeadLine = false;
-                        continue;
-                    }
-                    data.id = int.Parse(splits[0]);
-                    data.level = int.Parse(splits[1]);
-                    data.experience = int.Parse(splits[2]);
-                    // A repeated level makes Add throw, so the later row is logged and skipped.
-                    allTablecellDic.Add(data.level, data);
-                }
-                catch
-                {
-                    OutLog.Instance.LogError(tableName + " has exception when read table  id " + data.id);
-                }
+    public int getItemCount(StoreType type) {
+        string name = Enum.GetName(typeof(StoreType), type);
+        if (playerReceourcesDict.ContainsKey(name)) {
+            return playerReceourcesDict[name];
+        }
+        return 0;
+    }
 
+    #endregion
+
+    #region 获得选中的TransformID
+
+    /// <summary>
+    /// 获得选中的TransformID
+    /// 
+    /// </summary>
+    public void LoadSelectTransformID() {
+        // Without a saved value, selectedTransformID keeps its current value, which is -1 on a new
+        // instance.
+        if (PlayerPrefs.HasKey(Const.SELECT_TRANSFORM_ID)) {
+            this.selectedTransformID = PlayerPrefs.GetInt(Const.SELECT_TRANSFORM_ID);
+        }
+    }
+
+    /** 设置默认的transform  */
+    public void SetDefaultTransform() {
+        // The field and the saved preference are kept equal.
+        this.selectedTransformID = 10400;
+        PlayerPrefs.SetInt(Const.SELECT_TRANSFORM_ID, 10400);
+    }
+
+    #endregion
+
+    #region 加载玩家解锁的transform　
+
+    /// <summary>
+    /// 加载玩家已经解锁的transfrom
+    /// </summary>
+    public void LoadAllTransforms() {
+        //加载变形碎片
+        if (PlayerPrefs.HasKey(Const.SELECT_TRANSFORM_ID)) {
+            // The selected ID is re-read on every call, even after the tables have loaded.
+            this.selectedTransformID = PlayerPrefs.GetInt(Const.SELECT_TRANSFORM_ID);
+        }
+
+        // The table work below runs only once per instance. ToNULL resets it.
+        if (isLoadTransform) {
+            return;
+        }
+
+        if (transformTable == null) {
+            transformTable = (TransformTable)Configurations.Instance.GetTabelByTabelType(ConfigType.TransformTable);
+        }
+
+        if (monsterTable == null) {
+            monsterTable = (MonsterTable)Configurations.Instance.GetTabelByTabelType(ConfigType.MonsterTable);
+        }
+        //遍历已收集的朋友
+        foreach (DBCollectedAllyData currentAlly in CollectedAllyManager.GetCollectedAllyDic().Values) {
+            // Allies whose monster is not in the table are skipped.
+            Monster currentMonster = monsterTable.GetMonsterByid(currentAlly.monsterID);
+            if (currentMonster == null) continue;
+            if (currentMonster.monsterType == MonsterType.TransformMonster) {
+                TransFormTemplate transform =
+                    transformTable.GetTransformMonsterID(currentAlly.monsterID);
+                //将monster的各种属性，加载进transform对象中
+                transform.level = 1;
+                transform.spriteName = currentMonster.spriteName;
+                transform.atlasName = currentMonster.atlasName;
+
+                // Add throws if two allies map to the same monsterID. In that case isLoadTransform
+                // stays false.
+                allTransformDic.Add(transform.monsterID, transform);
             }
         }
-    }
-}
-public class ExperienceTable : ScriptableObject
-{
-    [SerializeField]
-    private List<int> updateExperienceList;
 
-    public void Init()
-    {
-        TestExperienceList();
+        isLoadTransform = true;
+    }
+
+    #endregion
+
+    #region 加载收集过的朋友　
+
+    /// <summary>
+    /// This is null until LoadIdentifyMonsters has run.
+    /// </summary>
+    public HashSet<int> GetIdentifyAlly() {
+        return identifyAlly;
+    }
+
+    #endregion
+
+    #region 加载已经发现的monsters
+
+    public void LoadIdentifyMonsters() {
+        if (identifyMonsters == null) {
+            identifyMonsters = DataBaseManager.instance.
+                GetAllMonsterHadSeen(out identifyAlly);
+        }
+        else {
+            // Clear empties the old set in place, so anyone holding it from GetAllIdentifyMonsters
+            // sees it emptied before it is replaced. identifyAlly is refreshed too.
+            identifyMonsters.Clear();
+            identifyMonsters = DataBaseManager.instance.
+                GetAllMonsterHadSeen(out identifyAlly);
+        }
     }
 
     /// <summary>
-    /// Only logs each position where experience decreases. The list is still used unchanged.
+    /// 第一次发现这个monster时保存数据
     /// </summary>
-    private void TestExperienceList()
-    {
-        for (int i = 0; i < updateExperienceList.Count; i++)
-        {
-            if (i != 0)
-            {
-                int pre = updateExperienceList[i - 1];
-                int cur = updateExperienceList[i];
-                if (cur < pre)
-                {
-                    OutLog.Instance.LogError("TestExperienceList Error :" + i);
-                }
+    /// <param name="monsterID"></param>
+    public void IdentifyNewMonster(int monsterID, bool needOpenDB = true) {
+        // This requires LoadIdentifyMonsters to have run, because a null set throws. Repeat IDs do
+        // nothing, so only a first sighting is written and queued for display.
+        if (!identifyMonsters.Contains(monsterID)) {
+            identifyMonsters.Add(monsterID);
+            // Like SaveResources, this closes the database only if it opened it here.
+            bool needCloseDB = !DataBaseManager.IsDBOpened;
+            if (needCloseDB) {
+                //打开数据库，存储发现的Monsters
+                DataBaseManager.instance.OpenDB();
             }
-        }
-    }
-
-    public int GetUpgradeExperience(int level)
-    {
-        if (level < updateExperienceList.Count)
-        {
-            return updateExperienceList[level - 1];
-        }
-        else
-        {
-            // Past the end of the list, the large return value keeps the upgrade threshold out of
-            // reach.
-            OutLog.Instance.LogError("GetUpgradeExperience  level beyond ");
-            return 100000000;
-        }
-    }
-}
-[System.Serializable]
-public class LevelAndExperience
-{
-    public int level;
-    public int experience;
-}
-public class FighterModel {
-    private string uuid;
-    private Queue cardQueue;
-
-    private NetCard heroCard;
-
-    /// <summary>
-    /// Returns null once the queue is empty.
-    /// </summary>
-    public NetCard DrawCard()
-    {
-        if(cardQueue.Count > 0)
-        {
-            return (NetCard)cardQueue.Dequeue();
-        }
-        return null;
-    }
-
-    public void BeAttacked(Vector2 pos, NetCard card)
-    {
-        
-    }
-
-    public void InitFighterModel(string uuid,Queue cardQueue)
-    {
-        // uuid must be set before SetCards, which compares it with the local player's UUID. A null
-        // uuid would throw there.
-        this.uuid = uuid;
-        SetCards(cardQueue);
-    }
-    void SetCards(Queue cardQueue)
-    {
-        this.cardQueue = cardQueue;
-        // The local player gets hero card 1 and any other fighter gets card 8.
-        if(uuid.Equals(NetPlayer.Instance.GetPlayerUUID()))
-        {
-            SetHeroCard(Tables.Instance.GetNetCardByID(1));
-        }
-        else
-        {
-            SetHeroCard(Tables.Instance.GetNetCardByID(8));
-        }
-
-    }
-
-    public void SetHeroCard(NetCard card)
-    {
-        heroCard = card;
-    }
-
-    public NetCard GetHeroCard()
-    {
-        return heroCard;
-    }
-
-    public string GetUUID()
-    {
-        return uuid;
-    }
-}
-
-public class GatchaTemplate
-{
-    public int id;
-    public GatchaQuality quality ;
-    public GatchaType gatchaType;
-    public int qty;
-    public int weight;
-}
-
-public class GatchaTable : TableBase
-{ 
-    public  List<GatchaTemplate> gatchaDatas = new List<GatchaTemplate>();
-    int totalWeight = 1;
- 
-	public int GetTotalWeight()
-    { 
-        return totalWeight;
-    }
- 
-    public GatchaTemplate RandomGetGatcha()
-    {
-        int random = UnityEngine.Random.Range(0, totalWeight - 1);
-        int totalRange = 0;
-        // Rows are walked in file order with a running weight total, and the first row whose total
-        // reaches the roll is returned. An empty list makes the fallback index throw.
-        foreach (GatchaTemplate template in gatchaDatas)
-        {
-            totalRange += template.weight;
-            if (totalRange >= random)
-            {
-                return template;
+            Debug.Log("--------------IdentifyNewMonster 1--------------");
+            DataBaseManager.instance.InsertNewIdentifyMonster(monsterID);
+            if (needCloseDB) {
+                DataBaseManager.instance.CloseDB();
             }
+            //添加至需要展示的词典中
+            RewardManager.Instance.newAllyIDs.Add(monsterID);
         }
-        OutLog.Instance.LogError("RandomGetGatcha out of range");
-        return gatchaDatas[0];
     }
- 
 
-    public override void LoadTable()
-    {
-        tableName = "Luckydraw";
-        string tablePath = Const.TextTableConfigPath + tableName;
-        TextAsset text = (TextAsset)Resources.Load(tablePath, typeof(TextAsset));
-        string allText = text.text;
-        UserDataUpdater.instance.JumpTableMD5Error(tableName, allText);
-        using (System.IO.StringReader reader = new System.IO.StringReader(allText))
-        {
-            string line = null;
-            bool isHeadLine = true;
-            int lineNum = 0;
+    /// <summary>
+    /// 是否已经发现了这个monster
+    /// </summary>
+    /// <returns><c>true</c>, if had identify the monster was hased, 
+    /// <c>false</c> otherwise.</returns>
+    /// <param name="monsterID">Monster identifier.</param>
+    public bool HasIdentifyTheMonster(int monsterID) {
+        return identifyMonsters.Contains(monsterID);
+    }
 
+    public HashSet<int> GetAllIdentifyMonsters() {
+        return identifyMonsters;
+    }
 
-            while ((line = reader.ReadLine()) != null)
-            {
-                GatchaTemplate card = new GatchaTemplate();
-                lineNum++;
-                try
-                {
-                    string[] splits = line.Split(new string[] { "\t" }, StringSplitOptions.None);
-                    if(splits.Length ==0)
-                    {
-                        //empty line
-                        continue;
-                    }
-                    isHeadLine = false;
-                    if (isHeadLine)
-                    {
-                        isHeadLine = false;
-                        continue;
-                    }
+    public bool IsNeedDisplay(int monsterID) {
+        try {
+            MonsterTable monsterTable = (MonsterTable)Configurations.Instance
+                    .GetTabelByTabelType(ConfigType.MonsterTable);
 
-
-                    card.id = int.Parse(splits[0]); 
-                    card.quality = (GatchaQuality)int.Parse(splits[1]);
-                    // The type column is parsed by enum name, case-sensitive, unlike quality,
-                    // which is a number.
-                    card.gatchaType = (GatchaType)System.Enum.Parse(typeof(GatchaType),splits[2]);
-                    card.qty = int.Parse(splits[3]);
-                    card.weight = int.Parse(splits[4]);
-                    
-                        // totalWeight starts at 1 and every loaded weight is added. For example,
-                        // three rows of weight 10 give 31. Rows that fail to parse add nothing.
-                        totalWeight += card.weight;
-                        gatchaDatas.Add(card);
-                     
-                }
-                catch(System.Exception e)
-                {
-                    OutLog.Instance.LogError(tableName + " has exception Id" + card.id+"exception:"+e.ToString());
-                }
-
+            Monster monster = monsterTable.GetMonsterByid(monsterID);
+            // Unknown IDs and CannotBeSeen monsters are hidden.
+            if (monster == null) {
+                return false;
             }
-        }
-    }
-
-}
-public class GateStrength
-{
-    public Dictionary<int, LevelStrengthData> gateDiffDict = new Dictionary<int, LevelStrengthData>();
-
-    /// <summary>
-    /// Keys are wave numbers counted from 1, while waveIndex counts from 0, so keys up to waveIndex
-    /// + 1 qualify. For example, waveIndex 4 accepts keys 1 to 5. The result is the last qualifying
-    /// key met while enumerating, or 1 when none qualifies.
-    /// </summary>
-    public int FindCurrentDiff(int waveIndex)
-    {
-        int currentDiff = 1;
-        var keys = gateDiffDict.Keys;
-        foreach (var dic in gateDiffDict)
-        {
-            var key = dic.Key;
-            if (key <= waveIndex + 1)
-            {
-                currentDiff = key;
+            if (monster.monsterType
+                == MonsterType.CannotBeSeen) {
+                return false;
             }
+            return true;
         }
-        return currentDiff;
-    }
-
-    public LevelStrengthData getGateDiffByWaveIndex(int waveIndex)
-    {
-
-        // Same shift as FindCurrentDiff: waveIndex 0 reads key 1. Returns null when that wave does
-        // not begin a step.
-        int index = waveIndex + 1;
-        if (gateDiffDict.ContainsKey(index))
-        {
-            return gateDiffDict[index];
+        catch (Exception error) {
+            OutLog.Instance.LogError(error.ToString()
+                + "IsNeedDisplay,monsterID:" + monsterID);
+            return false;
         }
-        return null;
-    }
-}
-
-
-public class GateDiffTable:TableBase
-{
-    private Dictionary<string, GateStrength> allTableDic = new Dictionary<string, GateStrength>();
-
-
-    /// <summary>
-    /// currentDiff is a 1-based wave key and getGateDiffByWaveIndex adds 1 again, so subtracting 1
-    /// here makes the two shifts cancel. For example, key 3 becomes index 2, which looks up key 3.
-    /// An unknown gateName throws KeyNotFoundException.
-    /// </summary>
-    public LevelStrengthData getGateStrengthData(string gateName, int waveIndex)
-    {
-        int currentDiff = allTableDic[gateName].FindCurrentDiff(waveIndex);
-        return getGateStrengthDataByWaveIndex(gateName, currentDiff - 1);
-
     }
 
-    /// <summary>
-    /// True only on a wave whose number is a key, i.e. where a new difficulty step begins. An
-    /// unknown gateName throws.
-    /// </summary>
-    public bool hasDiffChange(string gateName, int waveIndex)
-    {
+    #endregion
 
-        return allTableDic[gateName].gateDiffDict.ContainsKey((waveIndex + 1));
+    #region zhuanchang
+
+    #region 是不是第一次进入case
+
+    public bool IsFTUE {
+        get {
+            // The getter always returns false, and the setter logs the value but always stores 0.
+            return false;
+        }
+        set {
+            OutLog.Instance.Log("set IsFTUE" + value);
+            isFTUE = false;
+            PlayerPrefs.SetInt(Const.IsFTUE, isFTUE ? 1 : 0);
+        }
     }
+    private bool isFTUE;
 
-    private LevelStrengthData getGateStrengthDataByWaveIndex(string gateName, int waveIndex)
-    {
-        return allTableDic[gateName].getGateDiffByWaveIndex(waveIndex);
-    }
+    #endregion
 
-    public override void LoadTable()
-    {
-        tableName = "GateDiff";
-        string tablePath = Const.TextTableConfigPath + tableName;
-        TextAsset text = (TextAsset)Resources.Load(tablePath, typeof(TextAsset));
-        string allText = text.text;
-        UserDataUpdater.instance.JumpTableMD5Error(tableName, allText);
-        using (System.IO.StringReader reader = new System.IO.StringReader(allText))
-        {
-            string line = null;
-            bool isHeadLine = true;
-            while ((line = reader.ReadLine()) != null)
-            {
-                if (isHeadLine)
-                {
-                    isHeadLine = false;
-                    continue;
-                }
-                try
-                {
-                    string[] words = line.Split(new string[] { "\t" }, StringSplitOptions.None);
-                    string gateName = words[1];
-                    if (!allTableDic.ContainsKey(gateName))
-                    {
-                        allTableDic.Add(gateName, new GateStrength());
-                    }
-                    // Column 0 is not read. Column 2 is the wave where this step starts. A
-                    // repeated wave for the same gate makes Add throw, so that row is logged and
-                    // dropped, but the gate entry created above stays.
-                    int difficulty = int.Parse(words[2]);
+    #endregion
 
-                    LevelStrengthData dataCell = new LevelStrengthData();
-                    // Column 3 holds "monsterLevel,monsterStar,bombStrength". Fewer than three
-                    // values throws IndexOutOfRangeException, and the row is skipped.
-                    int[] strenthens = ToIntArray(words[3]);
-					dataCell.monsterLevel = strenthens[0];
-					dataCell.monsterStar = strenthens[1];
-					dataCell.bombStrength = strenthens[2];
-		
-                    GateStrength gateDifficulties = allTableDic[gateName];
-                    gateDifficulties.gateDiffDict.Add(difficulty, dataCell);
-                }
-                catch
-                {
-                    Debug.LogError(tableName + " has exception");
-                    OutLog.Instance.LogError(tableName + " has exception");
-                }
+    public static TempleData Instance {
+        get {
+            // The instance is created lazily on first access.
+            if (instance == null) {
+                instance = new TempleData();
             }
+            return instance;
         }
     }
+    private static TempleData instance;
 
     /// <summary>
-    /// Trim keeps trailing spaces or a carriage return from breaking the last int.Parse. An empty
-    /// string splits into one empty element, so int.Parse throws.
+    /// The next access to Instance builds an empty object, so all Load methods must run again.
     /// </summary>
-    private int[] ToIntArray(string s)
-    {
-        string[] stringArray = s.Trim().Split(new char[] { ',' });
-        int[] intArray = new int[stringArray.Length];
-
-        for (int i = 0; i < stringArray.Length; i++)
-        {
-            intArray[i] = int.Parse(stringArray[i]);
-        }
-        return intArray;
-    }
-}
-public class GateConfig
-{
-    public int ID;
-    public string Scene;
-    public int HeroSlots;
-    public int NLID;
-    public string MapName;
-    public string MapDesc;
-    public string wmIcon;
-    public string wmAtlas;
-    public string[] Ambience;
-    public string NotifyText;
-    public string TextureName;
-    public Rect textureUV;
-    public string[] Achievement_Icons;
-    public string Achievement_Atlas;
-    public int Achievement_Score;
-    public int Achievement_Waves;
-    public int OrbNum;
-    public int[] saveWavesArray;
-
-    public List<GateRewardData> rewardList = new List<GateRewardData>();
-
-    private Dictionary<int, List<RedeemItem>> rewardWaveDict = new Dictionary<int, List<RedeemItem>>();
-}
-public class GateTable:TableBase
-{
-	private List<GateConfig> allGateList = new List<GateConfig>();
-
-    public static int[] gatesUnlockCondition = new int[] { 4, 6, 10, 14, 17, 22 };
-
-	/// <summary>
-	/// gateID is the position in the loaded list, not the ID column. A row that failed to parse is
-	/// missing, so every later gate shifts down one. A negative gateID throws
-	/// ArgumentOutOfRangeException.
-	/// </summary>
-	public GateConfig GetGateConfigByGateID(int gateID)
-	{
-		if(allGateList.Count > gateID)
-		{
-			return allGateList[gateID];
-		}
-		else
-		{
-			OutLog.Instance.LogError("not have this gate config ,gate id = "+gateID);
-			return null;
-		}
-	}
-	
-	public override void LoadTable()
-	{
-		tableName = "GateTable";
-		string tablePath = Const.TextTableConfigPath + tableName;
-		TextAsset text = (TextAsset)Resources.Load(tablePath,typeof(TextAsset));
-		string allText = text.text;
-		UserDataUpdater.instance.JumpTableMD5Error(tableName,allText);
-		using (System.IO.StringReader reader = new System.IO.StringReader(allText))
-		{
-			string line = null;
-			bool isHeadLine = true;
-			while((line = reader.ReadLine()) != null)
-			{
-				if(isHeadLine)
-				{
-					isHeadLine = false;
-					continue;
-				}
-				
-				GateConfig gateConfig = new GateConfig();
-				try
-				{
-					string[] words = line.Split(new string[]{"\t"},StringSplitOptions.None);
-					gateConfig.ID = int.Parse(words[0]);
-					gateConfig.Scene = words[1];
-					gateConfig.HeroSlots = int.Parse(words[2]);
-					gateConfig.NLID = int.Parse(words[3]);
-					gateConfig.MapName = words[4];
-					gateConfig.MapDesc = words[5];
-					gateConfig.wmIcon = words[6];
-					gateConfig.wmAtlas = words[7];
-					// Ambience entries are separated by ';', while the achievement icons below use
-					// ','.
-					gateConfig.Ambience = words[8].Split(new char[]{';'});
-					gateConfig.NotifyText = words[9];
-					gateConfig.TextureName = words[10];
-
-                    // Columns 11 to 14 are x, y, width and height, with '.' as the decimal point
-                    // whatever the device's culture.
-                    gateConfig.textureUV = new Rect(ParseFloat(words[11]), ParseFloat(words[12]), ParseFloat(words[13]), ParseFloat(words[14]));
-
-                    // Columns 15 to 19 are not read here.
-                    gateConfig.Achievement_Icons = words[20].Split(new char[]{','});
-					gateConfig.Achievement_Atlas = words[21];
-					gateConfig.Achievement_Score = int.Parse(words[22]);
-					gateConfig.Achievement_Waves = int.Parse(words[23]);
-					gateConfig.OrbNum = int.Parse(words[24]);
-					gateConfig.saveWavesArray = ToIntArray(words[25]);
-
-
-
-					allGateList.Add(gateConfig);
-					
-				}
-				catch
-				{
-					Debug.LogError(tableName + " has exception Id" + gateConfig.ID);
-					OutLog.Instance.LogError(tableName + " has exception Id" + gateConfig.ID);
-				}
-				
-			}
-		}
-	}
-	private void addRewardDataList(List<GateRewardData> list, string rewardString,RedeemItemType type)
-    {
-		if(string.IsNullOrEmpty(rewardString))
-		{
-			return;
-		}
-        string[] rewardArray = rewardString.Trim().Split(new char[] { ';' });
-        foreach (string each in rewardArray)
-        {
-			
-            string[] rewardCell = each.Split(new char[]{','});
-            GateRewardData rewarddata = new GateRewardData();
-            rewarddata.waveNum = int.Parse(rewardCell[0]);
-            rewarddata.itemID = int.Parse(rewardCell[1]);
-			rewarddata.count = int.Parse(rewardCell[2]);
-			rewarddata.itemType = type;
-            list.Add(rewarddata);
-        }
+    public static void ToNULL() {
+        instance = null;
     }
 
-	private int[] ToIntArray(string s){
-		string[] stringArray = s.Trim().Split(new char[]{','});
-		int[]	intArray =new int[stringArray.Length]; 
-		
-		for(int i=0;i< stringArray.Length;i++)
-		{
-			intArray[i] = int.Parse(stringArray[i]);
-		}
-		return intArray;
-	}
-	}
+    internal string getProductID(StoreType storeType) {
+        return string.Empty;
+    }
+
+    public void PopupStoreView(GameObject go, StoreType type) {
+    }
+}
