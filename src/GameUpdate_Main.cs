@@ -105,7 +105,7 @@ public class GameUpdate_Main : MonoBehaviour
 		    //创建本地配置文件
 		    if (step == 1)
 		    {
-                StartCoroutine(DoCreateConfigFile(null));
+                yield return StartCoroutine(DoCreateConfigFile(null));
 			    step++;
 		    }
 		    updateCfgInfo = new UpdateConfigInfo();

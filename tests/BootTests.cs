@@ -61,6 +61,11 @@ namespace Game.Tests
             Launch();
             RunUntil(() => Application.loadedLevelName == "Welcome", "no welcome screen on the second run");
             Assert.False(Directory.Exists(Cache("Android.zip_ZIP")));
+
+            File.Delete(Cache("app.conf")); // gone from the cache: it is copied from the package again before it is read
+            Start.Scenes.Boot(EngineLoop.RunFolder);
+            Launch();
+            RunUntil(() => Application.loadedLevelName == "Welcome", "no welcome screen without the cached app.conf");
         }
 
         [Fact]
