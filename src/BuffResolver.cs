@@ -48,6 +48,9 @@ public class BuffResolver
 
         buffCalculators.Add(typeof(int), new Dictionary<Type, BuffCalculator>());
         buffCalculators[typeof(int)].Add(typeof(int), effectCalcIntInt);
+
+        buffCalculators.Add(typeof(object), new Dictionary<Type, BuffCalculator>());
+        buffCalculators[typeof(object)].Add(typeof(object), effectCalcObjectObject);
     }
 
     public static void InitBuffDatas(Dictionary<int, BuffData> dict)
@@ -77,11 +80,12 @@ public class BuffResolver
         if (newbuff.buffData.ChildBuffID != -1)
         {//有子buff
             // childBuffIDs stops a cycle of child IDs from recursing forever. It is cleared when a
-            // buff without a child is reached.
+            // buff without a child is reached, and each ID leaves it once its child has been tried.
             if (!childBuffIDs.Contains(newbuff.buffData.ID))
             {
                 childBuffIDs.Add(newbuff.buffData.ID);
                 AddBuff(newbuff.buffData.ChildBuffID, instigator);//递归添加子Buff
+                childBuffIDs.Remove(newbuff.buffData.ID);
             }
         }
         else
@@ -238,7 +242,7 @@ public class BuffResolver
                 if (buff.remainEffectTimes == 0)
                 {//Buff失效
                     //触发BUFF移除事件
-                    BuffRemovedEvt(buff.buffData);
+                    if (BuffRemovedEvt != null) { BuffRemovedEvt(buff.buffData); }
                     buffDict.Remove(buff.buffData.ID);
                     blist.RemoveAt(i);
                 }
@@ -321,7 +325,7 @@ public class BuffResolver
                 if (buff.remainEffectTimes == 0)
                 {//Buff失效
                     //触发BUFF移除事件
-                    BuffRemovedEvt(buff.buffData);
+                    if (BuffRemovedEvt != null) { BuffRemovedEvt(buff.buffData); }
                     buffDict.Remove(buff.buffData.ID);
                     blist.RemoveAt(i);
                 }
@@ -375,7 +379,7 @@ public class BuffResolver
             while (buffs.Count > 0)
             {
                 int index = buffs.Count - 1;
-                BuffRemovedEvt(buffs[index].buffData);
+                if (BuffRemovedEvt != null) { BuffRemovedEvt(buffs[index].buffData); }
                 buffDict.Remove(buffs[index].buffData.ID);
                 buffs.RemoveAt(index);
             }
@@ -386,7 +390,7 @@ public class BuffResolver
             while (buffs.Count > 0)
             {
                 int index = buffs.Count - 1;
-                BuffRemovedEvt(buffs[index].buffData);
+                if (BuffRemovedEvt != null) { BuffRemovedEvt(buffs[index].buffData); }
                 buffDict.Remove(buffs[index].buffData.ID);
                 buffs.RemoveAt(index);
             }
@@ -449,12 +453,12 @@ public class BuffResolver
     private Dictionary<Type, Dictionary<Type, BuffCalculator>> buffCalculators = new Dictionary<Type, Dictionary<Type, BuffCalculator>>();
 
     /// <summary>
-    /// The second check tests the outer dictionary only, so a missing inner pair throws. The
-    /// fallback key typeof(object) is never registered.
+    /// A pair with no calculator is logged and falls back to the object calculator, which keeps
+    /// the current value.
     /// </summary>
     private BuffCalculator getCalculator(Type effectType, Type origType)
     {
-        if (buffCalculators.ContainsKey(effectType) && buffCalculators.ContainsKey(origType))
+        if (buffCalculators.ContainsKey(effectType) && buffCalculators[effectType].ContainsKey(origType))
         {
             return buffCalculators[effectType][origType];
         }
@@ -489,9 +493,9 @@ public class BuffResolver
     private static object effectCalcFloatInt(object evalue, object ovalue, EffectType effectType)
     {
         // Results are truncated toward zero when cast to int. For example, 7 * 1.5 gives 10.
-        if (effectType == EffectType.Multiply) { return (int)((float)ovalue * (float)evalue); }
-        if (effectType == EffectType.Plus) { return (int)((float)ovalue + (float)evalue); }
-        if (effectType == EffectType.PlusPercentage) { return (int)((float)ovalue * (1 + (float)evalue)); }
+        if (effectType == EffectType.Multiply) { return (int)((int)ovalue * (float)evalue); }
+        if (effectType == EffectType.Plus) { return (int)((int)ovalue + (float)evalue); }
+        if (effectType == EffectType.PlusPercentage) { return (int)((int)ovalue * (1 + (float)evalue)); }
         if (effectType == EffectType.Set) { return (int)(float)evalue; }
         OutLog.Instance.LogError("Cannot apply float on int by " + effectType);
         return ovalue;
@@ -500,6 +504,10 @@ public class BuffResolver
     {
         if (effectType == EffectType.Multiply) { return (Vector3)ovalue * (float)evalue; }
         OutLog.Instance.LogError("Cannot apply float on Vector3 by " + effectType);
+        return ovalue;
+    }
+    private static object effectCalcObjectObject(object evalue, object ovalue, EffectType effectType)
+    {
         return ovalue;
     }
     private static object effectCalcVecVec(object evalue, object ovalue, EffectType effectType)

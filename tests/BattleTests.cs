@@ -381,5 +381,24 @@ namespace Game.Tests
             Assert.Null(UnitManager.GetUnitByTypeID(34200));
             Assert.Equal(0, anchor.childCount);
         }
+
+        // A decimal buff changes a whole-number stat by whole numbers, and a buff ends on a unit
+        // that nothing draws (no visual listens to its buffs).
+        [Fact]
+        public void BuffChangesAWholeNumberStatAndEndsWithNoVisualListening()
+        {
+            GameRun.NewPlayer();
+            Props props = new Props();
+            props.SetProp(UnitProperty.HP, 60, false);
+            BuffResolver buffs = new BuffResolver(props);
+            buffs.AddBuff(153, -1); // HP -3, once
+            EngineLoop.Frame();
+
+            buffs.Resolve();
+            Assert.Equal(57, props.GetProp<int>(UnitProperty.HP, false));
+            buffs.AddBuff(153, -1); // the first has ended, so this one applies anew
+            buffs.Resolve();
+            Assert.Equal(54, props.GetProp<int>(UnitProperty.HP, false));
+        }
 }
 }
