@@ -43,6 +43,7 @@ public class RegisterView : MonoBehaviour {
             return;
         }
 
+        player.name = name;
         player.SavePlayerData();
 
         Destroy(this.gameObject);
