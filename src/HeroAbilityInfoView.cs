@@ -138,10 +138,10 @@ public class HeroAbilityInfoView : MonoBehaviour {
  
         
         
-        // CostResource takes the gems only when enough are held; this branch changes only the view
-        // and does not tell TrainingManager the training is done.
+        // CostResource takes the gems only when enough are held; the training then ends at once.
         if (TempleData.Instance.CostResource(StoreType.Gem, needGems))
         {
+            TrainingManager.Instance.FinishTrain(heroAbilityInfo.heroAbilityID);
             proGO.SetActive(false);
             rtGO.SetActive(false);
             HeroAbilityView heroAbilityView = heroAbilityList.GetHeroAbilityView();
