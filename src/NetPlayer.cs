@@ -180,6 +180,7 @@ public class NetPlayer : MonoBehaviour
 		if(heroPropertyTable==null)
 		{
 			heroPropertyTable = Resources.Load("Tables/HeroPropertyTable") as HeorProperty;
+			heroPropertyTable.Init();
 		}
 		
 		LoadHeroNowProperty(monkeyKingNowProperty,HeroType.MonkeyKing);
